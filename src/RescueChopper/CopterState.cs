@@ -1,0 +1,13 @@
+namespace RescueChopper
+{
+    /// <summary>
+    /// Flight phase of the helicopter.
+    /// </summary>
+    public enum CopterState
+    {
+        crashed,
+        landed,
+        starting,
+        inflight
+    }
+}
