@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using CyreDex.Events;
 using RescueChopper.Audio;
-using RescueChopper.Content;
 using RescueChopper.Rendering;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics.PackedVector;

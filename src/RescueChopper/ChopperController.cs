@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using JigLibX.Geometry;
 using CyreDex.Events;
 using RescueChopper.Physics;
-using RescueChopper.Physics.Emitters.ParticleEmitters;
 using CyreDex.Helper;
 using CyreDex.Extension;
 

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using CyreDex.Camera;
 using CyreDex.Events;
-using CyreDex.Extensions;
 using RescueChopper.GameStateAndEvents;
 using RescueChopper.Rendering;
 using RescueChopper.Screens;

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using RescueChopper.Rendering;
 using CyreDex.Events;
-using CyreDex.Interface;
 using Microsoft.Xna.Framework.Graphics.PackedVector;
 using Particle3DSample;
 using CyreDex.Particles;

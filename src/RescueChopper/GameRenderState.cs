@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using CyreDex.Camera;
-using RescueChopper.Hud_Rendering;
 using RescueChopper.Missions;
 using System.Collections.Generic;
 

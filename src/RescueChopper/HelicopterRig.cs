@@ -105,7 +105,7 @@ namespace RescueChopper
                 {
                     // All parameter names below must exist in the xsiShader effect; a missing one
                     // makes the lookup return null and throw.
-                    effect.CurrentTechnique = effect.Techniques["ThereAreFourOrSoLights"];
+                    effect.CurrentTechnique = effect.Techniques["ThereAreFourLights"];
                     effect.Parameters["World"].SetValue(BoneTransforms[mesh.ParentBone.Index]);
                     effect.Parameters["View"].SetValue(view);
                     effect.Parameters["Proj"].SetValue(projection);

@@ -5,13 +5,9 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using CyreDex.Utils;
 using CyreDex;
-using CyreDex.SceneGraph;
-using CyreDex.Controls;
 using RescueChopper.Rendering;
 using RescueChopper.Physics;
-using RescueChopper.FastTrigonometry;
 
 namespace RescueChopper
 {

@@ -9,7 +9,6 @@ using RescueChopper.GameStateAndEvents;
 using CyreDex.Input;
 using RescueChopper.Audio;
 using Microsoft.Xna.Framework.Audio;
-using RescueChopper.Screens.GameStates.Success;
 using Microsoft.Xna.Framework.Input;
 using JigLibX.Geometry;
 using RescueChopper.Rendering;

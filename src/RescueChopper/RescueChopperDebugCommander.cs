@@ -40,7 +40,7 @@ namespace RescueChopper
             // "sp" with no argument is ignored, so a missing palette name never reaches the event.
             if (command == "sp" && arguments != null && arguments.Count > 0)
             {
-                m_eventManager.Send<SetPaletteEvent>(new SetPaletteEvent() { PaletteName = arguments[0] });
+                m_eventManager.Send<SetPaletteEvent>(new SetPaletteEvent() { PaletteName = arguments[0], LerpSpeed = 0.1f });
             }
             if (command == "bloom")
             {

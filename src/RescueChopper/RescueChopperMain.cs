@@ -15,8 +15,6 @@ using Microsoft.Xna.Framework.Storage;
 using CyreDex.Events;
 using RescueChopper.Physics;
 using RescueChopper.Audio;
-using RescueChopper.ChopperStuff;
-using RescueChopper.City;
 using RescueChopper.Rendering;
 using RescueChopper.Screens;
 using RescueChopper.GameStateAndEvents;
@@ -99,6 +97,7 @@ namespace RescueChopper
             bloom.DrawOrder = 5;
 
             this.EventManager = new EventManager();
+            new RescueChopperDebugCommander(this.EventManager, DebugSystem.Instance.DebugCommandUI);
             this.AudioController = new GameAudioController(EventManager);
 
             m_screenManager = new ScreenManager(this, this.EventManager);

@@ -8,8 +8,6 @@ using Microsoft.Xna.Framework.Input;
 using RescueChopper.Screens;
 using RescueChopper.Rendering;
 using CyreDex.Events;
-using CyreDex.Screens;
-using CyreDex.Hardware;
 using CyreDex.Helper;
 
 namespace RescueChopper

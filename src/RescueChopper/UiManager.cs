@@ -154,9 +154,9 @@ public class UiManager : DrawableGameComponent
 
             m_eventManager.Subscribe<MissionStarted>(c =>
                 {
-                    // Time is only added to the main clock in Challenge mode, so the "+N" message
+                    // Time is only added to the main clock in Arcade mode, so the "+N" message
                     // is shown only there.
-                    if (m_gameLogic.Mode != RescueChopperMain.Mode.Challenge) return;
+                    if (m_gameLogic.Mode != GameState.GameMode.Arcade) return;
                     var transInstance = m_transitionHelper.CreateAndAddString(m_textManager.FontMapper["nasaliza48"],
                                                          "+" + c.TimeToAddToMainClock,
                                                          timeAnchor + new Vector2(50, 200),

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Microsoft.Xna.Framework;
 using CyreDex;
 using CyreDex.Components;
-using CyreDex.Graphics;
 using CyreDex.Helper;
 
 namespace SampleCommon

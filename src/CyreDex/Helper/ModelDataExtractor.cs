@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using JigLibX.Geometry;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using CyreDex.Graphics;
 
 namespace CyreDex.Helper
 {

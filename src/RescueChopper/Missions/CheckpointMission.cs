@@ -51,7 +51,7 @@ namespace RescueChopper.Missions
             
             // Assumes at least one waypoint remains; after the final one is removed the manager
             // clears ActiveMission, so this is not reached again.
-            if (MelriRen.AlmostEquals(chopperBody.Position, RemainingWayPoints[0], WayPointCollectionDistance))
+            if (NickMathHelper.AlmostEquals(chopperBody.Position, RemainingWayPoints[0], WayPointCollectionDistance))
             {
                 // Every checkpoint but the last sends a reached event worth 5 seconds; the last
                 // one completes the mission.

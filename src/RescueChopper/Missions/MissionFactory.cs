@@ -8,7 +8,6 @@ using RescueChopper.Physics;
 using CyreDex.Helper;
 using CyreDex.Events;
 using System.Linq;
-using RescueChopper.AI;
 
 
 

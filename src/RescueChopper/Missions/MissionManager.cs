@@ -78,7 +78,7 @@ namespace RescueChopper.Missions
                return new List<Mission>();
            }
 
-           return Missions.FindAll(x => MelriRen.AlmostEquals(x.StartPoint,m_chopperBody.Position, MissionVisibilityRange));
+           return Missions.FindAll(x => NickMathHelper.AlmostEquals(x.StartPoint,m_chopperBody.Position, MissionVisibilityRange));
        }
 
 
@@ -101,7 +101,7 @@ namespace RescueChopper.Missions
 
             foreach (var mission in Missions)
             {
-                if (MelriRen.AlmostEquals(m_chopperBody.Position, mission.StartPoint, MissionActivationRange))
+                if (NickMathHelper.AlmostEquals(m_chopperBody.Position, mission.StartPoint, MissionActivationRange))
                 {
                     mission.ChopperInStartZone = true;
                     // Speed below 40 counts as hovering; going faster pauses the accumulator

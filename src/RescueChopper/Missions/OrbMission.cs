@@ -42,7 +42,7 @@ namespace RescueChopper.Missions
             }
             foreach (var collectionPoint in m_collectionPoints)
             {
-                if (MelriRen.AlmostEquals(chopperBody.Position, collectionPoint, m_collectionDistance))
+                if (NickMathHelper.AlmostEquals(chopperBody.Position, collectionPoint, m_collectionDistance))
                 {
                     // The count is lowered before the orb is recorded, so the orb that completes
                     // the mission sends no OrbCollected event.

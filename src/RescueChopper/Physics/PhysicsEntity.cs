@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework.Graphics;
 using JigLibX.Collision;
 using JigLibX.Geometry;
 using JigLibX.Physics;
+using JigLibX.Math;
 
 namespace RescueChopper.Physics
 {

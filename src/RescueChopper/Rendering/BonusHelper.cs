@@ -5,7 +5,7 @@ using Microsoft.Xna.Framework.Graphics;
 using CyreDex.Rendering;
 using CyreDex.Extension;
 using Microsoft.Xna.Framework;
-using Bonus;
+using BonusType = RescueChopper.Bonus.BonusType;
 using CyreDex.Events;
 using RescueChopper.Missions;
 using RescueChopper.GameStateAndEvents;
@@ -255,7 +255,7 @@ namespace RescueChopper.Rendering
                     if (type == BonusType.MissionTimeRemaining)
                     {
                         missionScoreTrack += scoreToAdd;
-                        if (currentMissionType == MissionType.CheckPoint && missionScoreTrack > GameStatisticsManager.CurrentGameData.BestCheckPointScore)
+                        if (currentMissionType == MissionType.Checkpoint && missionScoreTrack > GameStatisticsManager.CurrentGameData.BestCheckPointScore)
                         {
                             GameStatisticsManager.CurrentGameData.BestCheckPointScore = missionScoreTrack;
                         }

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using CyreDex.Events;
 using CyreDex.Helper;
 using CyreDex.Rendering;
-using RescueChopper.Comon;
 using RescueChopper.Missions;
 using RescueChopper.Screens;
 using SampleCommon;

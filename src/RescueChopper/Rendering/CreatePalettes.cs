@@ -8,16 +8,12 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using CyreDex.Utils;
 using CyreDex;
 using Microsoft.Xna.Framework.Storage;
 using System.Xml.Serialization;
 using System.Xml.Schema;
-using CyreDex.SceneGraph;
-using RescueChopper.FastTrigonometry;
 using RescueChopper.GameStateAndEvents;
 using CyreDex.Events;
-using RescueChopper.GameStateAndEvents.EventObjects;
 
 namespace RescueChopper.Rendering
 {

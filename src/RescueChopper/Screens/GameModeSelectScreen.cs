@@ -3,9 +3,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using CyreDex.Events;
-using CyreDex.Renderer;
 using CyreDex.Helper;
-using RescueChopper.Helpers;
 using RescueChopper.Rendering;
 using Microsoft.Xna.Framework.GamerServices;
 

@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework.Input;
 using CyreDex.Events;
-using RescueChopper.Events;
 using RescueChopper.Rendering;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

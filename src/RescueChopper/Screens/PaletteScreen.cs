@@ -152,7 +152,7 @@ namespace RescueChopper.Screens
 
             // Respond to up and down on the screen.
             if (currentState.ThumbSticks.Left.Y < -0.1f &&
-                MelvorioMathHelper.AlmostEquals(oldState.ThumbSticks.Left.Y, 0, 0.08f))
+                NickMathHelper.AlmostEquals(oldState.ThumbSticks.Left.Y, 0, 0.08f))
             {
                 eventManager.SendImmediate<MenuSelectChangeEvent>(new MenuSelectChangeEvent());
                 selectedEntry++;
@@ -164,7 +164,7 @@ namespace RescueChopper.Screens
             }
 
             if (currentState.ThumbSticks.Left.Y > 0.1f &&
-                MelvorioMathHelper.AlmostEquals(oldState.ThumbSticks.Left.Y, 0, 0.08f))
+                NickMathHelper.AlmostEquals(oldState.ThumbSticks.Left.Y, 0, 0.08f))
             {
                 eventManager.SendImmediate<MenuSelectChangeEvent>(new MenuSelectChangeEvent());
                 selectedEntry--;
@@ -180,14 +180,14 @@ namespace RescueChopper.Screens
             {
                 // Respond to left and right on the screen.
                 if (currentState.ThumbSticks.Left.X > 0.2f &&
-                    MelvorioMathHelper.AlmostEquals(oldState.ThumbSticks.Left.X, 0, 0.18f))
+                    NickMathHelper.AlmostEquals(oldState.ThumbSticks.Left.X, 0, 0.18f))
                 {
                     // Change Palette > into next.
                     this.ScreenManager.CreatedPalettes.NextPalette();
                 }
 
                 if (currentState.ThumbSticks.Left.X < -0.2f &&
-                    MelvorioMathHelper.AlmostEquals(oldState.ThumbSticks.Left.X, 0, 0.18f))
+                    NickMathHelper.AlmostEquals(oldState.ThumbSticks.Left.X, 0, 0.18f))
                 {
                     // Change palette > to previous.
                     this.ScreenManager.CreatedPalettes.PreviousPalette();

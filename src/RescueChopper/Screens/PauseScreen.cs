@@ -7,19 +7,14 @@ using RescueChopper.Screens;
 using CyreDex.Events;
 using RescueChopper.GameStateAndEvents;
 using JigLibX.Physics;
-using RescueChopper.Geometry;
 using CyreDex.Camera;
 using CyreDex.Audio;
 using CyreDex.Particles;
-using CyreDex.Elements;
-using RescueChopper.Terrain;
 using CyreDex.Rendering;
 using Microsoft.Xna.Framework.GamerServices;
 using CyreDex.Input;
-using CyreDex.Weather;
 using CyreDex.Helper;
 using JigLibX.Collision;
-using CyreDex.Resources;
 using RescueChopper.Rendering;
 
 namespace RescueChopper.Screens

@@ -1,0 +1,33 @@
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace RescueChopper.Tests
+{
+    /// <summary>
+    /// The screen flow from the intro to the title menu and its screens.
+    /// </summary>
+    public class MenuFlowTests
+    {
+        [Fact]
+        public void StartOnThePadLeadsThroughThePreTitleToTheTitleMenu()
+        {
+            using (GameHarness h = new GameHarness())
+            {
+                Assert.IsType<IntroScreen>(h.Top);
+                h.Press(Keys.Enter);
+                Assert.NotNull(h.Find<PreTitleScreen>());
+                h.TickUntil(() => h.Top is TitleMenuScreen);
+            }
+        }
+
+        [Fact]
+        public void SpaceSkipsTheIntroWithoutAPad()
+        {
+            using (GameHarness h = new GameHarness())
+            {
+                h.Press(Keys.Space);
+                h.TickUntil(() => h.Top is TitleMenuScreen);
+            }
+        }
+    }
+}
