@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
@@ -77,6 +78,25 @@ namespace RescueChopper.Tests
             TickUntil(() => Find<TitleMenuScreen>() != null && Top is TitleMenuScreen && Top.IsActive);
             Tick(130);
             return Find<TitleMenuScreen>();
+        }
+
+        /// <summary>Title menu, Start, then Start on the mode select, until the session is on screen.</summary>
+        public MainGameScreen StartSession()
+        {
+            ToTitle();
+            Press(Keys.Enter);
+            TickUntil(() => Top is GameModeSelectScreen && Top.IsActive);
+            Tick(70);
+            Press(Keys.Enter);
+            TickUntil(() => Find<MainGameScreen>() != null, 1200);
+            Tick(2);
+            return Find<MainGameScreen>();
+        }
+
+        /// <summary>Reads a private field of one of the game's objects.</summary>
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
         }
 
         public void Dispose()

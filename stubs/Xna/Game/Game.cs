@@ -1,6 +1,7 @@
 // Stand-in for XNA 3.1 (Microsoft.Xna.Framework): the game class and its fixed-step loop.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
@@ -72,6 +73,8 @@ namespace Microsoft.Xna.Framework
             {
                 m_form = form;
                 timer.Interval = 16;
+                Stopwatch clock = Stopwatch.StartNew();
+                TimeSpan due = TimeSpan.Zero;
                 timer.Tick += delegate
                 {
                     if (m_exiting)
@@ -80,6 +83,16 @@ namespace Microsoft.Xna.Framework
                     }
                     try
                     {
+                        // Catches up with real time by updating several fixed steps before one draw, at most
+                        // five, so a slow frame slows the game down rather than stalling it.
+                        due += clock.Elapsed;
+                        clock.Restart();
+                        for (int steps = 1; m_started && steps < 5 && due >= Step + Step && !m_exiting; steps++)
+                        {
+                            due -= Step;
+                            StepUpdate();
+                        }
+                        due = due > Step ? due - Step : TimeSpan.Zero;
                         Tick();
                     }
                     catch (Exception e)
@@ -127,10 +140,15 @@ namespace Microsoft.Xna.Framework
                 m_started = true;
                 Initialize();
             }
+            StepUpdate();
+            Draw(m_time);
+        }
+
+        private void StepUpdate()
+        {
             m_time.ElapsedGameTime = Step;
             m_time.TotalGameTime += Step;
             Update(m_time);
-            Draw(m_time);
         }
 
         protected virtual void Initialize()
