@@ -100,7 +100,17 @@ namespace RescueChopper.GameStateAndEvents
     public class GameStatistics
     {
         public int TotalGamesPlayed = 0;
+        [XmlIgnore]
         public TimeSpan TimeSpentPlayed = TimeSpan.Zero;
+
+        /// <summary>
+        /// TimeSpentPlayed as ticks, since XmlSerializer does not write a TimeSpan's value.
+        /// </summary>
+        public long TimeSpentPlayedTicks
+        {
+            get { return TimeSpentPlayed.Ticks; }
+            set { TimeSpentPlayed = new TimeSpan(value); }
+        }
 
             
         /// <summary>

@@ -8,7 +8,8 @@ namespace Microsoft.Xna.Framework.Content
 {
     /// <summary>
     /// Loads no files: each asset is a blank placeholder made on first load and cached by name ('/', '\' and
-    /// doubled separators alike, case ignored). Texture2D: 64x64 white; SpriteFont: sans-serif of the pixel size
+    /// doubled separators alike, case ignored). Texture2D: 64x64 white (the colour picker 300x300, as the palette
+    /// creator samples it up to x 299, y 199); SpriteFont: sans-serif of the pixel size
     /// given by the first number in the name, else 14; Model: a Root bone and no meshes; Effect: parameters on demand.
     /// </summary>
     public class ContentManager
@@ -43,7 +44,8 @@ namespace Microsoft.Xna.Framework.Content
             GraphicsDevice device = m_game == null ? null : m_game.GraphicsDevice;
             if (type == typeof(Texture2D))
             {
-                return new Texture2D(device, name, 64, 64);
+                int size = name.EndsWith("/colorPicker300", StringComparison.OrdinalIgnoreCase) ? 300 : 64;
+                return new Texture2D(device, name, size, size);
             }
             if (type == typeof(SpriteFont))
             {

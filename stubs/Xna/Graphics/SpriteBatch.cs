@@ -102,7 +102,9 @@ namespace Microsoft.Xna.Framework.Graphics
             }
             SD.RectangleF box = new SD.RectangleF(Math.Min(left, left + width), Math.Min(top, top + height), Math.Abs(width), Math.Abs(height));
             SD.Color dark = SD.Color.FromArgb(color.A, color.R / 3, color.G / 3, color.B / 3);
-            s_brush.Color = GraphicsDevice.ToDrawing(color);
+            // The fill is half transparent, so placeholders drawn over others (the minimap's markers under its
+            // compass) still show through.
+            s_brush.Color = SD.Color.FromArgb(color.A / 2, GraphicsDevice.ToDrawing(color));
             canvas.FillRectangle(s_brush, box);
             s_pen.Color = dark;
             canvas.DrawRectangle(s_pen, box.X, box.Y, box.Width - 1f, box.Height - 1f);
