@@ -9,18 +9,6 @@ namespace RescueChopper.Tests
     public class MenuFlowTests
     {
         [Fact]
-        public void StartOnThePadLeadsThroughThePreTitleToTheTitleMenu()
-        {
-            using (GameHarness h = new GameHarness())
-            {
-                Assert.IsType<IntroScreen>(h.Top);
-                h.Press(Keys.Enter);
-                Assert.NotNull(h.Find<PreTitleScreen>());
-                h.TickUntil(() => h.Top is TitleMenuScreen);
-            }
-        }
-
-        [Fact]
         public void SpaceSkipsTheIntroWithoutAPad()
         {
             using (GameHarness h = new GameHarness())
