@@ -29,8 +29,6 @@ namespace RescueChopper
         private const int BoostDrainPerFrame = 2;
         private const float TailRotorForce = 2.0f;
         private const float HoverPower = 0.4f;
-        private const float NearPlane = 1.0f;
-        private const float FarPlane = 20000.0f;
 
         private PlayerIndex m_playerIndex;
         private ChopperGameRenderer m_renderer;
@@ -97,8 +95,6 @@ namespace RescueChopper
             FillMissions();
 
             m_chaseCamera = new ChaseCamera();
-            m_chaseCamera.NearPlaneDistance = NearPlane;
-            m_chaseCamera.FarPlaneDistance = FarPlane;
             m_chaseCamera.DesiredPositionOffset = new Vector3(0, 15, 50);
             m_chaseCamera.LookAtOffset = new Vector3(0, 5, 0);
             m_chaseCamera.Position = m_cameraWorld.Translation;
@@ -267,7 +263,7 @@ namespace RescueChopper
             renderState.ActiveMission = m_missionManager.ActiveMission;
 
             m_renderer.Draw(gameTime, renderState, m_chaseCamera.World, m_chaseCamera.View, m_chaseCamera.Projection,
-                NearPlane, FarPlane, m_chaseCamera.GetFrustrum(), MathHelper.Pi);
+                m_chaseCamera.NearPlaneDistance, m_chaseCamera.FarPlaneDistance, m_chaseCamera.GetFrustrum(), MathHelper.Pi);
 
             base.Draw(gameTime);
         }

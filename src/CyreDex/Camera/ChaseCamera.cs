@@ -51,9 +51,9 @@ namespace CyreDex.Camera
 
         public float AspectRatio { get; set; }
 
-        public float NearPlaneDistance { get; set; }
+        public float NearPlaneDistance { get; private set; }
 
-        public float FarPlaneDistance { get; set; }
+        public float FarPlaneDistance { get; private set; }
 
         /// <summary>
         /// Where the camera is; setting it lets the spring pull the camera from there.
@@ -86,7 +86,7 @@ namespace CyreDex.Camera
         /// <summary>
         /// Puts the camera at its desired position at rest.
         /// </summary>
-        public void Reset()
+        private void Reset()
         {
             Position = ToWorld(DesiredPositionOffset);
             m_velocity = Vector3.Zero;

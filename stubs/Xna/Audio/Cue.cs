@@ -38,13 +38,6 @@ namespace Microsoft.Xna.Framework.Audio
             m_variables[name] = value;
         }
 
-        /// <summary>Value last set for a variable (0 until set); for tests.</summary>
-        internal float GetVariable(string name)
-        {
-            float value;
-            return m_variables.TryGetValue(name, out value) ? value : 0f;
-        }
-
         public void Apply3D(AudioListener listener, AudioEmitter emitter)
         {
         }

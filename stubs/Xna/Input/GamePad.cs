@@ -14,12 +14,9 @@ namespace Microsoft.Xna.Framework.Input
     [Flags]
     public enum Buttons
     {
-        DPadUp = 1,
-        DPadDown = 2,
         DPadLeft = 4,
         DPadRight = 8,
         Start = 16,
-        Back = 32,
         A = 4096,
         B = 8192,
         X = 16384,
@@ -110,21 +107,19 @@ namespace Microsoft.Xna.Framework.Input
     }
 
     /// <summary>
-    /// A pad at one moment; the default state is disconnected, every button released, sticks and triggers at rest.
+    /// A pad at one moment; the default state has every button released, sticks and triggers at rest.
     /// </summary>
     public struct GamePadState
     {
         private readonly GamePadButtons m_buttons;
         private readonly GamePadThumbSticks m_thumbSticks;
         private readonly GamePadTriggers m_triggers;
-        private readonly bool m_isConnected;
 
         internal GamePadState(Buttons pressed, GamePadThumbSticks thumbSticks, GamePadTriggers triggers)
         {
             m_buttons = new GamePadButtons(pressed);
             m_thumbSticks = thumbSticks;
             m_triggers = triggers;
-            m_isConnected = true;
         }
 
         public GamePadButtons Buttons
@@ -142,11 +137,6 @@ namespace Microsoft.Xna.Framework.Input
             get { return m_triggers; }
         }
 
-        public bool IsConnected
-        {
-            get { return m_isConnected; }
-        }
-
         public bool IsButtonDown(Buttons button)
         {
             return m_buttons.State(button) == ButtonState.Pressed;
@@ -160,20 +150,19 @@ namespace Microsoft.Xna.Framework.Input
 
     /// <summary>
     /// The pads: PlayerIndex.One is connected and read from the keyboard (arrows = left stick, I/K/J/L = right
-    /// stick, A/B/X/Y keys = A/B/X/Y, Enter = Start, Backspace = Back, F/H/T/G = DPad left/right/up/down,
+    /// stick, A/B/X/Y keys = A/B/X/Y, Enter = Start, F/H = DPad left/right,
     /// W = right trigger, S = left trigger); the others are disconnected.
     /// </summary>
     public static class GamePad
     {
         private static readonly Keys[] s_buttonKeys =
         {
-            Keys.A, Keys.B, Keys.X, Keys.Y, Keys.Enter, Keys.Back, Keys.F, Keys.H, Keys.T, Keys.G,
+            Keys.A, Keys.B, Keys.X, Keys.Y, Keys.Enter, Keys.F, Keys.H,
         };
 
         private static readonly Buttons[] s_keyButtons =
         {
-            Buttons.A, Buttons.B, Buttons.X, Buttons.Y, Buttons.Start, Buttons.Back,
-            Buttons.DPadLeft, Buttons.DPadRight, Buttons.DPadUp, Buttons.DPadDown,
+            Buttons.A, Buttons.B, Buttons.X, Buttons.Y, Buttons.Start, Buttons.DPadLeft, Buttons.DPadRight,
         };
 
         public static GamePadState GetState(PlayerIndex playerIndex)

@@ -8,7 +8,6 @@ namespace Microsoft.Xna.Framework.Input
     /// </summary>
     public enum Keys
     {
-        Back = 8,
         Enter = 13,
         Space = 32,
         Left = 37,
@@ -18,7 +17,6 @@ namespace Microsoft.Xna.Framework.Input
         A = 65,
         B = 66,
         F = 70,
-        G = 71,
         H = 72,
         I = 73,
         J = 74,
@@ -26,7 +24,6 @@ namespace Microsoft.Xna.Framework.Input
         L = 76,
         P = 80,
         S = 83,
-        T = 84,
         W = 87,
         X = 88,
         Y = 89,

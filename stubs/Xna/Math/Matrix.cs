@@ -71,13 +71,6 @@ namespace Microsoft.Xna.Framework
             set { M41 = value.X; M42 = value.Y; M43 = value.Z; }
         }
 
-        public static Matrix CreateTranslation(Vector3 position)
-        {
-            Matrix m = Identity;
-            m.Translation = position;
-            return m;
-        }
-
         public static Matrix CreateScale(float scale)
         {
             Matrix m = Identity;
@@ -92,22 +85,10 @@ namespace Microsoft.Xna.Framework
             result = CreateScale(scale);
         }
 
-        public static Matrix CreateRotationX(float radians)
-        {
-            float c = (float)Math.Cos(radians), s = (float)Math.Sin(radians);
-            return new Matrix(1, 0, 0, 0, 0, c, s, 0, 0, -s, c, 0, 0, 0, 0, 1);
-        }
-
         public static Matrix CreateRotationY(float radians)
         {
             float c = (float)Math.Cos(radians), s = (float)Math.Sin(radians);
             return new Matrix(c, 0, -s, 0, 0, 1, 0, 0, s, 0, c, 0, 0, 0, 0, 1);
-        }
-
-        public static Matrix CreateRotationZ(float radians)
-        {
-            float c = (float)Math.Cos(radians), s = (float)Math.Sin(radians);
-            return new Matrix(c, s, 0, 0, -s, c, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1);
         }
 
         /// <summary>Rotation by angle (radians, counter-clockwise looking down the axis) about a unit axis.</summary>

@@ -27,10 +27,6 @@ namespace Microsoft.Xna.Framework
         }
 
         public static Vector3 Zero { get { return new Vector3(); } }
-        public static Vector3 One { get { return new Vector3(1f); } }
-        public static Vector3 UnitX { get { return new Vector3(1f, 0f, 0f); } }
-        public static Vector3 UnitY { get { return new Vector3(0f, 1f, 0f); } }
-        public static Vector3 UnitZ { get { return new Vector3(0f, 0f, 1f); } }
         public static Vector3 Up { get { return new Vector3(0f, 1f, 0f); } }
         public static Vector3 Down { get { return new Vector3(0f, -1f, 0f); } }
         public static Vector3 Right { get { return new Vector3(1f, 0f, 0f); } }
@@ -85,11 +81,6 @@ namespace Microsoft.Xna.Framework
             return (a - b).Length();
         }
 
-        public static float DistanceSquared(Vector3 a, Vector3 b)
-        {
-            return (a - b).LengthSquared();
-        }
-
         public static Vector3 Subtract(Vector3 a, Vector3 b)
         {
             return a - b;
@@ -98,16 +89,6 @@ namespace Microsoft.Xna.Framework
         public static void Subtract(ref Vector3 a, ref Vector3 b, out Vector3 result)
         {
             result = a - b;
-        }
-
-        public static Vector3 Multiply(Vector3 value, float scale)
-        {
-            return value * scale;
-        }
-
-        public static Vector3 Negate(Vector3 value)
-        {
-            return -value;
         }
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float amount)
@@ -125,12 +106,6 @@ namespace Microsoft.Xna.Framework
             return new Vector3(Math.Max(a.X, b.X), Math.Max(a.Y, b.Y), Math.Max(a.Z, b.Z));
         }
 
-        public static Vector3 Clamp(Vector3 value, Vector3 min, Vector3 max)
-        {
-            return new Vector3(MathHelper.Clamp(value.X, min.X, max.X), MathHelper.Clamp(value.Y, min.Y, max.Y),
-                MathHelper.Clamp(value.Z, min.Z, max.Z));
-        }
-
         /// <summary>Transforms a position as a row vector (w = 1): v * m.</summary>
         public static Vector3 Transform(Vector3 v, Matrix m)
         {
@@ -143,14 +118,6 @@ namespace Microsoft.Xna.Framework
         public static void Transform(ref Vector3 position, ref Matrix matrix, out Vector3 result)
         {
             result = Transform(position, matrix);
-        }
-
-        /// <summary>Rotates v by the quaternion (same as by Matrix.CreateFromQuaternion(q)).</summary>
-        public static Vector3 Transform(Vector3 v, Quaternion q)
-        {
-            Vector3 u = new Vector3(q.X, q.Y, q.Z);
-            Vector3 t = Cross(u, v) * 2f;
-            return v + t * q.W + Cross(u, t);
         }
 
         /// <summary>Transforms a direction (w = 0): the translation row is ignored.</summary>

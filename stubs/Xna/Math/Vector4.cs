@@ -27,16 +27,6 @@ namespace Microsoft.Xna.Framework
                 a.Z + (b.Z - a.Z) * amount, a.W + (b.W - a.W) * amount);
         }
 
-        /// <summary>Row vector times matrix: v * m.</summary>
-        public static Vector4 Transform(Vector4 v, Matrix m)
-        {
-            return new Vector4(
-                v.X * m.M11 + v.Y * m.M21 + v.Z * m.M31 + v.W * m.M41,
-                v.X * m.M12 + v.Y * m.M22 + v.Z * m.M32 + v.W * m.M42,
-                v.X * m.M13 + v.Y * m.M23 + v.Z * m.M33 + v.W * m.M43,
-                v.X * m.M14 + v.Y * m.M24 + v.Z * m.M34 + v.W * m.M44);
-        }
-
         public bool Equals(Vector4 other)
         {
             return X == other.X && Y == other.Y && Z == other.Z && W == other.W;
