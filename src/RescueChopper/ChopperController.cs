@@ -281,7 +281,7 @@ namespace RescueChopper
             // -200 back to -10 over about 10 frames.
             if (Gravity < -10.0f)
             {
-                Gravity += 20.0f;
+                Gravity = Math.Min(Gravity + 20.0f, -10.0f);
             }
             else
             {

@@ -104,6 +104,12 @@ namespace RescueChopper
             line24Tex = content.Load<Texture2D>("Textures/Menus/lineEntry24space");
         }
 
+        public override void UnloadContent()
+        {
+            spriteBatch.Dispose();
+            base.UnloadContent();
+        }
+
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
         {
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);

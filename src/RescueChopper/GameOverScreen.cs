@@ -81,6 +81,12 @@ namespace RescueChopper
             nasa28 = content.Load<SpriteFont>("Fonts/nasa28tex");
         }
 
+        public override void UnloadContent()
+        {
+            spriteBatch.Dispose();
+            base.UnloadContent();
+        }
+
         /// <summary>
         /// Updates the menu.
         /// </summary>

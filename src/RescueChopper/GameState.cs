@@ -241,9 +241,11 @@ namespace RescueChopper
                 scoreToAdd = 0;
             }
 
+            // Every step of score earned refills the boost by that step, up to its maximum.
             if(BoostIncrement > BoostIncrementSize && ChopperBoostLevel < MaxChopperBoostLevel)
             {
                 BoostIncrement = 0;
+                ChopperBoostLevel = Math.Min(MaxChopperBoostLevel, ChopperBoostLevel + BoostIncrementSize);
             }
         }
 

@@ -30,7 +30,7 @@ namespace RescueChopper
         // Gets the model used to draw this helicopter.
         public Model HelicopterModel { get { return heloModel; } }
         // Gets or sets the world matrix of the helioopter.
-        public Matrix World { get { return boneTransforms[0]; } set { world = value; } }
+        public Matrix World { get { return world; } set { world = value; } }
         // Gets or sets the rotor's rotation amount.
         public float RotorRotation { get { return rotorRotationValue; } set { rotorRotationValue = value; } }
         // Gets the current bone transforms.
@@ -55,8 +55,8 @@ namespace RescueChopper
                 }
             }
 
-            // Stays default until the first UpdateAnimations, so World and drawing before that use
-            // zero matrices.
+            // Stays default until the first UpdateAnimations, so drawing before that uses zero
+            // matrices.
             boneTransforms = new Matrix[heloModel.Bones.Count];
 
             rotorBone = heloModel.Bones["null_rotor"];

@@ -41,7 +41,7 @@ namespace RescueChopper
 
                     // The city is scaled by 100 in model space before the instance world matrix is
                     // applied.
-                    effect.Parameters["World"].SetValue(this.WorldMatrix * Matrix.CreateScale(100));
+                    effect.Parameters["World"].SetValue(Matrix.CreateScale(100) * this.WorldMatrix);
                     effect.Parameters["View"].SetValue(view);
                     effect.Parameters["Proj"].SetValue(projection);
                     effect.Parameters["ViewInv"].SetValue(Matrix.Invert(view));

@@ -257,9 +257,9 @@ namespace RescueChopper
 
                 float distanceMax = 15;
 
-                // Normalizing zero velocity gives NaN components, so a boost while hovering would
-                // place the particles at NaN positions.
-                Vector3 bodyAxis = Vector3.Normalize(m_chopperBody.Velocity);
+                // Normalizing zero velocity would give NaN components, so a boost while hovering
+                // trails behind the nose instead.
+                Vector3 bodyAxis = m_chopperBody.Velocity == Vector3.Zero ? m_chopperBody.Orientation.Forward : Vector3.Normalize(m_chopperBody.Velocity);
 
                 // The lines alternate between 2 units left and right of centre, each 5 to 15 units
                 // behind the direction of travel.

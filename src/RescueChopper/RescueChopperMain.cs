@@ -36,6 +36,9 @@ namespace RescueChopper
         public static int ScreenWidth = 1280;
         public static int ScreenHeight = 720;
         private bool hasPromptedForStorageDevice = false;
+        // The storage selector's pending result, finished on the game thread by Update.
+        private IAsyncResult storageResult;
+        private BloomPostprocess.BloomComponent bloom;
 
         public bool EventsHookedUp;
 
@@ -92,7 +95,7 @@ namespace RescueChopper
             DebugSystem.Instance.FpsCounter.Visible = false;
             DebugSystem.Instance.TimeRuler.Visible = false;
 
-            BloomPostprocess.BloomComponent bloom = new BloomPostprocess.BloomComponent(this);
+            bloom = new BloomPostprocess.BloomComponent(this);
             this.Components.Add(bloom);
             bloom.DrawOrder = 5;
 
@@ -116,10 +119,6 @@ namespace RescueChopper
             // LocalHighScores is replaced here, after HookUpSubs, so the instance created earlier
             // is discarded.
             LocalHighScores = new LocalScoreInfo();
-
-
-            // Each BloomToggle event flips the component on or off.
-            EventManager.Subscribe<BloomToggle>(x => { bloom.Enabled = !bloom.Enabled; });
 
 
 
@@ -188,6 +187,8 @@ namespace RescueChopper
             this.SubscribeToEvents();
             Renderer.SubscribeToParticleEvents();
             this.AudioController.SetUpEventSubscriptions();
+            // Each BloomToggle event flips the component on or off.
+            EventManager.Subscribe<BloomToggle>(x => { bloom.Enabled = !bloom.Enabled; });
             EventsHookedUp = true;
             
         }
@@ -203,6 +204,13 @@ namespace RescueChopper
                 this.EventManager.UnsubscribeFromAllEvents();
                 this.EventManager.FlushAllSubscriptionsFlag = false;
                 EventsHookedUp = false;
+            }
+
+            if (storageResult != null && storageResult.IsCompleted)
+            {
+                IAsyncResult result = storageResult;
+                storageResult = null;
+                StorageContainerCallback(result);
             }
 
             if (SelectedStorageDevice != null)
@@ -241,7 +249,7 @@ namespace RescueChopper
 
             try
             {
-                Guide.BeginShowStorageDeviceSelector(DetectedPlayerIndex, StorageContainerCallback, null);
+                storageResult = Guide.BeginShowStorageDeviceSelector(DetectedPlayerIndex, null, null);
             }
             catch(Exception)
             {
@@ -254,8 +262,8 @@ namespace RescueChopper
         }
 
         /// <summary>
-        /// This runs as the completion callback of the storage selector, not inside the Update
-        /// loop.
+        /// Finishes the storage selector. Update runs it once the selector has completed, so the
+        /// palettes, scores and options are loaded on the game thread.
         /// </summary>
         void StorageContainerCallback(IAsyncResult c)
         {

@@ -23,14 +23,15 @@ namespace RescueChopper
         /// </summary>
         public TitleMenuScreen(ScreenManager screenManager)
         {
-            // The one-parameter constructor does not chain to the screenManager base constructor
-            // and does not prime oldState, so the first HandleInput compares against a default pad
-            // state.
+            // The one-parameter constructor does not chain to the screenManager base constructor.
+            // Like the other, it seeds oldState, so a button still held does not activate an entry.
             TransitionOnTime = TimeSpan.FromSeconds(1.0);
             TransitionOffTime = TimeSpan.FromSeconds(0.5);
             eventManager = ((RescueChopperMain)screenManager.Game).EventManager;
             main = (RescueChopperMain)screenManager.Game;
             InitialiseMenuActivator();
+            currentState = GamePad.GetState(main.DetectedPlayerIndex);
+            oldState = currentState;
 
             // Trial mode adds the Buy entry as a sixth item; noOfEntries must match the items
             // added in InitialiseMenuActivator.
@@ -181,9 +182,16 @@ namespace RescueChopper
             buyPos = new Vector2(rotorPos.X, startPos.Y + 5 * entryOffset + 10);
 
             eventManager.Send(new MusicStart());
-            // Every menu activation asks for a storage device; each LoadContent adds another
-            // subscription.
-            eventManager.Subscribe<MenuSelectionActivateEvent>(c => main.PromptForStorage());           
+            // Every menu activation asks for a storage device while this screen is loaded.
+            storagePrompt = c => main.PromptForStorage();
+            eventManager.Subscribe<MenuSelectionActivateEvent>(storagePrompt);           
+        }
+
+        public override void UnloadContent()
+        {
+            eventManager.Unsubscribe(storagePrompt);
+            spriteBatch.Dispose();
+            base.UnloadContent();
         }
 
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
@@ -304,8 +312,8 @@ namespace RescueChopper
         /// </summary>
         public override void Draw(GameTime gameTime)
         {
-            // transPos is fixed at 0.5, so the slide offsets here do not follow the screen's real
-            // transition progress.
+            // transPos is how much the entries' slides overlap; Step reads the screen's transition
+            // progress, so at rest every offset is zero.
             float transPos = 0.5f;
             float[] transPosn = new float[7];
             for (int i = 0; i < 7; i++)
@@ -466,6 +474,7 @@ namespace RescueChopper
         GamePadState oldState;
 
         EventManager eventManager;
+        Action<MenuSelectionActivateEvent> storagePrompt;
         GameMenuManager menuActivator;
 
         int noOfEntries;

@@ -429,15 +429,15 @@ public class UiManager : DrawableGameComponent
             m_spriteBatch.Draw(m_comma, timeAnchor + new Vector2(sizeOfMinutes - m_comma.Width / 2, -10), RenderParameterStore.TimerColor.ColorWithCustomAlpha((float)masterAlpha));
 
             string secondsMinutesLeft = Math.Abs(m_gameLogic.TimeLeft.Seconds).ToString();
-            if (m_gameLogic.TimeLeft.Seconds < 10)
-                secondsMinutesLeft = "0" + m_gameLogic.TimeLeft.Seconds.ToString();
+            if (Math.Abs(m_gameLogic.TimeLeft.Seconds) < 10)
+                secondsMinutesLeft = "0" + secondsMinutesLeft;
 
             m_textManager.Add2DText(secondsMinutesLeft, timeAnchor + new Vector2(sizeOfMinutes, 0), RenderParameterStore.TimerColor.ColorWithCustomAlpha((float)masterAlpha), "nasa120numbers");
             float sizeOfSeconds = m_textManager.MeasureString(secondsMinutesLeft, "nasa120numbers").X;
 
             int millesTillEndOfChallenge = Math.Abs(m_gameLogic.TimeLeft.Milliseconds);
-            string msTimeOnClock = millesTillEndOfChallenge.ToString();
-            // The last digit is dropped, so 456 ms shows as "45".
+            string msTimeOnClock = millesTillEndOfChallenge.ToString("000");
+            // The last digit is dropped, so 456 ms shows as "45" and 45 ms as "04".
             msTimeOnClock = msTimeOnClock.Remove(msTimeOnClock.Length - 1, 1);
             m_textManager.Add2DText(msTimeOnClock.ToString(), timeAnchor + new Vector2(sizeOfMinutes + sizeOfSeconds, 0), RenderParameterStore.TimerColor.ColorWithCustomAlpha((float)masterAlpha), "nasa48numbers");
 

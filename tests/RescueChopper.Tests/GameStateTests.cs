@@ -55,6 +55,20 @@ namespace RescueChopper.Tests
         }
 
         [Fact]
+        public void EachStepOfScoreEarnedRefillsTheBoostUpToItsMaximum()
+        {
+            m_state.ChopperBoostLevel = 0;
+            m_events.Send(new IncrementScoreEvent { ScoreToAdd = 450 });
+            Run(3);
+            Assert.Equal(200, m_state.ChopperBoostLevel);
+
+            m_state.ChopperBoostLevel = GameState.MaxChopperBoostLevel - 20;
+            m_events.Send(new IncrementScoreEvent { ScoreToAdd = 200 });
+            Run(1);
+            Assert.Equal(GameState.MaxChopperBoostLevel, m_state.ChopperBoostLevel);
+        }
+
+        [Fact]
         public void TheComboStopsAtItsMaximumAndNeverDropsBelowZero()
         {
             for (int i = 0; i < m_state.MaxCombo + 2; i++)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using CyreDex.AI.AStar;
 using CyreDex.AI.AStar.Interfaces;
 using CyreDex.AI.Pathfinding;
@@ -145,6 +146,20 @@ namespace RescueChopper.Tests
             for (int i = 0; i < starts.Count; i++)
                 for (int j = i + 1; j < starts.Count; j++)
                     Assert.True(Vector3.Distance(starts[i], starts[j]) >= 400);
+        }
+
+        [Fact]
+        public void ARandomWalkStopsAtADeadEnd()
+        {
+            List<Vector3> points = new List<Vector3> { new Vector3(2000, 0, 0), new Vector3(2100, 0, 0) };
+            List<Edge> edges = new List<Edge> { new Edge { Start = points[0], End = points[1] } };
+            LevelData.LevelData level = new LevelData.LevelData(points, edges, new List<Vector3>());
+            EventManager events = new EventManager();
+            MissionManager manager = new MissionManager(new Body(), events, new GameState(events));
+
+            Task<List<Vector3>> walk = Task.Run(() => MissionFactory.GeneratePath(level, manager));
+            Assert.True(walk.Wait(5000), "the walk did not end");
+            Assert.Equal(2, walk.Result.Count);
         }
 
         private static NavigationNode Node(NavigationGraph graph, float x, float z)

@@ -55,11 +55,14 @@ namespace RescueChopper.Tests
                 h.Press(Keys.Up);
                 Assert.Equal(0, menu.CurrentSelectionIndex);
 
+                int prompts = Subscriptions<MenuSelectionActivateEvent>(h);
                 h.Press(Keys.Down);
                 h.Press(Keys.Space);
                 TitleMenuScreen restarted = h.Find<TitleMenuScreen>();
                 Assert.NotSame(title, restarted);
                 Assert.Equal(0, Menu(restarted).CurrentSelectionIndex);
+                h.Tick(60);
+                Assert.Equal(prompts, Subscriptions<MenuSelectionActivateEvent>(h));
 
                 Assert.Null(h.Game.Container);
                 h.Press(Keys.Enter);
@@ -105,6 +108,8 @@ namespace RescueChopper.Tests
             using (GameHarness h = new GameHarness())
             {
                 h.ToTitle();
+                // A saved list shorter than ten still shows ten rows.
+                GameStatisticsManager.GameStatistics.ArcadeScores = new ArcadeScoreData[3];
                 h.Press(Keys.Down);
                 h.Press(Keys.Enter);
                 Assert.IsType<HiScoreScreenB>(h.Top);
@@ -324,6 +329,13 @@ namespace RescueChopper.Tests
         private static GameMenuManager Menu(TitleMenuScreen title)
         {
             return GameHarness.Field<GameMenuManager>(title, "menuActivator");
+        }
+
+        /// <summary>How many handlers the game's event manager holds for the event.</summary>
+        private static int Subscriptions<T>(GameHarness h)
+        {
+            System.Collections.IDictionary subscriptions = GameHarness.Field<System.Collections.IDictionary>(h.Game.EventManager, "m_subscriptions");
+            return ((System.Collections.IList)subscriptions[typeof(T)]).Count;
         }
 
         private static void Hold(GameHarness h, Keys key, int frames)

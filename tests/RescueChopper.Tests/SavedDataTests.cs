@@ -91,6 +91,25 @@ namespace RescueChopper.Tests
         }
 
         [Fact]
+        public void AFailedSaveKeepsTheStatisticsAndAFileThatCouldNotBeOpenedIsNotSavedOver()
+        {
+            GameStatisticsManager.GameStatistics.TotalGamesPlayed = 5;
+            string path = Path.Combine(m_folder, "GameStats.txt");
+            Directory.CreateDirectory(path);
+            GameStatisticsManager.SerializeData(m_container);
+            Assert.Equal(5, GameStatisticsManager.GameStatistics.TotalGamesPlayed);
+
+            Directory.Delete(path);
+            GameStatisticsManager.SerializeData(m_container);
+            using (new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                GameStatisticsManager.DeserializeData(m_container);
+            GameStatisticsManager.SerializeData(m_container);
+            Assert.Contains("<TotalGamesPlayed>5</TotalGamesPlayed>", File.ReadAllText(path));
+            GameStatisticsManager.DeserializeData(m_container);
+            Assert.Equal(5, GameStatisticsManager.GameStatistics.TotalGamesPlayed);
+        }
+
+        [Fact]
         public void HighScoresAreKeptBestFirstPerModeCappedAtTwentyAndReadBackFromTheirLines()
         {
             LocalScoreInfo scores = new LocalScoreInfo();
@@ -141,6 +160,8 @@ namespace RescueChopper.Tests
             Assert.Equal(new[] { 1, 250, 250 }, new[] { stats.TotalTenMinGamesPlayed, stats.AverageTenMinScore, stats.BestTenOverallTenMinScores[0] });
             Assert.Equal(TimeSpan.FromSeconds(150 + 180 + 600), stats.TimeSpentPlayed);
             Assert.Equal(new[] { 5, 2, 3, 1 }, new[] { stats.TotalAirBrakesUsed, stats.TotalCollisions, stats.TotalCheckPointScoresPlayed, stats.OrbMissionFailed });
+            // Running means over the four games, truncated each time: air brakes 4, 2, 1, then (1 * 3 + 1) / 4.
+            Assert.Equal(new[] { 1, 0 }, new[] { stats.AverageAirBrakesUsed, stats.AverageCollisions });
             Assert.Equal(new[] { 1000, 900, 800, 700, 600, 550, 500, 400, 300, 200 }, stats.BestTenCheckpointScores);
             Assert.Equal(2000, stats.BestTenOrbScores[0]);
         }
@@ -214,6 +235,7 @@ namespace RescueChopper.Tests
                 else
                 {
                     h.Game.PromptForStorage();
+                    h.Tick();
                 }
 
                 Assert.Equal(fault == "files unreadable", h.Game.Container != null);

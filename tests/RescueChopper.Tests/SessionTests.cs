@@ -66,6 +66,7 @@ namespace RescueChopper.Tests
                 Hold(h, Keys.Right, 60);
                 Assert.True(body.Position.Z < before.Z - 20);
                 Assert.True(body.Position.X > before.X + 20);
+                Assert.Equal(body.Position, GameHarness.Field<GamePhysicsManager>(s, "m_physicsManager").GetChopperEmitter().Position);
 
                 Place(body, new Vector3(0, 8, 0));
                 Hold(h, Keys.S, 120);
@@ -249,6 +250,13 @@ namespace RescueChopper.Tests
                 Assert.Equal(0, GameStatisticsManager.GameStatistics.TotalGamesPlayed);
                 Assert.Null(h.Game.LastHighScoreEntry);
                 Assert.DoesNotContain("Guest", File.ReadAllText(SaveFile(h, "HighScores.txt")));
+
+                // The subscriptions hooked up again include the bloom toggle.
+                BloomPostprocess.BloomComponent bloom = h.Game.Components.OfType<BloomPostprocess.BloomComponent>().Single();
+                bool enabled = bloom.Enabled;
+                h.Game.EventManager.Send(new BloomToggle());
+                h.Tick();
+                Assert.NotEqual(enabled, bloom.Enabled);
             }
         }
 

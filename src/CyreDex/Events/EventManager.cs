@@ -30,7 +30,20 @@ namespace CyreDex.Events
                     handlers = new List<Action<object>>();
                     m_subscriptions.Add(typeof(T), handlers);
                 }
-                handlers.Add(evt => handler((T)evt));
+                handlers.Add(new Handler<T> { Inner = handler }.Invoke);
+            }
+        }
+
+        /// <summary>
+        /// Drops the subscriptions made with this handler.
+        /// </summary>
+        public void Unsubscribe<T>(Action<T> handler)
+        {
+            lock (m_lock)
+            {
+                List<Action<object>> handlers;
+                if (m_subscriptions.TryGetValue(typeof(T), out handlers))
+                    handlers.RemoveAll(h => ((Handler<T>)h.Target).Inner == handler);
             }
         }
 
@@ -92,6 +105,19 @@ namespace CyreDex.Events
             foreach (Action<object> handler in handlers)
             {
                 handler(evt);
+            }
+        }
+
+        /// <summary>
+        /// A subscribed handler, delivering events of its type.
+        /// </summary>
+        private sealed class Handler<T>
+        {
+            public Action<T> Inner;
+
+            public void Invoke(object evt)
+            {
+                Inner((T)evt);
             }
         }
     }

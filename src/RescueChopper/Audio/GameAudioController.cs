@@ -191,9 +191,9 @@ namespace RescueChopper.Audio
                     diveSoundLevel = 0;
                 }
             }
-            // The volume is only pushed while the level is above zero, so the last nonzero value
-            // stays on the category once the fade ends.
-            if (diveSoundLevel > 0f)
+            // The volume is pushed every frame, zero included, so the category falls silent once
+            // the fade ends.
+            if (diveSoundLevel >= 0f)
             {
                 diveCategory.SetVolume(diveSoundLevel);
             }

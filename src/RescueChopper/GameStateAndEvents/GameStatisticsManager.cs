@@ -179,6 +179,8 @@ namespace RescueChopper.GameStateAndEvents
         public static GameInstanceData CurrentGameData;//used to pass updated stat info when game is complete
         public static GameStatistics GameStatistics;//this is the object via which we write to the save games, it hosts all the stats for all the games played
         private static string fileName = "GameStats.txt";
+        // Set when the file was there but could not be opened, so no save overwrites it.
+        private static bool fileUnreadable;
 
         /// <summary>
         /// Ensures GameStatistics exists before any load, so a game can be committed with no save
@@ -206,13 +208,14 @@ namespace RescueChopper.GameStateAndEvents
 
         private static void UpdateIncidentalStats()
         {
-            // Integer division: each game adds its count divided by the games played so far,
-            // truncated. For example, 7 air brakes in the third game adds 2.
-            GameStatistics.AverageAirBrakesUsed += CurrentGameData.AirBrakesUsed / (GameStatistics.TotalGamesPlayed);
-            GameStatistics.AverageBladeGrinds += CurrentGameData.BladeGrinds / (GameStatistics.TotalGamesPlayed);
-            GameStatistics.AverageBoostsUsed += CurrentGameData.BoostsUsed / (GameStatistics.TotalGamesPlayed);
-            GameStatistics.AverageCollisions += CurrentGameData.Collisions / (GameStatistics.TotalGamesPlayed);
-            GameStatistics.AverageDivesUsed += CurrentGameData.DivesUsed / (GameStatistics.TotalGamesPlayed);
+            // Running means over every game played, rebuilt from the truncated mean like the
+            // score averages. For example, 10 air brakes in each of two games gives
+            // (10 * 1 + 10) / 2 = 10.
+            GameStatistics.AverageAirBrakesUsed = (GameStatistics.AverageAirBrakesUsed * (GameStatistics.TotalGamesPlayed - 1) + CurrentGameData.AirBrakesUsed) / GameStatistics.TotalGamesPlayed;
+            GameStatistics.AverageBladeGrinds = (GameStatistics.AverageBladeGrinds * (GameStatistics.TotalGamesPlayed - 1) + CurrentGameData.BladeGrinds) / GameStatistics.TotalGamesPlayed;
+            GameStatistics.AverageBoostsUsed = (GameStatistics.AverageBoostsUsed * (GameStatistics.TotalGamesPlayed - 1) + CurrentGameData.BoostsUsed) / GameStatistics.TotalGamesPlayed;
+            GameStatistics.AverageCollisions = (GameStatistics.AverageCollisions * (GameStatistics.TotalGamesPlayed - 1) + CurrentGameData.Collisions) / GameStatistics.TotalGamesPlayed;
+            GameStatistics.AverageDivesUsed = (GameStatistics.AverageDivesUsed * (GameStatistics.TotalGamesPlayed - 1) + CurrentGameData.DivesUsed) / GameStatistics.TotalGamesPlayed;
 
             GameStatistics.TotalCollisions += CurrentGameData.Collisions;
             GameStatistics.TotalAirBrakesUsed += CurrentGameData.AirBrakesUsed;
@@ -469,8 +472,8 @@ namespace RescueChopper.GameStateAndEvents
         
         /// <summary>
         /// A null container leaves GameStatistics as it was. A missing file gets written from
-        /// defaults. Any read error resets the statistics to defaults in memory only; the file
-        /// stays as it is until the next SerializeData.
+        /// defaults. Any read error resets the statistics to defaults in memory; a file that could
+        /// not be opened (locked, say) is then left as it is, and SerializeData does not write it.
         /// </summary>
         public static void DeserializeData(StorageContainer container)
         {
@@ -480,6 +483,7 @@ namespace RescueChopper.GameStateAndEvents
                     return;
 
                 GameStatistics = new GameStatistics();
+                fileUnreadable = false;
 
                 string filePath = container.Path + "\\" + fileName;
 
@@ -493,14 +497,18 @@ namespace RescueChopper.GameStateAndEvents
                 }
                 
                 //otherwise, open it, and deserialize it
-                FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
-                XmlSerializer serializer = new XmlSerializer(typeof(GameStatistics));
-                GameStatistics = serializer.Deserialize(fileStream) as GameStatistics;
-                fileStream.Dispose();
+                using (FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
+                {
+                    XmlSerializer serializer = new XmlSerializer(typeof(GameStatistics));
+                    GameStatistics = serializer.Deserialize(fileStream) as GameStatistics;
+                }
             }
             catch (Exception e)
             {
-                GameStatistics = new GameStatistics();//we know that writing an empty game stats object over top of what we already have will not overwrite the data since it's not being written to disc yet, this is a safe move
+                GameStatistics = new GameStatistics();
+                // A malformed file holds nothing to keep; one that could not be opened is not
+                // saved over.
+                fileUnreadable = e is IOException || e is UnauthorizedAccessException;
             }
         }
 
@@ -513,34 +521,33 @@ namespace RescueChopper.GameStateAndEvents
             if (container==null)
                 return;
 
-            FileStream fileStream = new FileStream(container.Path + "\\" + fileName, System.IO.FileMode.CreateNew, System.IO.FileAccess.Write);
-
-            XmlSerializer serializer = new XmlSerializer(typeof(GameStatistics)); //create our xml serializer
-            serializer.Serialize(fileStream, GameStatistics);//write the scores data to the file
-            fileStream.Dispose();
+            using (FileStream fileStream = new FileStream(container.Path + "\\" + fileName, System.IO.FileMode.CreateNew, System.IO.FileAccess.Write))
+            {
+                XmlSerializer serializer = new XmlSerializer(typeof(GameStatistics)); //create our xml serializer
+                serializer.Serialize(fileStream, GameStatistics);//write the scores data to the file
+            }
         }
 
         /// <summary>
-        /// FileMode.Create truncates and rewrites the whole file. On any error the in-memory
-        /// statistics are reset to defaults, and those are what the next successful save writes.
+        /// FileMode.Create truncates and rewrites the whole file. An error leaves the in-memory
+        /// statistics as they are, for the next save.
         /// </summary>
         public static void SerializeData(StorageContainer container)
         {
             try
             {
 
-                if (container == null)
+                if (container == null || fileUnreadable)
                     return;
 
-                FileStream fileStream = new FileStream(container.Path + "\\" + fileName, System.IO.FileMode.Create, System.IO.FileAccess.Write);
-
-                XmlSerializer serializer = new XmlSerializer(typeof(GameStatistics)); //create our xml serializer
-                serializer.Serialize(fileStream, GameStatistics);//write the scores data to the file
-                fileStream.Dispose();
+                using (FileStream fileStream = new FileStream(container.Path + "\\" + fileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
+                {
+                    XmlSerializer serializer = new XmlSerializer(typeof(GameStatistics)); //create our xml serializer
+                    serializer.Serialize(fileStream, GameStatistics);//write the scores data to the file
+                }
             }
             catch (Exception e)
             {
-                GameStatistics = new GameStatistics();
             }
 
         }

@@ -44,6 +44,8 @@ namespace RescueChopper.GameStateAndEvents
 
         // file
         private string fileName = "HighScores.txt";
+        // Set when the file was there but could not be opened, so no save overwrites it.
+        private bool fileUnreadable;
 
 
         public LocalScoreInfo()
@@ -104,7 +106,8 @@ namespace RescueChopper.GameStateAndEvents
         /// <summary>
         /// A missing file gets created empty and the in-memory lists are kept. Otherwise the lists
         /// are rebuilt from "tag:score:mode" lines. A malformed line aborts the rest of the load,
-        /// leaving the lists partly filled and the streams undisposed.
+        /// leaving the lists partly filled. A file that could not be opened (locked, say) is not
+        /// saved over.
         /// </summary>
         public void Deserialize(StorageContainer container)
         {
@@ -119,13 +122,15 @@ namespace RescueChopper.GameStateAndEvents
                 ArcadeScoreList.Clear();
                 FiveMinScoreList.Clear();
                 TenMinScoreList.Clear();
+                fileUnreadable = false;
 
-                FileStream fs = new FileStream(container.Path + "\\" + fileName, FileMode.Open, FileAccess.Read);
-                StreamReader reader = new StreamReader(fs);
                 List<string> lines = new List<string>();
-
-                while (!reader.EndOfStream)
-                    lines.Add(reader.ReadLine());
+                using (FileStream fs = new FileStream(container.Path + "\\" + fileName, FileMode.Open, FileAccess.Read))
+                using (StreamReader reader = new StreamReader(fs))
+                {
+                    while (!reader.EndOfStream)
+                        lines.Add(reader.ReadLine());
+                }
 
                 foreach (string line in lines)
                 {
@@ -141,13 +146,10 @@ namespace RescueChopper.GameStateAndEvents
                     if(info[2] == "10min")
                         TenMinScoreList.Add(new HighScoreEntry(info[0], int.Parse(info[1]), GameState.GameMode.TenMin));
                 }
-
-                reader.Dispose();
-                fs.Dispose();
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                // if for whatever reason we fail here it doesnt matter
+                fileUnreadable = e is IOException || e is UnauthorizedAccessException;
             }
         }
 
@@ -164,19 +166,20 @@ namespace RescueChopper.GameStateAndEvents
         {
             try
             {
-                StreamWriter writer = null;
-                writer = new StreamWriter(container.Path + "\\" + fileName, false);
+                if (fileUnreadable)
+                    return;
 
-                foreach (HighScoreEntry score in ArcadeScoreList)
-                    writer.WriteLine(score.GamerTag + ":" + score.Score.ToString() + ":arcade");
+                using (StreamWriter writer = new StreamWriter(container.Path + "\\" + fileName, false))
+                {
+                    foreach (HighScoreEntry score in ArcadeScoreList)
+                        writer.WriteLine(score.GamerTag + ":" + score.Score.ToString() + ":arcade");
                 
-                foreach (HighScoreEntry score in FiveMinScoreList)
-                    writer.WriteLine(score.GamerTag + ":" + score.Score.ToString() + ":5min");
+                    foreach (HighScoreEntry score in FiveMinScoreList)
+                        writer.WriteLine(score.GamerTag + ":" + score.Score.ToString() + ":5min");
 
-                foreach (HighScoreEntry score in TenMinScoreList)
-                    writer.WriteLine(score.GamerTag + ":" + score.Score.ToString() + ":10min");
-
-                writer.Dispose();
+                    foreach (HighScoreEntry score in TenMinScoreList)
+                        writer.WriteLine(score.GamerTag + ":" + score.Score.ToString() + ":10min");
+                }
             }
             catch (Exception)
             {

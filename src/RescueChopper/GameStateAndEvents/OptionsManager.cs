@@ -13,12 +13,14 @@ namespace RescueChopper.GameStateAndEvents
     {
         public static Options CurrentOptions = null;
         static string fileName = "Options.txt";
+        // Set when the file was there but could not be opened, so no save overwrites it.
+        static bool fileUnreadable;
         public static bool InvertY = true;
 
         /// <summary>
         /// A null container leaves CurrentOptions as it was. A missing file is created from default
         /// Options. Any read or parse error falls back to default Options, and the file is not
-        /// rewritten.
+        /// rewritten; one that could not be opened (locked, say) is not saved over later either.
         /// </summary>
         public static void Deserialize(StorageContainer container)
         {
@@ -29,6 +31,7 @@ namespace RescueChopper.GameStateAndEvents
                     return;
 
                 CurrentOptions = new Options();
+                fileUnreadable = false;
                 string filePath = container.Path + "\\" + fileName;
 
                 //if the file doesn't exist yet, then what we do is open it, and then write to it, a new instance of the default game options
@@ -43,14 +46,16 @@ namespace RescueChopper.GameStateAndEvents
                 }
 
                 //otherwise, open it, and deserialize it
-                FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
-                XmlSerializer serializer = new XmlSerializer(typeof(Options));
-                CurrentOptions = serializer.Deserialize(fileStream) as Options;
-                fileStream.Dispose();
+                using (FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
+                {
+                    XmlSerializer serializer = new XmlSerializer(typeof(Options));
+                    CurrentOptions = serializer.Deserialize(fileStream) as Options;
+                }
             }
             catch (Exception e)
             {
                 CurrentOptions = new Options();  //we can be sure that new Options(), is the default, we can be sure that it won't crash
+                fileUnreadable = e is IOException || e is UnauthorizedAccessException;
             }
         }
 
@@ -66,11 +71,11 @@ namespace RescueChopper.GameStateAndEvents
                 return;
 
 
-            FileStream fileStream = new FileStream(container.Path + "\\" + fileName, FileMode.CreateNew, FileAccess.Write);
-
-            XmlSerializer serializer = new XmlSerializer(typeof(Options)); //create our xml serializer
-            serializer.Serialize(fileStream, CurrentOptions);//write the options data to the file
-            fileStream.Dispose();
+            using (FileStream fileStream = new FileStream(container.Path + "\\" + fileName, FileMode.CreateNew, FileAccess.Write))
+            {
+                XmlSerializer serializer = new XmlSerializer(typeof(Options)); //create our xml serializer
+                serializer.Serialize(fileStream, CurrentOptions);//write the options data to the file
+            }
         }
 
         /// <summary>
@@ -82,14 +87,14 @@ namespace RescueChopper.GameStateAndEvents
             try
             {
 
-                if (container == null)
+                if (container == null || fileUnreadable)
                     return;
 
-                FileStream fileStream = new FileStream(container.Path + "\\" + fileName, System.IO.FileMode.Create, System.IO.FileAccess.Write);
-
-                XmlSerializer serializer = new XmlSerializer(typeof(Options)); //create our xml serializer
-                serializer.Serialize(fileStream, CurrentOptions);//write the options data to the file
-                fileStream.Dispose();
+                using (FileStream fileStream = new FileStream(container.Path + "\\" + fileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
+                {
+                    XmlSerializer serializer = new XmlSerializer(typeof(Options)); //create our xml serializer
+                    serializer.Serialize(fileStream, CurrentOptions);//write the options data to the file
+                }
             }
             catch (Exception e)
             {
@@ -114,14 +119,14 @@ namespace RescueChopper.GameStateAndEvents
 
                 CurrentOptions.Palettes = newPalettes;
 
-                if (container == null)
+                if (container == null || fileUnreadable)
                     return;
 
-                FileStream fileStream = new FileStream(container.Path + "\\" + fileName, System.IO.FileMode.Create, System.IO.FileAccess.Write);
-
-                XmlSerializer serializer = new XmlSerializer(typeof(Options)); //create our xml serializer
-                serializer.Serialize(fileStream, CurrentOptions);//write the options data to the file
-                fileStream.Dispose();
+                using (FileStream fileStream = new FileStream(container.Path + "\\" + fileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
+                {
+                    XmlSerializer serializer = new XmlSerializer(typeof(Options)); //create our xml serializer
+                    serializer.Serialize(fileStream, CurrentOptions);//write the options data to the file
+                }
             }
             catch (Exception e)
             {

@@ -193,8 +193,8 @@ namespace RescueChopper.Missions
             while (missionLength < desiredLength)
             {
                 nextAlong = PickNextNode(nextNode, curNode, path);
-                // PickNextNode returning curNode means a dead end with one exit back; the loop
-                // simply retries. A null return means no unvisited exit, so the walk stops short.
+                // PickNextNode returning curNode means a dead end with one exit back, and a null
+                // return means no unvisited exit: either way the walk stops short.
                 if (nextAlong != curNode)
                 {
                     if (nextAlong == null)
@@ -204,6 +204,8 @@ namespace RescueChopper.Missions
                     nextNode = nextAlong;
                     missionLength += (curNode.Position - nextNode.Position).Length();
                 }
+                else
+                    break;
             }
 
             // Here only the returned copies are lifted, by 50 to 75 units; the nodes themselves

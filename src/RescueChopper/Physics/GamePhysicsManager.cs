@@ -69,7 +69,7 @@ namespace RescueChopper.Physics
         public ChopperEmitter GetChopperEmitter()
         {
             m_chopperEmitter.Forward = m_copterPhysicsBody.Orientation.Forward;
-            m_chopperEmitter.Position = m_copterPhysicsBody.Orientation.Translation;
+            m_chopperEmitter.Position = m_copterPhysicsBody.Position;
             m_chopperEmitter.Up = m_copterPhysicsBody.Orientation.Up;
             m_chopperEmitter.Velocity = m_copterPhysicsBody.Velocity;
             return m_chopperEmitter;            

@@ -29,6 +29,8 @@ namespace RescueChopper.Rendering
         public Dictionary<TextureTransitionInstances, BonusType> BonusesToAdd { get; set; }
         public Dictionary<TextureTransitionInstances, BonusType> BonusesInPlay { get; set; }
         public List<TextureTransitionInstances> BonusesToRemove { get; set; } 
+        // The amount each pop-up shows, which is what it pays.
+        Dictionary<TextureTransitionInstances, int> bonusAmounts = new Dictionary<TextureTransitionInstances, int>();
 
         
         float slotSize;
@@ -141,6 +143,7 @@ namespace RescueChopper.Rendering
             // Instances are dictionary keys, and each call makes a new instance, so keys never
             // collide.
             BonusesToAdd.Add(instance, type);
+            bonusAmounts.Add(instance, Bonus.BonusAmounts[type]);
         }
 
 
@@ -162,9 +165,10 @@ namespace RescueChopper.Rendering
             CalculateMovements(instance);
 
             // Overwrites the shared amount for this type, so later AddBonus calls for the same
-            // type show and pay this amount.
+            // type show and pay this amount; pop-ups already queued keep their own.
             Bonus.BonusAmounts[type] = amount;
             BonusesToAdd.Add(instance, type);
+            bonusAmounts.Add(instance, amount);
         }
 
 
@@ -226,7 +230,7 @@ namespace RescueChopper.Rendering
                     currentSlot.Y -= slotSize;
 
                     //calculate the score update
-                    int scoreToAdd = Bonus.BonusAmounts[BonusesInPlay[instances]] * m_gameState.CurrentCombo;
+                    int scoreToAdd = bonusAmounts[instances] * m_gameState.CurrentCombo;
                     // another way to increment base score
 
                     m_eventManager.Send<IncrementScoreEvent>(new IncrementScoreEvent { ScoreToAdd = scoreToAdd });
@@ -293,6 +297,7 @@ namespace RescueChopper.Rendering
             foreach (TextureTransitionInstances instances in BonusesToRemove)
             {
                 BonusesInPlay.Remove(instances);
+                bonusAmounts.Remove(instances);
             }
 
             BonusesToRemove.Clear();
@@ -309,7 +314,7 @@ namespace RescueChopper.Rendering
 
             foreach (TextureTransitionInstances instances in BonusesInPlay.Keys)
             {
-                scoreTotal += Bonus.BonusAmounts[BonusesInPlay[instances]] * m_gameState.CurrentCombo;
+                scoreTotal += bonusAmounts[instances] * m_gameState.CurrentCombo;
             }
 
             return(scoreTotal);

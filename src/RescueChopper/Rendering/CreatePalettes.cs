@@ -288,11 +288,6 @@ namespace RescueChopper.Rendering
                         scoreColor = palette.Kulers[2];                      
                     }
 
-                    //hud stuff
-                    RenderParameterStore.TimerColor = palette.Kulers[2];
-                    RenderParameterStore.ScoreColor = palette.Kulers[2];
-                    RenderParameterStore.MiniMapRim = palette.Kulers[2];
-
                     //set the current palette index to this palette
                     currentPaletteIndex = index;
 
@@ -359,11 +354,6 @@ namespace RescueChopper.Rendering
                         miniMapRim = palette.Kulers[2];
                         scoreColor = palette.Kulers[2];
                     }
-
-                    //hud stuff
-                    RenderParameterStore.TimerColor = palette.Kulers[2];
-                    RenderParameterStore.ScoreColor = palette.Kulers[2];
-                    RenderParameterStore.MiniMapRim = palette.Kulers[2];
 
                     //set the current palette index to this palette
                     currentPaletteIndex = index;

@@ -67,7 +67,7 @@ namespace RescueChopper.Rendering
                     meshpart.CurrentTechnique = meshpart.Techniques[RenderParameterStore.TechniqueFourLights];
 
                     //--Matricies--\\
-                    meshpart.Parameters["World"].SetValue(world * Matrix.CreateScale(scale));
+                    meshpart.Parameters["World"].SetValue(Matrix.CreateScale(scale) * world);
                     meshpart.Parameters["View"].SetValue(view);
                     meshpart.Parameters["Proj"].SetValue(projection);
                     // The inverse view gives the shader the camera frame for specular lighting,
@@ -135,7 +135,7 @@ namespace RescueChopper.Rendering
                     meshpart.CurrentTechnique = meshpart.Techniques[RenderParameterStore.TechniqueFourLights];
 
                     //--Matricies--\\
-                    meshpart.Parameters["World"].SetValue(world * Matrix.CreateScale(scale));
+                    meshpart.Parameters["World"].SetValue(Matrix.CreateScale(scale) * world);
                     meshpart.Parameters["View"].SetValue(view);
                     meshpart.Parameters["Proj"].SetValue(projection);
                     meshpart.Parameters["ViewInv"].SetValue(Matrix.Invert(view));

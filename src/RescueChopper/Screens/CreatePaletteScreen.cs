@@ -125,6 +125,12 @@ namespace RescueChopper.Screens
             GetRandomStartColours();
         }
 
+        public override void UnloadContent()
+        {
+            spriteBatch.Dispose();
+            base.UnloadContent();
+        }
+
         private void GetRandomStartColours()
         {
             // Random.Next excludes its upper bound, so X is 0 to 299 and the picker texture must

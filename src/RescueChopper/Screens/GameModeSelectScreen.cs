@@ -98,6 +98,12 @@ namespace RescueChopper.Screens
             min10Pos = new Vector2(gamePos.X, arcadePos.Y + (height * 2.0f));
         }
 
+        public override void UnloadContent()
+        {
+            spriteBatch.Dispose();
+            base.UnloadContent();
+        }
+
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
         {
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen); 

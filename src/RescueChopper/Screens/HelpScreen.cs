@@ -47,6 +47,12 @@ namespace RescueChopper.Screens
             base.LoadContent();
         }
 
+        public override void UnloadContent()
+        {
+            spriteBatch.Dispose();
+            base.UnloadContent();
+        }
+
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
         {
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);

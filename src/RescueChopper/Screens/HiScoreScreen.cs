@@ -80,6 +80,12 @@ namespace RescueChopper.Screens
             arrow2BarsTex = content.Load<Texture2D>("Textures/ui/arrowSide2bars");
         }
 
+        public override void UnloadContent()
+        {
+            spriteBatch.Dispose();
+            base.UnloadContent();
+        }
+
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
         {
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
@@ -173,8 +179,7 @@ namespace RescueChopper.Screens
             DrawCombosListing(spriteBatch, middleMenuPos, offsetPositions[2], offsetPositions[3]);
             DrawMiscListing(spriteBatch, rightMenuPos, offsetPositions[4], offsetPositions[5]);
 
-            // Arrows receive the last body offset but DrawArrows ignores it, so the arrows stay
-            // still during transitions.
+            // Arrows move with the last body offset during transitions.
             DrawArrows(spriteBatch, offsetPositions[5]);
             spriteBatch.End();
         }
@@ -183,8 +188,8 @@ namespace RescueChopper.Screens
         {
             // Origin of 88 with a horizontal flip mirrors the texture about its right edge so the
             // left arrow points left and ends at arrowLeftPos.
-            spriteBatch.Draw(arrow2BarsTex, arrowLeftPos, null, colA, 0.0f, new Vector2(88.0f, 0.0f), 1.0f, SpriteEffects.FlipHorizontally, 0.0f);
-            spriteBatch.Draw(arrow2BarsTex, arrowRightPos, colA);
+            spriteBatch.Draw(arrow2BarsTex, arrowLeftPos + offset, null, colA, 0.0f, new Vector2(88.0f, 0.0f), 1.0f, SpriteEffects.FlipHorizontally, 0.0f);
+            spriteBatch.Draw(arrow2BarsTex, arrowRightPos + offset, colA);
         }
 
         // ------------------------------------------------------------------------------------------------------------------
@@ -209,9 +214,8 @@ namespace RescueChopper.Screens
             DrawSingleLine(spriteBatch, bodyPosition, "ten min", gs.TotalTenMinGamesPlayed.ToString(), colB);
             bodyPosition += ls;
             bodyPosition += ls;
-            // Only Hours, Minutes and Seconds are shown, so play time of a day or more wraps: 25
-            // hours shows as 01:00:00.
-            DrawSingleLine(spriteBatch, bodyPosition, "Time Played", gs.TimeSpentPlayed.Hours.ToString("00") + ":" + gs.TimeSpentPlayed.Minutes.ToString("00") + ":" + gs.TimeSpentPlayed.Seconds.ToString("00"), colA);
+            // Whole hours, then minutes and seconds: 25 hours shows as 25:00:00.
+            DrawSingleLine(spriteBatch, bodyPosition, "Time Played", ((int)gs.TimeSpentPlayed.TotalHours).ToString("00") + ":" + gs.TimeSpentPlayed.Minutes.ToString("00") + ":" + gs.TimeSpentPlayed.Seconds.ToString("00"), colA);
             bodyPosition += ls;
         }
 

@@ -68,6 +68,12 @@ namespace RescueChopper.Screens
             arrow2BarsTex = content.Load<Texture2D>("Textures/ui/arrowSide2bars");
         }
 
+        public override void UnloadContent()
+        {
+            spriteBatch.Dispose();
+            base.UnloadContent();
+        }
+
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
         {
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
@@ -172,8 +178,7 @@ namespace RescueChopper.Screens
             DrawArcadeListing(spriteBatch, leftMenuPos, off[0], off[1]);
             DrawThreeMinListing(spriteBatch, middleMenuPos, off[2], off[3]);
             DrawTenMinListing(spriteBatch, rightMenuPos, off[4], off[5]);
-            // The offset passed here is not applied to the arrows, so they stay fixed during
-            // transitions.
+            // The arrows move with the last column's body during transitions.
             DrawArrows(spriteBatch, off[5]);
             spriteBatch.End();
         }
@@ -182,8 +187,8 @@ namespace RescueChopper.Screens
         {
             // The left arrow is the same texture mirrored; the origin of 88 on X keeps the flipped
             // sprite aligned to its anchor point.
-            spriteBatch.Draw(arrow2BarsTex, arrowLeftPos, null, colA, 0f, new Vector2(88, 0), 1, SpriteEffects.FlipHorizontally, 0);
-            spriteBatch.Draw(arrow2BarsTex, arrowRightPos, colA);
+            spriteBatch.Draw(arrow2BarsTex, arrowLeftPos + offset, null, colA, 0f, new Vector2(88, 0), 1, SpriteEffects.FlipHorizontally, 0);
+            spriteBatch.Draw(arrow2BarsTex, arrowRightPos + offset, colA);
         }
 
         private void DrawArcadeListing(SpriteBatch spriteBatch, Vector2 position, Vector2 headTrans, Vector2 bodyTrans)
@@ -196,7 +201,7 @@ namespace RescueChopper.Screens
             {
                 // Missing ranks are padded with "000", so all ten rows always draw even with fewer
                 // saved scores.
-                if (gs.BestTenOverallArcadeScores.Length <= i)
+                if (gs.ArcadeScores.Length <= i)
                     DrawSingleLine(spriteBatch, posBody, (i + 1).ToString(), "000", i % 2 == 0 ? colA : colB);
                 else
                     DrawSingleLine(spriteBatch, posBody, (i + 1).ToString() + " - " + gs.ArcadeScores[i].Time.Minutes.ToString("00") + ":" + gs.ArcadeScores[i].Time.Seconds.ToString("00"), gs.ArcadeScores[i].Score.ToString(), i % 2 == 0 ? colA : colB);

@@ -79,6 +79,12 @@ namespace RescueChopper.Screens
             arrow2BarsTex = content.Load<Texture2D>("Textures/ui/arrowSide2bars");
         }
 
+        public override void UnloadContent()
+        {
+            spriteBatch.Dispose();
+            base.UnloadContent();
+        }
+
 
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
         {
@@ -185,10 +191,10 @@ namespace RescueChopper.Screens
         {
             // The left arrow is the right arrow mirrored. The 88-pixel origin pulls it back so its
             // tip sits at arrowLeftPos.
-            spriteBatch.Draw(arrow2BarsTex, arrowLeftPos, null, colA,
+            spriteBatch.Draw(arrow2BarsTex, arrowLeftPos + offset, null, colA,
                 0, new Vector2(88, 0), 1f, SpriteEffects.FlipHorizontally, 0);
 
-            spriteBatch.Draw(arrow2BarsTex, arrowRightPos, colA);
+            spriteBatch.Draw(arrow2BarsTex, arrowRightPos + offset, colA);
         }
 
         /// <summary>

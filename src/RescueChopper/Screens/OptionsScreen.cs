@@ -88,10 +88,16 @@ namespace RescueChopper.Screens
             option3Pos = new Vector2(option1Pos.X, option1Pos.Y + 2*verticalSetting);
             option4Pos = new Vector2(option1Pos.X, option1Pos.Y + 3 * verticalSetting);
 
-            // Both volumes start from the saved options, scaled from 0..1 to 0..10 steps. The cast
-            // truncates, so a stored 0.79 shows as 7, and float error can turn 0.7 into 6.
-            sfxVolume = (int)(OptionsManager.CurrentOptions.Sfx*10.0f);
-            musicVolume = (int)(OptionsManager.CurrentOptions.Music * 10.0f);
+            // Both volumes start from the saved options, scaled from 0..1 to the nearest of 0..10
+            // steps, so float error cannot turn 0.7 into 6.
+            sfxVolume = (int)Math.Round(OptionsManager.CurrentOptions.Sfx*10.0f);
+            musicVolume = (int)Math.Round(OptionsManager.CurrentOptions.Music * 10.0f);
+        }
+
+        public override void UnloadContent()
+        {
+            spriteBatch.Dispose();
+            base.UnloadContent();
         }
         #endregion
 

@@ -133,6 +133,12 @@ namespace RescueChopper.Screens
             }
         }
 
+        public override void UnloadContent()
+        {
+            spriteBatch.Dispose();
+            base.UnloadContent();
+        }
+
         // Handle input
         public override void HandleInput(GameTime gameTime)
         {

@@ -128,6 +128,7 @@ namespace RescueChopper.Screens
 
         public override void UnloadContent()
         {
+            spriteBatch.Dispose();
             base.UnloadContent();
         }
 
