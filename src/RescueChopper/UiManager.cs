@@ -55,14 +55,14 @@ public class UiManager : DrawableGameComponent
         private Texture2D Y;
         private Texture2D Go;
         private Texture2D readyStripe;
-        private ReadyGoHelper rHelper;
+        private ReadyGoHelper readyGoHelper;
         private UITransitionHelper m_transitionHelper;
         private BonusHelper m_bonusHelper;
         private Matrix m_view;
         private Matrix m_projection;
         private MissionManager m_missionManager;
         private Texture2D comboCounterTex;
-        private SpriteFont comboFontTex;
+        private SpriteFont comboFont;
         private Dictionary<Bonus.BonusType, int> AccumulatingBonusList { get; set; }
 
         public Vector2 timeAnchor = new Vector2(125f, 78f);
@@ -98,7 +98,7 @@ public class UiManager : DrawableGameComponent
 
             var comboBg = m_content.Load<Texture2D>(@"Textures\ui\combo Background");
             comboCounterTex = content.Load<Texture2D>(@"Textures/ui/combo/combo plain");
-            comboFontTex = content.Load<SpriteFont>(@"Fonts/nasa64num");
+            comboFont = content.Load<SpriteFont>(@"Fonts/nasa64num");
 
             R = content.Load<Texture2D>(@"Textures//ui//r");
             E = content.Load<Texture2D>(@"Textures//ui//e");
@@ -118,7 +118,7 @@ public class UiManager : DrawableGameComponent
 
             m_compassPosition = new Vector2(m_miniMapMidPoint.X - (m_circleMask.Width / 2), m_miniMapMidPoint.Y - (m_circleMask.Height / 2));
             m_miniMapPosition = new Vector2(m_miniMapMidPoint.X - (m_miniMap.Width / 2), m_miniMapMidPoint.Y - (m_miniMap.Height / 2));
-            rHelper = new ReadyGoHelper(R.Width, R.Height, readyStripe.Height, readyStripe.Width);
+            readyGoHelper = new ReadyGoHelper(R.Width, R.Height, readyStripe.Height, readyStripe.Width);
 
             // These handlers run after the constructor. m_bonusHelper is only assigned further
             // down, so none of these events may be raised while the constructor is still running.
@@ -161,7 +161,7 @@ public class UiManager : DrawableGameComponent
                                                          "+" + c.TimeToAddToMainClock,
                                                          timeAnchor + new Vector2(50, 200),
                                                          0, 500, 0f,
-                                                         RenderParameterStore.TimerColor.ColorWithCustomAlpha((float)masterAlpha));
+                                                         RenderParameterStore.TimerColor.ColorWithCustomAlpha(masterAlpha));
                     transInstance.Movements.Add(new TransitionMovement(0, 500, new Vector2(0, -200)));
                 });
 
@@ -177,7 +177,7 @@ public class UiManager : DrawableGameComponent
                                                          "+" + (int)m_gameLogic.MissionClock.TotalSeconds,
                                                          new Vector2(screenspacePos.X, screenspacePos.Y),
                                                          0, 500, 0f,
-                                                         RenderParameterStore.TimerColor.ColorWithCustomAlpha((float)masterAlpha));
+                                                         RenderParameterStore.TimerColor.ColorWithCustomAlpha(masterAlpha));
                     transInstance.Movements.Add(new TransitionMovement(0, 300, new Vector2(500, 0)));
                     // Each remaining whole second of the mission clock is worth 1000 points.
                     m_bonusHelper.AddCustomBonus(Bonus.BonusType.MissionTimeRemaining, (int)m_gameLogic.MissionClock.TotalSeconds * 1000);
@@ -185,9 +185,9 @@ public class UiManager : DrawableGameComponent
 
             m_eventManager.Subscribe<MissionFailed>(c =>
             {
-                Vector2 MFsize = m_textManager.FontMapper["nasaliza48"].MeasureString("Mission Failed");
+                Vector2 failedTextSize = m_textManager.FontMapper["nasaliza48"].MeasureString("Mission Failed");
 
-                Vector2 point = new Vector2(m_device.Viewport.Width / 2 - MFsize.X / 2, 1000);
+                Vector2 point = new Vector2(m_device.Viewport.Width / 2 - failedTextSize.X / 2, 1000);
 
                 var transInstance = m_transitionHelper.CreateAndAddString(m_textManager.FontMapper["nasaliza48"],
                                                          "Mission Failed",
@@ -296,7 +296,7 @@ public class UiManager : DrawableGameComponent
             }
 
             var msg = firstTimePlayerMessages.Dequeue();
-            Vector2 MFsize = m_textManager.MeasureString(msg, "nasaliza28");
+            Vector2 messageSize = m_textManager.MeasureString(msg, "nasaliza28");
 
             TransitionMovement lerpstart = new TransitionMovement(0, 500, new Vector2(0, -500));
             // The tip rises 500 pixels over the first 500 ms, and starts its second 500-pixel rise
@@ -305,9 +305,9 @@ public class UiManager : DrawableGameComponent
 
             var transInstance = m_transitionHelper.CreateAndAddString(m_textManager.FontMapper["nasaliza28"],
                                                                       msg,
-                                                                      new Vector2(GraphicsDevice.Viewport.Width / 2 - MFsize.X / 2, 800),
+                                                                      new Vector2(GraphicsDevice.Viewport.Width / 2 - messageSize.X / 2, 800),
                                                                       4000, 500, 0f,
-                                                                      RenderParameterStore.TimerColor.ColorWithCustomAlpha((float)masterAlpha));
+                                                                      RenderParameterStore.TimerColor.ColorWithCustomAlpha(masterAlpha));
             transInstance.Movements.Add(lerpstart);
             transInstance.Movements.Add(lerpDisapear);
         }
@@ -352,11 +352,11 @@ public class UiManager : DrawableGameComponent
 
             m_spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
 
-            var miniMapSourceRect = new Rectangle((int)m_compassPosition.X, (int)m_compassPosition.Y, m_circleMask.Width, m_circleMask.Height);
-            var theMap = SetCentreOfMiniMapAroundChopper((int)m_physicsManager.CopterPhysicsBody.Position.X, (int)m_physicsManager.CopterPhysicsBody.Position.Z);
+            var circleMaskRect = new Rectangle((int)m_compassPosition.X, (int)m_compassPosition.Y, m_circleMask.Width, m_circleMask.Height);
+            var miniMapRect = SetCentreOfMiniMapAroundChopper((int)m_physicsManager.CopterPhysicsBody.Position.X, (int)m_physicsManager.CopterPhysicsBody.Position.Z);
 
-            var rotMat = m_physicsManager.CopterPhysicsBody.Orientation;
-            var forwardVec = rotMat.Forward;
+            var orientation = m_physicsManager.CopterPhysicsBody.Orientation;
+            var forwardVec = orientation.Forward;
             // Flattening onto the ground plane before normalizing keeps pitch from changing the
             // heading; the result is only undefined if the chopper points straight up or down.
             forwardVec.Y = 0;
@@ -367,10 +367,10 @@ public class UiManager : DrawableGameComponent
             // angle, so the chopper's heading always points the same way on screen.
             headingAngle = headingAngle - MathHelper.PiOver2;
 
-            int newX, newY;
-            FetchMiniMapCoords((int)m_physicsManager.CopterPhysicsBody.Position.X, (int)m_physicsManager.CopterPhysicsBody.Position.Z, out newX, out newY);
+            int chopperMapX, chopperMapY;
+            FetchMiniMapCoords((int)m_physicsManager.CopterPhysicsBody.Position.X, (int)m_physicsManager.CopterPhysicsBody.Position.Z, out chopperMapX, out chopperMapY);
 
-            var myMiniMapRec = new Rectangle(theMap.X + newX, theMap.Y + newY, theMap.Width, theMap.Height);
+            var miniMapDrawRect = new Rectangle(miniMapRect.X + chopperMapX, miniMapRect.Y + chopperMapY, miniMapRect.Width, miniMapRect.Height);
 
             // The stencil mask needs its own batches, because render state set inside an
             // Immediate-mode SaveState batch applies to the sprites drawn in that batch only.
@@ -394,7 +394,7 @@ public class UiManager : DrawableGameComponent
             device.RenderState.StencilPass = StencilOperation.Replace;
             device.RenderState.ReferenceStencil = 1;
             // now we actually draw the mask
-            m_spriteBatch.Draw(m_circleMask, miniMapSourceRect, Color.White.ColorWithCustomAlpha((float)masterAlpha));
+            m_spriteBatch.Draw(m_circleMask, circleMaskRect, Color.White.ColorWithCustomAlpha(masterAlpha));
 
             m_spriteBatch.End();
 
@@ -408,8 +408,8 @@ public class UiManager : DrawableGameComponent
             device.RenderState.ReferenceStencil = 1;
             // now we draw our stuff
 
-            m_spriteBatch.Draw(m_miniMap, myMiniMapRec, null, Color.White.ColorWithCustomAlpha((float)masterAlpha), -headingAngle, new Vector2(newX, newY), SpriteEffects.None, 0);
-            RenderMiniMapItems(theMap, headingAngle, newX, newY);
+            m_spriteBatch.Draw(m_miniMap, miniMapDrawRect, null, Color.White.ColorWithCustomAlpha(masterAlpha), -headingAngle, new Vector2(chopperMapX, chopperMapY), SpriteEffects.None, 0);
+            RenderMiniMapItems(miniMapRect, headingAngle, chopperMapX, chopperMapY);
 
             m_spriteBatch.End();
             // The stencil has to be off before the compass rim and the text, or they would be
@@ -418,28 +418,28 @@ public class UiManager : DrawableGameComponent
             m_spriteBatch.Begin();
             // The rim is drawn at the circle's centre and rotated around its own centre, so it
             // turns in step with the map.
-            m_spriteBatch.Draw(m_compassDial, new Rectangle(miniMapSourceRect.X + m_circleMask.Width / 2, miniMapSourceRect.Y + m_circleMask.Width / 2, miniMapSourceRect.Width, miniMapSourceRect.Height), null, RenderParameterStore.MiniMapRim.ColorWithCustomAlpha((float)masterAlpha), -headingAngle, new Vector2(m_circleMask.Width / 2, m_circleMask.Height / 2), SpriteEffects.None, 0);
+            m_spriteBatch.Draw(m_compassDial, new Rectangle(circleMaskRect.X + m_circleMask.Width / 2, circleMaskRect.Y + m_circleMask.Width / 2, circleMaskRect.Width, circleMaskRect.Height), null, RenderParameterStore.MiniMapRim.ColorWithCustomAlpha(masterAlpha), -headingAngle, new Vector2(m_circleMask.Width / 2, m_circleMask.Height / 2), SpriteEffects.None, 0);
 
             // Math.Abs keeps the minus sign off the minutes once the time left has run past zero.
             int minutesLeftOnTimer = Math.Abs(m_gameLogic.TimeLeft.Minutes);
-            m_textManager.Add2DText(minutesLeftOnTimer.ToString(), timeAnchor, RenderParameterStore.TimerColor.ColorWithCustomAlpha((float)masterAlpha), "nasa120numbers");
+            m_textManager.Add2DText(minutesLeftOnTimer.ToString(), timeAnchor, RenderParameterStore.TimerColor.ColorWithCustomAlpha(masterAlpha), "nasa120numbers");
             float sizeOfMinutes = m_textManager.MeasureString(minutesLeftOnTimer.ToString(), "nasa120numbers").X;
             // The comma is pulled half its width back over the end of the minutes digits, and up
             // by 10 pixels.
-            m_spriteBatch.Draw(m_comma, timeAnchor + new Vector2(sizeOfMinutes - m_comma.Width / 2, -10), RenderParameterStore.TimerColor.ColorWithCustomAlpha((float)masterAlpha));
+            m_spriteBatch.Draw(m_comma, timeAnchor + new Vector2(sizeOfMinutes - m_comma.Width / 2, -10), RenderParameterStore.TimerColor.ColorWithCustomAlpha(masterAlpha));
 
-            string secondsMinutesLeft = Math.Abs(m_gameLogic.TimeLeft.Seconds).ToString();
+            string secondsText = Math.Abs(m_gameLogic.TimeLeft.Seconds).ToString();
             if (Math.Abs(m_gameLogic.TimeLeft.Seconds) < 10)
-                secondsMinutesLeft = "0" + secondsMinutesLeft;
+                secondsText = "0" + secondsText;
 
-            m_textManager.Add2DText(secondsMinutesLeft, timeAnchor + new Vector2(sizeOfMinutes, 0), RenderParameterStore.TimerColor.ColorWithCustomAlpha((float)masterAlpha), "nasa120numbers");
-            float sizeOfSeconds = m_textManager.MeasureString(secondsMinutesLeft, "nasa120numbers").X;
+            m_textManager.Add2DText(secondsText, timeAnchor + new Vector2(sizeOfMinutes, 0), RenderParameterStore.TimerColor.ColorWithCustomAlpha(masterAlpha), "nasa120numbers");
+            float sizeOfSeconds = m_textManager.MeasureString(secondsText, "nasa120numbers").X;
 
-            int millesTillEndOfChallenge = Math.Abs(m_gameLogic.TimeLeft.Milliseconds);
-            string msTimeOnClock = millesTillEndOfChallenge.ToString("000");
+            int millisecondsLeft = Math.Abs(m_gameLogic.TimeLeft.Milliseconds);
+            string msTimeOnClock = millisecondsLeft.ToString("000");
             // The last digit is dropped, so 456 ms shows as "45" and 45 ms as "04".
             msTimeOnClock = msTimeOnClock.Remove(msTimeOnClock.Length - 1, 1);
-            m_textManager.Add2DText(msTimeOnClock.ToString(), timeAnchor + new Vector2(sizeOfMinutes + sizeOfSeconds, 0), RenderParameterStore.TimerColor.ColorWithCustomAlpha((float)masterAlpha), "nasa48numbers");
+            m_textManager.Add2DText(msTimeOnClock.ToString(), timeAnchor + new Vector2(sizeOfMinutes + sizeOfSeconds, 0), RenderParameterStore.TimerColor.ColorWithCustomAlpha(masterAlpha), "nasa48numbers");
 
 
             if (m_gameLogic.InMission)
@@ -450,7 +450,7 @@ public class UiManager : DrawableGameComponent
                 var screenPos = NickMathHelper.ScreenProject(timerPosition, m_device.Viewport, m_view, m_projection, Matrix.Identity);
                 // The mission clock is drawn in the world, 5 units to the chopper's right and 5
                 // units below it, then projected onto the screen.
-                m_textManager.Add2DText(((int)m_gameLogic.MissionClock.TotalSeconds).ToString(), new Vector2(screenPos.X, screenPos.Y), RenderParameterStore.TimerColor.ColorWithCustomAlpha((float)masterAlpha), "nasa48numbers");
+                m_textManager.Add2DText(((int)m_gameLogic.MissionClock.TotalSeconds).ToString(), new Vector2(screenPos.X, screenPos.Y), RenderParameterStore.TimerColor.ColorWithCustomAlpha(masterAlpha), "nasa48numbers");
                 if (m_missionManager.ActiveMission is OrbMission)
                 {
                     OrbMission orbMission = m_missionManager.ActiveMission as OrbMission;
@@ -460,57 +460,57 @@ public class UiManager : DrawableGameComponent
 
                     // The orb count is placed 42 pixels above the mission clock, using the clock's
                     // screen position.
-                    m_textManager.Add2DText("orbs " + orbMission.m_numberRequiredToCollect, new Vector2(screenPos.X, screenPos.Y - 42), RenderParameterStore.TimerColor.ColorWithCustomAlpha((float)masterAlpha), "nasa28tex");
+                    m_textManager.Add2DText("orbs " + orbMission.m_numberRequiredToCollect, new Vector2(screenPos.X, screenPos.Y - 42), RenderParameterStore.TimerColor.ColorWithCustomAlpha(masterAlpha), "nasa28tex");
                 }
             }
 
-            int digitSize = NickMathHelper.GetIntegerDigitCount(m_gameLogic.Score);
+            int digitCount = NickMathHelper.GetIntegerDigitCount(m_gameLogic.Score);
             StringBuilder sb = new StringBuilder();
             // Scores are zero-padded to ten digits, e.g. 1234 becomes "0000001234". A score that
             // already has ten or more digits gets no padding.
-            int dif = 10 - digitSize;
-            for (int i = 0; i < dif; i++)
+            int paddingCount = 10 - digitCount;
+            for (int i = 0; i < paddingCount; i++)
             {
                 sb.Append("0");
             }
 
             sb.Append(m_gameLogic.Score.ToString());
-            float size = m_textManager.MeasureString(sb.ToString(), "nasa48numbers").X;
+            float scoreWidth = m_textManager.MeasureString(sb.ToString(), "nasa48numbers").X;
             // The score is right-aligned by subtracting its measured width, so it mirrors the
             // clock's margin on the other side of the screen.
-            m_textManager.Add2DText(sb.ToString(), new Vector2(RescueChopperMain.ScreenWidth - timeAnchor.X, timeAnchor.Y) - new Vector2(size, 0), RenderParameterStore.ScoreColor.ColorWithCustomAlpha((float)masterAlpha), "nasa48numbers");
+            m_textManager.Add2DText(sb.ToString(), new Vector2(RescueChopperMain.ScreenWidth - timeAnchor.X, timeAnchor.Y) - new Vector2(scoreWidth, 0), RenderParameterStore.ScoreColor.ColorWithCustomAlpha(masterAlpha), "nasa48numbers");
 
             if (m_missionManager.ActiveMission != null)
             {
-                Mission m = m_missionManager.ActiveMission;
-                if (!m.StartDelayFinished)
+                Mission activeMission = m_missionManager.ActiveMission;
+                if (!activeMission.StartDelayFinished)
                 {
-                    Color ubiBorder = RenderParameterStore.ColourOne.ColorWithCustomAlpha((float)masterAlpha);
-                    Color readyText = RenderParameterStore.ColourThree.ColorWithCustomAlpha((float)masterAlpha);
-                    float finalSpacing = 150.0f;
-                    int startTime = 1000;
-                    int elapsedTime = (int)m.StartDelay.TotalMilliseconds;
-                    // lerpValue goes from 1 when the start delay begins to 0 after 1000 ms. So the
-                    // banner fades from opaque to clear, and the letter spacing grows from 50 to
-                    // 200: at 500 ms the spacing is 125 and alpha is 127.
-                    int nowTime = startTime - elapsedTime;
-                    // this will give the inverse value, 1 -> time left to 0 -> time passed
-                    float lerpValue = (float)nowTime / (float)startTime;
+                    Color bannerColor = RenderParameterStore.ColourOne.ColorWithCustomAlpha(masterAlpha);
+                    Color letterColor = RenderParameterStore.ColourThree.ColorWithCustomAlpha(masterAlpha);
+                    float spacingClosed = 150.0f;
+                    int delayDuration = 1000;
+                    int delayLeft = (int)activeMission.StartDelay.TotalMilliseconds;
+                    // StartDelay counts down from 1000 ms, so lerpValue goes from 0 when the start
+                    // delay begins to 1 when it runs out. So the banner fades from clear to
+                    // opaque, and the letter spacing closes from 200 to 50: at 500 ms the spacing
+                    // is 125 and alpha is 127.
+                    int delayPassed = delayDuration - delayLeft;
+                    float lerpValue = (float)delayPassed / delayDuration;
 
-                    float lerpAlpha = (float)255 * lerpValue;
-                    ubiBorder.A = (byte)lerpAlpha;
-                    readyText.A = (byte)lerpAlpha;
+                    float lerpAlpha = 255f * lerpValue;
+                    bannerColor.A = (byte)lerpAlpha;
+                    letterColor.A = (byte)lerpAlpha;
 
-                    rHelper.CurrentSpacing = 200 - lerpValue*finalSpacing;
+                    readyGoHelper.CurrentSpacing = ReadyGoHelper.StartSpacing - lerpValue*spacingClosed;
 
-                    rHelper.CalculateLetterPositions();
+                    readyGoHelper.CalculateLetterPositions();
 
-                    m_spriteBatch.Draw(readyStripe, rHelper.BannerPoint, ubiBorder);
-                    m_spriteBatch.Draw(R, rHelper.Rstart, readyText);
-                    m_spriteBatch.Draw(E, rHelper.Estart, readyText);
-                    m_spriteBatch.Draw(A, rHelper.Astart, readyText);
-                    m_spriteBatch.Draw(D, rHelper.Dstart, readyText);
-                    m_spriteBatch.Draw(Y, rHelper.Ystart, readyText);
+                    m_spriteBatch.Draw(readyStripe, readyGoHelper.BannerPoint, bannerColor);
+                    m_spriteBatch.Draw(R, readyGoHelper.Rstart, letterColor);
+                    m_spriteBatch.Draw(E, readyGoHelper.Estart, letterColor);
+                    m_spriteBatch.Draw(A, readyGoHelper.Astart, letterColor);
+                    m_spriteBatch.Draw(D, readyGoHelper.Dstart, letterColor);
+                    m_spriteBatch.Draw(Y, readyGoHelper.Ystart, letterColor);
                 }
             }
 
@@ -530,9 +530,9 @@ public class UiManager : DrawableGameComponent
 
                     // The size is measured on a fixed two-digit sample rather than on the live
                     // count, so the text doesn't shift as the number grows.
-                    Vector2 okTxtSize = m_textManager.MeasureString(Bonus.BonusMessages[bonus] + ": 10", "nasaliza28");
-                    Vector2 okPosition = m_midPoint - new Vector2(0, 50) - okTxtSize / 2;
-                    m_textManager.Add2DText(drawStr, okPosition, RenderParameterStore.TimerColor.ColorWithCustomAlpha((float)(masterAlpha / 2)), "nasaliza28");
+                    Vector2 bonusTextSize = m_textManager.MeasureString(Bonus.BonusMessages[bonus] + ": 10", "nasaliza28");
+                    Vector2 bonusTextPosition = m_midPoint - new Vector2(0, 50) - bonusTextSize / 2;
+                    m_textManager.Add2DText(drawStr, bonusTextPosition, RenderParameterStore.TimerColor.ColorWithCustomAlpha(masterAlpha / 2), "nasaliza28");
                 }
             }
 
@@ -542,42 +542,41 @@ public class UiManager : DrawableGameComponent
 
         private void DrawComboCounter(SpriteBatch spriteBatch, int combo)
         {
-            Vector2 okeySquarePos = new Vector2(680, 50);
-            int toInt = (int)combo;
+            Vector2 counterPosition = new Vector2(680, 50);
 
             float theta = MathHelper.ToRadians(-15);
 
             // A combo of zero draws nothing.
-            if (toInt == 0) return;
-            Vector2 size = comboFontTex.MeasureString(toInt.ToString());
+            if (combo == 0) return;
+            Vector2 size = comboFont.MeasureString(combo.ToString());
             Vector2 rotationPoint = new Vector2(size.X / 2f, size.Y);
-            spriteBatch.Draw(comboCounterTex, okeySquarePos + new Vector2(28, 15), null,
-                             RenderParameterStore.MenuText.ColorWithCustomAlpha((float)masterAlpha), 0, Vector2.Zero,
+            spriteBatch.Draw(comboCounterTex, counterPosition + new Vector2(28, 15), null,
+                             RenderParameterStore.MenuText.ColorWithCustomAlpha(masterAlpha), 0, Vector2.Zero,
                              0.75f, SpriteEffects.None, 0.5f);
-            spriteBatch.DrawString(comboFontTex, toInt.ToString(), okeySquarePos + new Vector2(72, 72), RenderParameterStore.MenuText.ColorWithCustomAlpha((float)masterAlpha),
+            spriteBatch.DrawString(comboFont, combo.ToString(), counterPosition + new Vector2(72, 72), RenderParameterStore.MenuText.ColorWithCustomAlpha(masterAlpha),
                                    theta, rotationPoint, 0.5f, SpriteEffects.None, 1);
         }
 
-        private void RenderMiniMapItems(Rectangle miniMapRec, float headingAngle, int newX, int newY)
+        private void RenderMiniMapItems(Rectangle miniMapRec, float headingAngle, int chopperMapX, int chopperMapY)
         {
             int screenPosX;
             int screenPosY;
 
-            foreach (Mission m in m_missionManager.ReturnListOfPotentialMissions())
+            foreach (Mission mission in m_missionManager.ReturnListOfPotentialMissions())
             {
-                CalculateMiniMapPositionForRendering(ref miniMapRec, headingAngle, newX, newY, m.StartPoint, out screenPosX, out screenPosY);
-                Rectangle enemyMiniMapRectangle = new Rectangle(screenPosX - 16, screenPosY - 16, 32, 32);
-                if (m.MissionType == MissionType.Checkpoint)
+                CalculateMiniMapPositionForRendering(ref miniMapRec, headingAngle, chopperMapX, chopperMapY, mission.StartPoint, out screenPosX, out screenPosY);
+                Rectangle missionIconRectangle = new Rectangle(screenPosX - 16, screenPosY - 16, 32, 32);
+                if (mission.MissionType == MissionType.Checkpoint)
                 {
-                    m_spriteBatch.Draw(m_checkPointMission, enemyMiniMapRectangle, RenderParameterStore.TimerColor.ColorWithCustomAlpha((float)masterAlpha));
+                    m_spriteBatch.Draw(m_checkPointMission, missionIconRectangle, RenderParameterStore.TimerColor.ColorWithCustomAlpha(masterAlpha));
                 }
-                if (m.MissionType == MissionType.Race)
+                if (mission.MissionType == MissionType.Race)
                 {
-                    m_spriteBatch.Draw(m_accuracyMission, enemyMiniMapRectangle, RenderParameterStore.TimerColor.ColorWithCustomAlpha((float)masterAlpha));
+                    m_spriteBatch.Draw(m_accuracyMission, missionIconRectangle, RenderParameterStore.TimerColor.ColorWithCustomAlpha(masterAlpha));
                 }
-                if (m.MissionType == MissionType.Orb)
+                if (mission.MissionType == MissionType.Orb)
                 {
-                    m_spriteBatch.Draw(m_orbMission, enemyMiniMapRectangle, RenderParameterStore.TimerColor.ColorWithCustomAlpha((float)masterAlpha));
+                    m_spriteBatch.Draw(m_orbMission, missionIconRectangle, RenderParameterStore.TimerColor.ColorWithCustomAlpha(masterAlpha));
                 }
             }
 
@@ -589,38 +588,37 @@ public class UiManager : DrawableGameComponent
                     int newScreenX;
                     int newScreenY;
 
-                    CalculateMiniMapPositionForRendering(ref miniMapRec, headingAngle, newX, newY,
+                    CalculateMiniMapPositionForRendering(ref miniMapRec, headingAngle, chopperMapX, chopperMapY,
                                                          checkpoint, out newScreenX, out newScreenY);
 
                     Vector2 blipPosition = new Vector2(newScreenX - m_miniMapBlip.Width / 2, newScreenY - m_miniMapBlip.Height / 2);
 
-                    Color col;
+                    Color blipColor;
                     // The first remaining waypoint, which is the next one to reach, gets a
                     // different colour from the rest.
                     if (counter == 0)
-                        col = RenderParameterStore.ColourThree;
+                        blipColor = RenderParameterStore.ColourThree;
                     else
-                        col = RenderParameterStore.ColourOne;
+                        blipColor = RenderParameterStore.ColourOne;
 
-                    m_spriteBatch.Draw(m_miniMapBlip, blipPosition, col.ColorWithCustomAlpha((float)masterAlpha));
+                    m_spriteBatch.Draw(m_miniMapBlip, blipPosition, blipColor.ColorWithCustomAlpha(masterAlpha));
                     counter++;
                 }
             }
 
             if (m_missionManager.ActiveMission is OrbMission)
             {
-                foreach (Vector3 checkPoint in ((OrbMission)m_missionManager.ActiveMission).m_collectionPoints)
+                foreach (Vector3 collectionPoint in ((OrbMission)m_missionManager.ActiveMission).m_collectionPoints)
                 {
                     int newScreenX;
                     int newScreenY;
 
-                    CalculateMiniMapPositionForRendering(ref miniMapRec, headingAngle, newX, newY,
-                                                         checkPoint, out newScreenX, out newScreenY);
+                    CalculateMiniMapPositionForRendering(ref miniMapRec, headingAngle, chopperMapX, chopperMapY,
+                                                         collectionPoint, out newScreenX, out newScreenY);
 
                     Vector2 blipPosition = new Vector2(newScreenX - m_miniMapBlip.Width / 2, newScreenY - m_miniMapBlip.Height / 2);
 
-                    Color col = RenderParameterStore.ColourThree;
-                    m_spriteBatch.Draw(m_miniMapBlip, blipPosition, col.ColorWithCustomAlpha((float)masterAlpha));
+                    m_spriteBatch.Draw(m_miniMapBlip, blipPosition, RenderParameterStore.ColourThree.ColorWithCustomAlpha(masterAlpha));
                 }
             }
         }
@@ -630,13 +628,13 @@ public class UiManager : DrawableGameComponent
         /// it relative to the chopper's pixel, rotates it by the same angle as the map, and moves
         /// it back. The results are truncated to whole pixels.
         /// </summary>
-        private void CalculateMiniMapPositionForRendering(ref Rectangle miniMapRec, float miniMapRotation, int currentCenterOfMapX, int currentCenterOfMapY, Vector3 enemyPosition, out int rotatedX, out int rotatedY)
+        private void CalculateMiniMapPositionForRendering(ref Rectangle miniMapRec, float miniMapRotation, int currentCenterOfMapX, int currentCenterOfMapY, Vector3 worldPosition, out int rotatedX, out int rotatedY)
         {
-            int enemyMiniMapX, enemyMiniMapY;
-            FetchMiniMapCoords((int)enemyPosition.X, (int)enemyPosition.Z, out enemyMiniMapX, out enemyMiniMapY);
+            int pointMiniMapX, pointMiniMapY;
+            FetchMiniMapCoords((int)worldPosition.X, (int)worldPosition.Z, out pointMiniMapX, out pointMiniMapY);
 
-            int screenPosX = miniMapRec.X + enemyMiniMapX;
-            int screenPosY = miniMapRec.Y + enemyMiniMapY;
+            int screenPosX = miniMapRec.X + pointMiniMapX;
+            int screenPosY = miniMapRec.Y + pointMiniMapY;
 
             int screenCentreX = miniMapRec.X + currentCenterOfMapX;
             int screenCentreY = miniMapRec.Y + currentCenterOfMapY;
@@ -656,37 +654,37 @@ public class UiManager : DrawableGameComponent
         /// chopper's map coordinates back then gives the draw position used together with the
         /// rotation origin.
         /// </summary>
-        private Rectangle SetCentreOfMiniMapAroundChopper(int chopperX, int chopperY)
+        private Rectangle SetCentreOfMiniMapAroundChopper(int chopperX, int chopperZ)
         {
-            var theMap = new Rectangle((int)m_miniMapPosition.X, (int)m_miniMapPosition.Y, m_miniMap.Width, m_miniMap.Height);
+            var miniMapRect = new Rectangle((int)m_miniMapPosition.X, (int)m_miniMapPosition.Y, m_miniMap.Width, m_miniMap.Height);
             int miniMapX, miniMapY;
-            FetchMiniMapCoords(chopperX, chopperY, out miniMapX, out miniMapY);
-            theMap.X = (int)m_miniMapMidPoint.X - miniMapX;
-            theMap.Y = (int)m_miniMapMidPoint.Y - miniMapY;
-            return theMap;
+            FetchMiniMapCoords(chopperX, chopperZ, out miniMapX, out miniMapY);
+            miniMapRect.X = (int)m_miniMapMidPoint.X - miniMapX;
+            miniMapRect.Y = (int)m_miniMapMidPoint.Y - miniMapY;
+            return miniMapRect;
         }
 
-        private void FetchMiniMapCoords(int realWorldX, int realWorldY, out int miniMapX, out int miniMapY)
+        private void FetchMiniMapCoords(int realWorldX, int realWorldZ, out int miniMapX, out int miniMapY)
         {
             // This is the world-space edge length that the minimap texture spans. The same scale
             // is used on both axes, so the map texture is taken as square.
             float terrainSize = 13357;
-            float mulit = m_miniMap.Width / terrainSize;
+            float pixelsPerUnit = m_miniMap.Width / terrainSize;
 
             // World X and Z are mirrored and shifted by half the terrain size, so the terrain
             // centre lands at the middle of the texture. For example, with a 1024-pixel-wide map,
             // world (0, 0) becomes 6678 after truncation, then about 512 after scaling.
             realWorldX = (int)(-realWorldX + (terrainSize / 2.0f));
-            realWorldY = (int)((terrainSize / 2.0f) - realWorldY);
+            realWorldZ = (int)((terrainSize / 2.0f) - realWorldZ);
 
-            miniMapX = (int)(realWorldX * mulit);
-            miniMapY = (int)(realWorldY * mulit);
+            miniMapX = (int)(realWorldX * pixelsPerUnit);
+            miniMapY = (int)(realWorldZ * pixelsPerUnit);
         }
 
         private Vector2 GetDesiredStringPoint(Vector2 desiredMidPoint, string label, string font)
         {
             Vector2 textSize = m_textManager.MeasureString(label, "arial");
-            return desiredMidPoint = desiredMidPoint - textSize / 2;
+            return desiredMidPoint - textSize / 2;
         }
 
         /// <summary>
