@@ -73,7 +73,7 @@ namespace RescueChopper.Rendering
         private Texture2D raceStartBackgroundTex;
         private Texture2D tallGlowTex;
         private Texture2D raceStartTex;
-        private Texture2D accureacyStartTex;
+        private Texture2D accuracyStartTex;
         private Texture2D orbTextTexture;
         private Texture2D orbIconTexture;
 
@@ -137,7 +137,7 @@ namespace RescueChopper.Rendering
             var raceStartBackgroundTex = LoadTextureFromUiFolder("raceStartBackground");
             var tallGlowTex = LoadTextureFromParticleFolder("tall glow");
             var raceStartTex = LoadTextureFromUiFolder("raceStartCheckpointRace");
-            var accureacyStartTex = LoadTextureFromUiFolder("raceStartFlightAccuracy");
+            var accuracyStartTex = LoadTextureFromUiFolder("raceStartFlightAccuracy");
             var finishingLineTexture = LoadTextureFromUiFolder("gatesCheckered");
             var baseQuadTexture = LoadTextureFromUiFolder("flag base solo");
             var flagQuadTexture = LoadTextureFromUiFolder("flag solo");
@@ -152,7 +152,7 @@ namespace RescueChopper.Rendering
             flagQuad = new TexturedQuad(Vector3.Zero, Vector3.Backward, Vector3.Up, 20, 20, m_device, flagQuadTexture); startPointCircleQuad = new TexturedQuad(Vector3.Zero, Vector3.Backward, Vector3.Up, 100, 100, m_device, raceStartBackgroundTex);
             startPointTextQuad = new TexturedQuad(Vector3.Zero, Vector3.Backward, Vector3.Up, 100, 100, m_device, raceStartTex);
             startPointAccuracyQuad = new TexturedQuad(Vector3.Zero, Vector3.Backward, Vector3.Up, 100, 100, m_device, LoadTextureFromUiFolder("raceStartFlightAccuracyIcon"));
-            startPointAccuracyText = new TexturedQuad(Vector3.Zero, Vector3.Backward, Vector3.Up, 100, 100, m_device, accureacyStartTex);
+            startPointAccuracyText = new TexturedQuad(Vector3.Zero, Vector3.Backward, Vector3.Up, 100, 100, m_device, accuracyStartTex);
             finishingLineQuad = new TexturedQuad(Vector3.Zero, Vector3.Backward, Vector3.Up, 100, 100, m_device, finishingLineTexture);
             // The halo is 100 wide and 1000 tall, so it reads as a tall glow column over a mission
             // start.
@@ -166,7 +166,7 @@ namespace RescueChopper.Rendering
              this.raceStartBackgroundTex = raceStartBackgroundTex;
              this.tallGlowTex = tallGlowTex;
              this.raceStartTex = raceStartTex;
-             this.accureacyStartTex = accureacyStartTex;
+             this.accuracyStartTex = accuracyStartTex;
             //base effect
             quadBasicEffect = new BasicEffect(m_device, null);
             quadbatchVertexDeclare = new VertexDeclaration(m_device, VertexPositionColorTexture.VertexElements);
@@ -234,7 +234,7 @@ namespace RescueChopper.Rendering
         /// Same as the other overload, except it also sets whiteBase on the city. Every city piece
         /// is collidable and is added to both lists.
         /// </summary>
-        private void LoadCity(GraphicsDevice graphicsDevice, ContentManager content, string modelName, string aOTextureName, bool white)
+        private void LoadCity(GraphicsDevice graphicsDevice, ContentManager content, string modelName, string aOTextureName, bool whiteBase)
         {
             Model cityModel = content.Load<Model>(@"Models/City/" + modelName);
             Texture2D cityTexture = content.Load<Texture2D>(@"Models/City/" + aOTextureName);
@@ -249,7 +249,7 @@ namespace RescueChopper.Rendering
             {
                 ModelCity city = new ModelCity(cityModel);
                 city.Texture = cityTexture;
-                city.whiteBase = white;
+                city.whiteBase = whiteBase;
                 city.ModelType = ModelInstance.TypeOfModel.environment;
                 city.Collidable = true;
                 m_modelList.Add(city);
@@ -265,11 +265,11 @@ namespace RescueChopper.Rendering
             m_device.RenderState.DepthBufferEnable = true;
             m_device.RenderState.AlphaBlendEnable = false;
             m_device.RenderState.AlphaTestEnable = false;
-            Vector3 toHighlight = RenderParameterStore.ColourOne.ToVector3();
+            Vector3 clearColor = RenderParameterStore.ColourOne.ToVector3();
             // The clear colour is ColourOne darkened by 0.05 in every channel, for example (0.50,
             // 0.60, 0.70) becomes (0.45, 0.55, 0.65).
-            toHighlight -= new Vector3(0.05f);
-            m_device.Clear(new Microsoft.Xna.Framework.Graphics.Color(toHighlight));
+            clearColor -= new Vector3(0.05f);
+            m_device.Clear(new Microsoft.Xna.Framework.Graphics.Color(clearColor));
 
             m_particleManager.UpdateEmitters(gameTime);
             // Stays empty unless an orb mission is active, so the particle manager always gets a
@@ -345,10 +345,10 @@ namespace RescueChopper.Rendering
 
                 case MissionType.Checkpoint:
                     {
-                        var cMission = renderState.ActiveMission as CheckpointMission;
+                        var checkpointMission = renderState.ActiveMission as CheckpointMission;
                         // Nothing is drawn for a checkpoint mission until its start delay has
                         // finished.
-                        if (!cMission.StartDelayFinished)
+                        if (!checkpointMission.StartDelayFinished)
                             break;
 
                         bool drawArrow = true;
@@ -357,10 +357,10 @@ namespace RescueChopper.Rendering
 
                         // Every remaining waypoint except the last gets a circle and a text quad.
                         // The last one gets the finishing line instead.
-                        for (int i = 0; i < cMission.RemainingWayPoints.Count; i++)
+                        for (int i = 0; i < checkpointMission.RemainingWayPoints.Count; i++)
                         {
-                            Vector3 wayPoint = cMission.RemainingWayPoints[i];
-                            if (i < cMission.RemainingWayPoints.Count - 1)
+                            Vector3 wayPoint = checkpointMission.RemainingWayPoints[i];
+                            if (i < checkpointMission.RemainingWayPoints.Count - 1)
                             {
                                 Vector3 forward = worldMatrix.Forward;
                                 Vector3 up = Vector3.Up;
@@ -402,7 +402,7 @@ namespace RescueChopper.Rendering
                                 // last index.
                                 if (drawArrow)
                                 {
-                                    Vector3 nextWayPoint = cMission.RemainingWayPoints[i + 1];
+                                    Vector3 nextWayPoint = checkpointMission.RemainingWayPoints[i + 1];
                                     Vector3 toNext;
                                     Vector3.Subtract(ref nextWayPoint, ref wayPoint, out toNext);
                                     Vector3 direction;
@@ -432,27 +432,27 @@ namespace RescueChopper.Rendering
                     break;
 
                 case MissionType.Race:
-                    var rMission = renderState.ActiveMission as AccuracyMission;
+                    var raceMission = renderState.ActiveMission as AccuracyMission;
 
-                    for (int i = 0; i < rMission.RacePoints.Count; i++)
+                    for (int i = 0; i < raceMission.RacePoints.Count; i++)
                     {
-                        if (i < rMission.RacePoints.Count - 1)
+                        if (i < raceMission.RacePoints.Count - 1)
                         {
                             // The tube between consecutive race points has radius 3. It turns
                             // ColourOne while the chopper is in the zone and ColourTwo otherwise.
-                            if (rMission.InZone)
-                                m_shapeRenderer.Cylinder(rMission.RacePoints[i], rMission.RacePoints[i + 1], 3, RenderParameterStore.ColourOne, true);
+                            if (raceMission.InZone)
+                                m_shapeRenderer.Cylinder(raceMission.RacePoints[i], raceMission.RacePoints[i + 1], 3, RenderParameterStore.ColourOne, true);
                             else
-                                m_shapeRenderer.Cylinder(rMission.RacePoints[i], rMission.RacePoints[i + 1], 3, RenderParameterStore.ColourTwo, true);
+                                m_shapeRenderer.Cylinder(raceMission.RacePoints[i], raceMission.RacePoints[i + 1], 3, RenderParameterStore.ColourTwo, true);
                         }
                     }
                     // Requires at least one race point; an empty list would throw here.
-                    Vector3 racePosition = rMission.RacePoints[rMission.RacePoints.Count - 1];
+                    Vector3 racePosition = raceMission.RacePoints[raceMission.RacePoints.Count - 1];
 
-                    Vector3 p = worldMatrix.Forward;
-                    Vector3 u = Vector3.Up;
+                    Vector3 finishForward = worldMatrix.Forward;
+                    Vector3 finishUp = Vector3.Up;
                     Matrix worldMat;
-                    Matrix.CreateWorld(ref racePosition, ref p, ref u, out worldMat);
+                    Matrix.CreateWorld(ref racePosition, ref finishForward, ref finishUp, out worldMat);
                     Matrix scale;
                     // The finish quad is doubled, so 100 by 100 becomes 200 by 200 for race
                     // missions.
@@ -493,17 +493,17 @@ namespace RescueChopper.Rendering
         {
             var raceStartBackgroundBatch = new List<VertexPositionColorTexture>();
             var glowBatched = new List<VertexPositionColorTexture>();
-            var checkpointIconBatched = new List<VertexPositionColorTexture>();
-            var accuracyIconBatched = new List<VertexPositionColorTexture>();
+            var checkpointTextBatched = new List<VertexPositionColorTexture>();
+            var accuracyTextBatched = new List<VertexPositionColorTexture>();
 
             foreach (Mission mission in renderState.MissionInRange)
             {
                 if (mission.Finished) continue;
                 // Visibility is tested against a sphere of radius 150 around the start point. A
                 // mission is culled only when that whole sphere is outside the frustum.
-                var startCirlceBoundSphere = new BoundingSphere(mission.StartPoint, 150);
+                var startCircleBoundSphere = new BoundingSphere(mission.StartPoint, 150);
                 bool missionStartIsVisible;
-                frustrum.Intersects(ref startCirlceBoundSphere, out missionStartIsVisible);
+                frustrum.Intersects(ref startCircleBoundSphere, out missionStartIsVisible);
                 if (missionStartIsVisible == false) continue;
                 switch (mission.MissionType)
                 {
@@ -571,7 +571,7 @@ namespace RescueChopper.Rendering
                             startPointTextQuad.PreDrawTransform(startPointMat, RenderParameterStore.MissionStartTextColor, plusZcompensation);
                             foreach (var vert in startPointTextQuad.BatchVertices)
                             {
-                                checkpointIconBatched.Add(vert);
+                                checkpointTextBatched.Add(vert);
                             }
 
                             // The direction is flattened onto the XZ plane so the tall halo stays
@@ -625,7 +625,7 @@ namespace RescueChopper.Rendering
                             startPointAccuracyText.PreDrawTransform(startPointMat, RenderParameterStore.MissionStartTextColor, plusZcompensation);
                             foreach (var vert in startPointAccuracyText.BatchVertices)
                             {
-                                accuracyIconBatched.Add(vert);
+                                accuracyTextBatched.Add(vert);
                             }
 
                             var dir = new Vector3(startPointMat.Translation.X, 0, startPointMat.Translation.Z) - new Vector3(worldMatrix.Translation.X, 0, worldMatrix.Translation.Z);
@@ -686,8 +686,8 @@ namespace RescueChopper.Rendering
             }
             // Draw order is text, then glow, then background circles. Each list is drawn with the
             // texture its quad was built from.
-            DrawBatchVertices(checkpointIconBatched, raceStartTex, view, projection);
-            DrawBatchVertices(accuracyIconBatched, accureacyStartTex, view, projection);
+            DrawBatchVertices(checkpointTextBatched, raceStartTex, view, projection);
+            DrawBatchVertices(accuracyTextBatched, accuracyStartTex, view, projection);
             DrawBatchVertices(glowBatched, tallGlowTex, view, projection);
             DrawBatchVertices(raceStartBackgroundBatch, raceStartBackgroundTex, view, projection);
         }
@@ -700,36 +700,36 @@ namespace RescueChopper.Rendering
         {
             foreach (ModelMesh mesh in m_arrow.Meshes)
             {
-                foreach (Effect m_effect in mesh.Effects)
+                foreach (Effect effect in mesh.Effects)
                 {
                     // The technique is looked up by name and must exist in the loaded xsiShader.
-                    m_effect.CurrentTechnique = m_effect.Techniques["ThereAreFourLights"];
-                    m_effect.Parameters["World"].SetValue(world);
-                    m_effect.Parameters["View"].SetValue(view);
-                    m_effect.Parameters["Proj"].SetValue(proj);
+                    effect.CurrentTechnique = effect.Techniques["ThereAreFourLights"];
+                    effect.Parameters["World"].SetValue(world);
+                    effect.Parameters["View"].SetValue(view);
+                    effect.Parameters["Proj"].SetValue(proj);
                     // The shader needs the inverse view as well as the view itself. It is
                     // recomputed on every call.
-                    m_effect.Parameters["ViewInv"].SetValue(Matrix.Invert(view));
-                    m_effect.Parameters["lightDir0"].SetValue(RenderParameterStore.lightDir0);
-                    m_effect.Parameters["LightAttn"].SetValue(RenderParameterStore.LightAttn);
-                    m_effect.Parameters["KeyLightColor"].SetValue(RenderParameterStore.KeyLightColor);
-                    m_effect.Parameters["BackLightColor"].SetValue(RenderParameterStore.BackLightColor);
-                    m_effect.Parameters["FillLightColor"].SetValue(RenderParameterStore.FillLightColor);
-                    m_effect.Parameters["LightAttn"].SetValue(RenderParameterStore.LightAttn);
-                    m_effect.Parameters["PointLightIntensity"].SetValue(RenderParameterStore.PointLightIntensity);
-                    m_effect.Parameters["useBones"].SetValue(false);
-                    m_effect.Parameters["DiffuseMap"].SetValue(m_arrowTex);
-                    m_effect.Parameters["AmbientColor"].SetValue(RenderParameterStore.AmbientColor);
-                    m_effect.Parameters["AmbientIntensity"].SetValue(RenderParameterStore.AmbientIntesity);
-                    m_effect.Parameters["KeyLightIntensity"].SetValue(RenderParameterStore.KeyLightIntensity);
-                    m_effect.Parameters["FillLightIntensity"].SetValue(RenderParameterStore.FillLightIntensity);
-                    m_effect.Parameters["BackLightIntensity"].SetValue(RenderParameterStore.BackLightIntensity);
-                    m_effect.Parameters["Specularity"].SetValue(RenderParameterStore.Specularity);
-                    m_effect.Parameters["SpecularHighlight"].SetValue(RenderParameterStore.SpecularHighlight);
-                    m_effect.Parameters["SpecularIntensity"].SetValue(RenderParameterStore.SpecularIntensity);
-                    m_effect.Parameters["KulerMain"].SetValue(RenderParameterStore.KulerMain);
-                    m_effect.Parameters["KulerHighlight"].SetValue(RenderParameterStore.KulerHighlight);
-                    m_effect.Parameters["KulerBase"].SetValue(RenderParameterStore.KulerBase);
+                    effect.Parameters["ViewInv"].SetValue(Matrix.Invert(view));
+                    effect.Parameters["lightDir0"].SetValue(RenderParameterStore.lightDir0);
+                    effect.Parameters["LightAttn"].SetValue(RenderParameterStore.LightAttn);
+                    effect.Parameters["KeyLightColor"].SetValue(RenderParameterStore.KeyLightColor);
+                    effect.Parameters["BackLightColor"].SetValue(RenderParameterStore.BackLightColor);
+                    effect.Parameters["FillLightColor"].SetValue(RenderParameterStore.FillLightColor);
+                    effect.Parameters["LightAttn"].SetValue(RenderParameterStore.LightAttn);
+                    effect.Parameters["PointLightIntensity"].SetValue(RenderParameterStore.PointLightIntensity);
+                    effect.Parameters["useBones"].SetValue(false);
+                    effect.Parameters["DiffuseMap"].SetValue(m_arrowTex);
+                    effect.Parameters["AmbientColor"].SetValue(RenderParameterStore.AmbientColor);
+                    effect.Parameters["AmbientIntensity"].SetValue(RenderParameterStore.AmbientIntesity);
+                    effect.Parameters["KeyLightIntensity"].SetValue(RenderParameterStore.KeyLightIntensity);
+                    effect.Parameters["FillLightIntensity"].SetValue(RenderParameterStore.FillLightIntensity);
+                    effect.Parameters["BackLightIntensity"].SetValue(RenderParameterStore.BackLightIntensity);
+                    effect.Parameters["Specularity"].SetValue(RenderParameterStore.Specularity);
+                    effect.Parameters["SpecularHighlight"].SetValue(RenderParameterStore.SpecularHighlight);
+                    effect.Parameters["SpecularIntensity"].SetValue(RenderParameterStore.SpecularIntensity);
+                    effect.Parameters["KulerMain"].SetValue(RenderParameterStore.KulerMain);
+                    effect.Parameters["KulerHighlight"].SetValue(RenderParameterStore.KulerHighlight);
+                    effect.Parameters["KulerBase"].SetValue(RenderParameterStore.KulerBase);
                 }
 
                 mesh.Draw();
