@@ -23,7 +23,7 @@ namespace RescueChopper.Rendering
         /// Shows bonus pop-ups that rise into stacked slots at the top right. When one leaves the
         /// top slot, its amount times the current combo is added to the score.
         /// </summary>
-        UITransitionHelper m_uiManager;
+        UITransitionHelper m_transitionHelper;
         TextManager m_textManager;
 
         public Dictionary<TextureTransitionInstances, BonusType> BonusesToAdd { get; set; }
@@ -64,9 +64,9 @@ namespace RescueChopper.Rendering
         int missionScoreTrack = 0;
         MissionType currentMissionType;
 
-        public BonusHelper(UITransitionHelper uiManager, TextManager textManager, EventManager eventManager, Texture2D comboBackground, GameState gameState)
+        public BonusHelper(UITransitionHelper transitionHelper, TextManager textManager, EventManager eventManager, Texture2D comboBackground, GameState gameState)
         {
-            m_uiManager = uiManager;
+            m_transitionHelper = transitionHelper;
             m_textManager = textManager;
 
             BonusesToAdd = new Dictionary<TextureTransitionInstances, BonusType>();
@@ -85,9 +85,9 @@ namespace RescueChopper.Rendering
             m_comboBackground = comboBackground;
             m_gameState = gameState;
 
-            comboUpDownPoint = new Vector2((int)(RescueChopperMain.ScreenWidth / 2), 100);
+            comboUpDownPoint = new Vector2(RescueChopperMain.ScreenWidth / 2, 100);
 
-            comboPoint = new Vector2((int)(RescueChopperMain.ScreenWidth / 2), 100);
+            comboPoint = new Vector2(RescueChopperMain.ScreenWidth / 2, 100);
 
            
 
@@ -104,11 +104,11 @@ namespace RescueChopper.Rendering
                     size.Y = 0;
                     // The shadow is drawn one pixel down and right of the text, at partial alpha,
                     // so the text stands out.
-                    TextureTransitionInstances shadow = m_uiManager.CreateAndAddString(m_textManager.FontMapper["nasaliza28"], "COMBO DOWN!", comboUpDownPoint + Vector2.One - size / 2, 0, 500, 0.0f, Color.Black.ColorWithCustomAlpha(100));
+                    TextureTransitionInstances shadow = m_transitionHelper.CreateAndAddString(m_textManager.FontMapper["nasaliza28"], "COMBO DOWN!", comboUpDownPoint + Vector2.One - size / 2, 0, 500, 0.0f, Color.Black.ColorWithCustomAlpha(100));
                     // COMBO DOWN drifts 100 pixels down. COMBO UP below drifts up.
                     shadow.Movements.Add(new TransitionMovement(0, 100, new Vector2(0, 100)));
 
-                    TextureTransitionInstances original = m_uiManager.CreateAndAddString(m_textManager.FontMapper["nasaliza28"], "COMBO DOWN!", comboUpDownPoint - size / 2, 0, 500, 0.0f, new Color(RenderParameterStore.KulerHighlight.X, RenderParameterStore.KulerHighlight.Y, RenderParameterStore.KulerHighlight.Z, 1.0f));
+                    TextureTransitionInstances original = m_transitionHelper.CreateAndAddString(m_textManager.FontMapper["nasaliza28"], "COMBO DOWN!", comboUpDownPoint - size / 2, 0, 500, 0.0f, new Color(RenderParameterStore.KulerHighlight.X, RenderParameterStore.KulerHighlight.Y, RenderParameterStore.KulerHighlight.Z, 1.0f));
                     original.Movements.Add(new TransitionMovement(0, 100, new Vector2(0, 100)));
                 });
 
@@ -116,10 +116,10 @@ namespace RescueChopper.Rendering
                 {
                     Vector2 size = m_textManager.MeasureString("COMBO UP!", "nasaliza28");
                     size.Y = 0;
-                    TextureTransitionInstances shadow = m_uiManager.CreateAndAddString(m_textManager.FontMapper["nasaliza28"], "COMBO UP!", comboUpDownPoint + Vector2.One - size / 2, 0, 500, 0.0f, Color.Black.ColorWithCustomAlpha(100));
+                    TextureTransitionInstances shadow = m_transitionHelper.CreateAndAddString(m_textManager.FontMapper["nasaliza28"], "COMBO UP!", comboUpDownPoint + Vector2.One - size / 2, 0, 500, 0.0f, Color.Black.ColorWithCustomAlpha(100));
                     shadow.Movements.Add(new TransitionMovement(0, 100, new Vector2(0, -100)));
 
-                    TextureTransitionInstances original = m_uiManager.CreateAndAddString(m_textManager.FontMapper["nasaliza28"], "COMBO UP!", comboUpDownPoint - size / 2, 0, 500, 0.0f, new Color(RenderParameterStore.KulerHighlight.X, RenderParameterStore.KulerHighlight.Y, RenderParameterStore.KulerHighlight.Z, 1.0f));
+                    TextureTransitionInstances original = m_transitionHelper.CreateAndAddString(m_textManager.FontMapper["nasaliza28"], "COMBO UP!", comboUpDownPoint - size / 2, 0, 500, 0.0f, new Color(RenderParameterStore.KulerHighlight.X, RenderParameterStore.KulerHighlight.Y, RenderParameterStore.KulerHighlight.Z, 1.0f));
                     original.Movements.Add(new TransitionMovement(0, 100, new Vector2(0, -100)));
                 });
         }
@@ -130,13 +130,13 @@ namespace RescueChopper.Rendering
         public void AddBonus(BonusType type)
         {
 
-            string text = Bonus.BonusMessages[type] + ":" + Bonus.BonusAmounts[type];
+            string message = Bonus.BonusMessages[type] + ":" + Bonus.BonusAmounts[type];
 
-            Vector2 size = m_textManager.MeasureString(text, "nasaliza16");
+            Vector2 size = m_textManager.MeasureString(message, "nasaliza16");
 
             
 
-            TextureTransitionInstances instance = m_uiManager.CreateString(m_textManager.FontMapper["nasaliza16"], text, appearancePoint - new Vector2(size.X / 2, 0), beforeFadeTime, fadeDuration, 0.0f, RenderParameterStore.ScoreColor);
+            TextureTransitionInstances instance = m_transitionHelper.CreateString(m_textManager.FontMapper["nasaliza16"], message, appearancePoint - new Vector2(size.X / 2, 0), beforeFadeTime, fadeDuration, 0.0f, RenderParameterStore.ScoreColor);
             CalculateMovements(instance);
 
            
@@ -155,13 +155,13 @@ namespace RescueChopper.Rendering
         public void AddCustomBonus(BonusType type, int amount)
         {
 
-            string text = Bonus.BonusMessages[type] + ":" + amount;
+            string message = Bonus.BonusMessages[type] + ":" + amount;
 
-            Vector2 size = m_textManager.MeasureString(text, "nasaliza16");
+            Vector2 size = m_textManager.MeasureString(message, "nasaliza16");
 
 
 
-            TextureTransitionInstances instance = m_uiManager.CreateString(m_textManager.FontMapper["nasaliza16"], text, appearancePoint - new Vector2(size.X / 2, 0), beforeFadeTime, fadeDuration, 0.0f, RenderParameterStore.ScoreColor);
+            TextureTransitionInstances instance = m_transitionHelper.CreateString(m_textManager.FontMapper["nasaliza16"], message, appearancePoint - new Vector2(size.X / 2, 0), beforeFadeTime, fadeDuration, 0.0f, RenderParameterStore.ScoreColor);
             CalculateMovements(instance);
 
             // Overwrites the shared amount for this type, so later AddBonus calls for the same
@@ -201,41 +201,41 @@ namespace RescueChopper.Rendering
 
             // Additions and removals are staged, because BonusesInPlay cannot change while it is
             // being enumerated.
-            foreach (TextureTransitionInstances instances in BonusesToAdd.Keys)
+            foreach (TextureTransitionInstances popUp in BonusesToAdd.Keys)
             {
-                m_uiManager.TexturesToFade.Add(instances);
-                BonusesInPlay.Add(instances, BonusesToAdd[instances]);
+                m_transitionHelper.TexturesToFade.Add(popUp);
+                BonusesInPlay.Add(popUp, BonusesToAdd[popUp]);
             }
             BonusesToAdd.Clear();
 
-            foreach (TextureTransitionInstances instances in BonusesInPlay.Keys)
+            foreach (TextureTransitionInstances popUp in BonusesInPlay.Keys)
             {
                 // Exact float comparison: the combo background appears only when a pop-up lands
                 // exactly on the first slot's Y.
-                if (instances.Position.Y == firstSlot.Y && instanceInFirstSlot == null)
+                if (popUp.Position.Y == firstSlot.Y && instanceInFirstSlot == null)
                 {
-                    instanceInFirstSlot = instances;
-                    m_uiManager.CreateAndAddTexture(m_comboBackground, firstSlot - new Vector2(m_comboBackground.Width / 2, -5), 500, 500, 0.0f, new Color(RenderParameterStore.KulerMain.X, RenderParameterStore.KulerMain.Y, RenderParameterStore.KulerMain.Z, 1.0f) );
+                    instanceInFirstSlot = popUp;
+                    m_transitionHelper.CreateAndAddTexture(m_comboBackground, firstSlot - new Vector2(m_comboBackground.Width / 2, -5), 500, 500, 0.0f, new Color(RenderParameterStore.KulerMain.X, RenderParameterStore.KulerMain.Y, RenderParameterStore.KulerMain.Z, 1.0f) );
                 }
 
-                if (instances.Position.Y < firstSlot.Y)
+                if (popUp.Position.Y < firstSlot.Y)
                 {
                    
 
                     instanceInFirstSlot = null;
 
 
-                    BonusesToRemove.Add(instances);
+                    BonusesToRemove.Add(popUp);
                     // Frees one slot, so the next new bonus targets a slot one step higher.
                     currentSlot.Y -= slotSize;
 
                     //calculate the score update
-                    int scoreToAdd = bonusAmounts[instances] * m_gameState.CurrentCombo;
+                    int scoreToAdd = bonusAmounts[popUp] * m_gameState.CurrentCombo;
                     // another way to increment base score
 
                     m_eventManager.Send<IncrementScoreEvent>(new IncrementScoreEvent { ScoreToAdd = scoreToAdd });
 
-                    BonusType type = BonusesInPlay[instances];
+                    BonusType type = BonusesInPlay[popUp];
 
 
                     // Only the mission-related bonus types count toward the mission score.
@@ -279,7 +279,7 @@ namespace RescueChopper.Rendering
                     // Shifts every other pop-up up one slot to close the gap.
                     foreach (TextureTransitionInstances instance in BonusesInPlay.Keys)
                     {
-                        if(instance != instances)
+                        if(instance != popUp)
                             instance.Movements.Add(new TransitionMovement(0, 50, new Vector2(0,-slotSize)));
 
                     }
@@ -294,10 +294,10 @@ namespace RescueChopper.Rendering
 
             }
 
-            foreach (TextureTransitionInstances instances in BonusesToRemove)
+            foreach (TextureTransitionInstances popUp in BonusesToRemove)
             {
-                BonusesInPlay.Remove(instances);
-                bonusAmounts.Remove(instances);
+                BonusesInPlay.Remove(popUp);
+                bonusAmounts.Remove(popUp);
             }
 
             BonusesToRemove.Clear();
@@ -312,9 +312,9 @@ namespace RescueChopper.Rendering
             int scoreTotal = 0;
 
 
-            foreach (TextureTransitionInstances instances in BonusesInPlay.Keys)
+            foreach (TextureTransitionInstances popUp in BonusesInPlay.Keys)
             {
-                scoreTotal += bonusAmounts[instances] * m_gameState.CurrentCombo;
+                scoreTotal += bonusAmounts[popUp] * m_gameState.CurrentCombo;
             }
 
             return(scoreTotal);
