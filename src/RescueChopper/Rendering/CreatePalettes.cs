@@ -68,26 +68,26 @@ namespace RescueChopper.Rendering
             aBitOfFaith.SetColor(2, "a3384b");
             palettes.Add(aBitOfFaith);
 
-            Palette peaceful = new Palette("lightautumn", 
+            Palette lightAutumn = new Palette("lightautumn", 
                 "f1fc89", 
                 "ebc77e", 
                 "9e6d57");
             
-            palettes.Add(peaceful);
+            palettes.Add(lightAutumn);
 
-            Palette natureInReverse = new Palette("bright");
-            natureInReverse.SetColor(0, 167, 219, 158);
-            natureInReverse.SetColor(1, 94, 166, 146);
-            natureInReverse.SetColor(2, 253, 255, 152);
-            palettes.Add(natureInReverse);
+            Palette bright = new Palette("bright");
+            bright.SetColor(0, 167, 219, 158);
+            bright.SetColor(1, 94, 166, 146);
+            bright.SetColor(2, 253, 255, 152);
+            palettes.Add(bright);
 
-            Palette soCold = new Palette("dark mojo",
+            Palette darkMojo = new Palette("dark mojo",
                         "060719",
                         "9e332e",
                         "ffcd87"
                         );
             
-            palettes.Add(soCold);
+            palettes.Add(darkMojo);
 
             Palette kimsPalette = new Palette("kims palette");
             kimsPalette.SetColor(0, 84, 206, 255);
@@ -101,12 +101,12 @@ namespace RescueChopper.Rendering
             lousPalette.SetColor(2, "eb1cd6");
             palettes.Add(lousPalette);
 
-            Palette somethingSpecial = new Palette("something inverted",
+            Palette somethingInverted = new Palette("something inverted",
                 "acebae",
                 "354242",
                 "7fdecf"
                 );
-            palettes.Add(somethingSpecial);
+            palettes.Add(somethingInverted);
 
             Palette embers = new Palette("embers",
                 "3a3a3a",
@@ -114,17 +114,17 @@ namespace RescueChopper.Rendering
                 "ffffff");
             palettes.Add(embers);
 
-            Palette superGroovy = new Palette("bit groovy",
+            Palette bitGroovy = new Palette("bit groovy",
                 "ffffff",
                 "ffdd5b",
                 "af0093");
-            palettes.Add(superGroovy);
+            palettes.Add(bitGroovy);
 
-            Palette therecycling = new Palette("the recycling",
+            Palette theRecycling = new Palette("the recycling",
                 "ffffff",
                 "c2f9ca",
                 "20eb95");
-            palettes.Add(therecycling);
+            palettes.Add(theRecycling);
 
             Palette danger = new Palette("danger will robinson",
                 "ffffff",
@@ -132,60 +132,60 @@ namespace RescueChopper.Rendering
                 "ac82e8");
             palettes.Add(danger);
 
-            Palette pinkAsFook = new Palette("for girls",
+            Palette forGirls = new Palette("for girls",
                 "ff7d77",
                 "ff5148",
                 "ffffd7");
-            palettes.Add(pinkAsFook);
+            palettes.Add(forGirls);
 
-            Palette airForceDude = new Palette("for boys",
+            Palette forBoys = new Palette("for boys",
                 "49494a",
                 "57fdfe",
                 "d7e3fa");
-            palettes.Add(airForceDude);
+            palettes.Add(forBoys);
 
-            Palette purmplePeple = new Palette("purple people eater",
+            Palette purplePeopleEater = new Palette("purple people eater",
                 "8e67df",
                 "383838",
                 "e8b3f5"
                 );
-            palettes.Add(purmplePeple);
+            palettes.Add(purplePeopleEater);
 
-            Palette antiBright = new Palette("soft colours",
+            Palette softColours = new Palette("soft colours",
                 "92f8da",
                 "fff9e8",
                 "02e880");
-            palettes.Add(antiBright);
+            palettes.Add(softColours);
 
-            Palette gh = new Palette("warm glow",
+            Palette warmGlow = new Palette("warm glow",
                 "ffdf50",
                 "ffef86",
                 "fffdf4");
-            palettes.Add(gh);
+            palettes.Add(warmGlow);
 
-            Palette cold = new Palette("cool denim",
+            Palette coolDenim = new Palette("cool denim",
                 "9df0fe",
                 "5074e4",
                 "ffffff");
-            palettes.Add(cold);
+            palettes.Add(coolDenim);
 
-            Palette charlie = new Palette("chaplin",
+            Palette chaplin = new Palette("chaplin",
                 "fafafa",
                 "cecece",
                 "424242");
-            palettes.Add(charlie);
+            palettes.Add(chaplin);
 
-            Palette wArMtH = new Palette("warmth",
+            Palette warmth = new Palette("warmth",
                 "FCBE82",
                 "FEEDCB",
                 "D7582F");
-            palettes.Add(wArMtH);
+            palettes.Add(warmth);
 
-            Palette spikey = new Palette("afternoon thai",
+            Palette afternoonThai = new Palette("afternoon thai",
                 "B9E8D9",
                 "FFF1C5",
                 "FFA25A");
-            palettes.Add(spikey);
+            palettes.Add(afternoonThai);
 
             Palette grassAndSand = new Palette("grass and sand",
                 "6F8787",
@@ -217,14 +217,12 @@ namespace RescueChopper.Rendering
             if (currentPaletteIndex < palettes.Count - 1)
             {
                 currentPaletteIndex++;
-                Palette currentPalette = palettes[currentPaletteIndex];
-                SetPalette(currentPalette.Name,false);
+                SetPalette(palettes[currentPaletteIndex].Name,false);
             }
             else
             {
                 currentPaletteIndex = 0;
-                Palette resetPalette = palettes[currentPaletteIndex];
-                SetPalette(resetPalette.Name,false);
+                SetPalette(palettes[currentPaletteIndex].Name,false);
             }
         }
 
@@ -439,12 +437,11 @@ namespace RescueChopper.Rendering
                 {
                     // Trim removes these letters only from the two ends, so "custom12" gives "12";
                     // a plain "custom" gives an empty string and int.Parse throws.
-                    string numstring = palette.Name.Trim(new char[] { 'c', 'u', 's', 't', 'o', 'm' });
+                    string numberText = palette.Name.Trim(new char[] { 'c', 'u', 's', 't', 'o', 'm' });
 
-                    string frickinString = numstring.ToString();
                     // Any name that contains "custom" but is not that word plus a number makes
                     // this parse throw.
-                    int number = int.Parse(frickinString);
+                    int number = int.Parse(numberText);
                     if (number > highNum)
                     {
                         highNum = number;
