@@ -52,61 +52,61 @@ namespace RescueChopper.Rendering
         /// <param name="scale">Our model scale</param>
         /// <param name="cameraPosition">Camera reference for speculars</param>
         /// <param name="kulerMain">Colour 1</param>
-        /// <param name="kulerHighligh">Colour 2</param>
+        /// <param name="kulerHighlight">Colour 2</param>
         /// <param name="kulerBase">Colour 3</param>
         public static void DrawXsiModel(Model model, Texture2D aoTexture, Matrix view, Matrix projection, Matrix world, float scale, Vector3 cameraPosition,
-            Vector4 kulerMain, Vector4 kulerHighligh, Vector4 kulerBase)
+            Vector4 kulerMain, Vector4 kulerHighlight, Vector4 kulerBase)
         {
             // Every parameter name must exist in the effect. A missing name yields a null
             // parameter and the SetValue call throws.
             foreach (ModelMesh mesh in model.Meshes)
             {
-                foreach (Effect meshpart in mesh.Effects)
+                foreach (Effect effect in mesh.Effects)
                 {
                     //Mask as we have 4 lights
-                    meshpart.CurrentTechnique = meshpart.Techniques[RenderParameterStore.TechniqueFourLights];
+                    effect.CurrentTechnique = effect.Techniques[RenderParameterStore.TechniqueFourLights];
 
                     //--Matricies--\\
-                    meshpart.Parameters["World"].SetValue(Matrix.CreateScale(scale) * world);
-                    meshpart.Parameters["View"].SetValue(view);
-                    meshpart.Parameters["Proj"].SetValue(projection);
+                    effect.Parameters["World"].SetValue(Matrix.CreateScale(scale) * world);
+                    effect.Parameters["View"].SetValue(view);
+                    effect.Parameters["Proj"].SetValue(projection);
                     // The inverse view gives the shader the camera frame for specular lighting,
                     // alongside campos.
-                    meshpart.Parameters["ViewInv"].SetValue(Matrix.Invert(view));
+                    effect.Parameters["ViewInv"].SetValue(Matrix.Invert(view));
 
                     //--Scene Parameters--\\
                     //Camera Position
-                    meshpart.Parameters["campos"].SetValue(cameraPosition);
+                    effect.Parameters["campos"].SetValue(cameraPosition);
 
                     //Ligths
-                    meshpart.Parameters["lightDir0"].SetValue(RenderParameterStore.lightDir0);
-                    meshpart.Parameters["LightAttn"].SetValue(RenderParameterStore.LightAttn);
-                    meshpart.Parameters["KeyLightColor"].SetValue(RenderParameterStore.KeyLightColor);
-                    meshpart.Parameters["BackLightColor"].SetValue(RenderParameterStore.BackLightColor);
-                    meshpart.Parameters["FillLightColor"].SetValue(RenderParameterStore.FillLightColor);
-                    meshpart.Parameters["LightAttn"].SetValue(RenderParameterStore.LightAttn);
-                    meshpart.Parameters["PointLightIntensity"].SetValue(RenderParameterStore.PointLightIntensity);
+                    effect.Parameters["lightDir0"].SetValue(RenderParameterStore.lightDir0);
+                    effect.Parameters["LightAttn"].SetValue(RenderParameterStore.LightAttn);
+                    effect.Parameters["KeyLightColor"].SetValue(RenderParameterStore.KeyLightColor);
+                    effect.Parameters["BackLightColor"].SetValue(RenderParameterStore.BackLightColor);
+                    effect.Parameters["FillLightColor"].SetValue(RenderParameterStore.FillLightColor);
+                    effect.Parameters["LightAttn"].SetValue(RenderParameterStore.LightAttn);
+                    effect.Parameters["PointLightIntensity"].SetValue(RenderParameterStore.PointLightIntensity);
 
                     //Do we use bones
-                    meshpart.Parameters["useBones"].SetValue(false);
+                    effect.Parameters["useBones"].SetValue(false);
 
                     //--Material--\\
-                    meshpart.Parameters["DiffuseMap"].SetValue(aoTexture);
-                    meshpart.Parameters["AmbientColor"].SetValue(RenderParameterStore.AmbientColor);
+                    effect.Parameters["DiffuseMap"].SetValue(aoTexture);
+                    effect.Parameters["AmbientColor"].SetValue(RenderParameterStore.AmbientColor);
 
                     //Intensities
-                    meshpart.Parameters["AmbientIntensity"].SetValue(RenderParameterStore.AmbientIntesity);
-                    meshpart.Parameters["KeyLightIntensity"].SetValue(RenderParameterStore.KeyLightIntensity);
-                    meshpart.Parameters["FillLightIntensity"].SetValue(RenderParameterStore.FillLightIntensity);
-                    meshpart.Parameters["BackLightIntensity"].SetValue(RenderParameterStore.BackLightIntensity);
-                    meshpart.Parameters["Specularity"].SetValue(RenderParameterStore.Specularity);
-                    meshpart.Parameters["SpecularHighlight"].SetValue(RenderParameterStore.SpecularHighlight);
-                    meshpart.Parameters["SpecularIntensity"].SetValue(RenderParameterStore.SpecularIntensity);
+                    effect.Parameters["AmbientIntensity"].SetValue(RenderParameterStore.AmbientIntesity);
+                    effect.Parameters["KeyLightIntensity"].SetValue(RenderParameterStore.KeyLightIntensity);
+                    effect.Parameters["FillLightIntensity"].SetValue(RenderParameterStore.FillLightIntensity);
+                    effect.Parameters["BackLightIntensity"].SetValue(RenderParameterStore.BackLightIntensity);
+                    effect.Parameters["Specularity"].SetValue(RenderParameterStore.Specularity);
+                    effect.Parameters["SpecularHighlight"].SetValue(RenderParameterStore.SpecularHighlight);
+                    effect.Parameters["SpecularIntensity"].SetValue(RenderParameterStore.SpecularIntensity);
 
                     //--Palette--\\
-                    meshpart.Parameters["KulerMain"].SetValue(kulerMain);
-                    meshpart.Parameters["KulerHighlight"].SetValue(kulerHighligh);
-                    meshpart.Parameters["KulerBase"].SetValue(kulerBase);
+                    effect.Parameters["KulerMain"].SetValue(kulerMain);
+                    effect.Parameters["KulerHighlight"].SetValue(kulerHighlight);
+                    effect.Parameters["KulerBase"].SetValue(kulerBase);
                 }
                 // The mesh is drawn only after every effect on it has been fully configured.
                 mesh.Draw();
@@ -129,50 +129,50 @@ namespace RescueChopper.Rendering
             // are read from the render parameter store instead of being passed in.
             foreach (ModelMesh mesh in model.Meshes)
             {
-                foreach (Effect meshpart in mesh.Effects)
+                foreach (Effect effect in mesh.Effects)
                 {
                     //Mask as we have 4 lights
-                    meshpart.CurrentTechnique = meshpart.Techniques[RenderParameterStore.TechniqueFourLights];
+                    effect.CurrentTechnique = effect.Techniques[RenderParameterStore.TechniqueFourLights];
 
                     //--Matricies--\\
-                    meshpart.Parameters["World"].SetValue(Matrix.CreateScale(scale) * world);
-                    meshpart.Parameters["View"].SetValue(view);
-                    meshpart.Parameters["Proj"].SetValue(projection);
-                    meshpart.Parameters["ViewInv"].SetValue(Matrix.Invert(view));
+                    effect.Parameters["World"].SetValue(Matrix.CreateScale(scale) * world);
+                    effect.Parameters["View"].SetValue(view);
+                    effect.Parameters["Proj"].SetValue(projection);
+                    effect.Parameters["ViewInv"].SetValue(Matrix.Invert(view));
 
                     //--Scene Parameters--\\
                     //Camera Position
-                    meshpart.Parameters["campos"].SetValue(cameraPosition);
+                    effect.Parameters["campos"].SetValue(cameraPosition);
 
                     //Ligths
-                    meshpart.Parameters["lightDir0"].SetValue(RenderParameterStore.lightDir0);
-                    meshpart.Parameters["LightAttn"].SetValue(RenderParameterStore.LightAttn);
-                    meshpart.Parameters["KeyLightColor"].SetValue(RenderParameterStore.KeyLightColor);
-                    meshpart.Parameters["BackLightColor"].SetValue(RenderParameterStore.BackLightColor);
-                    meshpart.Parameters["FillLightColor"].SetValue(RenderParameterStore.FillLightColor);
-                    meshpart.Parameters["LightAttn"].SetValue(RenderParameterStore.LightAttn);
-                    meshpart.Parameters["PointLightIntensity"].SetValue(RenderParameterStore.PointLightIntensity);
+                    effect.Parameters["lightDir0"].SetValue(RenderParameterStore.lightDir0);
+                    effect.Parameters["LightAttn"].SetValue(RenderParameterStore.LightAttn);
+                    effect.Parameters["KeyLightColor"].SetValue(RenderParameterStore.KeyLightColor);
+                    effect.Parameters["BackLightColor"].SetValue(RenderParameterStore.BackLightColor);
+                    effect.Parameters["FillLightColor"].SetValue(RenderParameterStore.FillLightColor);
+                    effect.Parameters["LightAttn"].SetValue(RenderParameterStore.LightAttn);
+                    effect.Parameters["PointLightIntensity"].SetValue(RenderParameterStore.PointLightIntensity);
 
                     //Do we use bones
-                    meshpart.Parameters["useBones"].SetValue(false);
+                    effect.Parameters["useBones"].SetValue(false);
 
                     //--Material--\\
-                    meshpart.Parameters["DiffuseMap"].SetValue(aoTexture);
-                    meshpart.Parameters["AmbientColor"].SetValue(RenderParameterStore.AmbientColor);
+                    effect.Parameters["DiffuseMap"].SetValue(aoTexture);
+                    effect.Parameters["AmbientColor"].SetValue(RenderParameterStore.AmbientColor);
 
                     //Intensities
-                    meshpart.Parameters["AmbientIntensity"].SetValue(RenderParameterStore.AmbientIntesity);
-                    meshpart.Parameters["KeyLightIntensity"].SetValue(RenderParameterStore.KeyLightIntensity);
-                    meshpart.Parameters["FillLightIntensity"].SetValue(RenderParameterStore.FillLightIntensity);
-                    meshpart.Parameters["BackLightIntensity"].SetValue(RenderParameterStore.BackLightIntensity);
-                    meshpart.Parameters["Specularity"].SetValue(RenderParameterStore.Specularity);
-                    meshpart.Parameters["SpecularHighlight"].SetValue(RenderParameterStore.SpecularHighlight);
-                    meshpart.Parameters["SpecularIntensity"].SetValue(RenderParameterStore.SpecularIntensity);
+                    effect.Parameters["AmbientIntensity"].SetValue(RenderParameterStore.AmbientIntesity);
+                    effect.Parameters["KeyLightIntensity"].SetValue(RenderParameterStore.KeyLightIntensity);
+                    effect.Parameters["FillLightIntensity"].SetValue(RenderParameterStore.FillLightIntensity);
+                    effect.Parameters["BackLightIntensity"].SetValue(RenderParameterStore.BackLightIntensity);
+                    effect.Parameters["Specularity"].SetValue(RenderParameterStore.Specularity);
+                    effect.Parameters["SpecularHighlight"].SetValue(RenderParameterStore.SpecularHighlight);
+                    effect.Parameters["SpecularIntensity"].SetValue(RenderParameterStore.SpecularIntensity);
 
                     //--Palette--\\
-                    meshpart.Parameters["KulerMain"].SetValue(RenderParameterStore.KulerMain);
-                    meshpart.Parameters["KulerHighlight"].SetValue(RenderParameterStore.KulerHighlight);
-                    meshpart.Parameters["KulerBase"].SetValue(RenderParameterStore.KulerBase);
+                    effect.Parameters["KulerMain"].SetValue(RenderParameterStore.KulerMain);
+                    effect.Parameters["KulerHighlight"].SetValue(RenderParameterStore.KulerHighlight);
+                    effect.Parameters["KulerBase"].SetValue(RenderParameterStore.KulerBase);
                 }
                 mesh.Draw();
             }
