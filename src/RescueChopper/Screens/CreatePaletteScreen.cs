@@ -26,11 +26,11 @@ namespace RescueChopper.Screens
         Texture2D cursorTex;
         Rectangle colorPicRect;
         Color[] tempColors = new Color[3];
-        Vector2 instructPos, swtachesPos, colorpickerPos, cursorPos;
+        Vector2 instructPos, swatchesPos, colorpickerPos, cursorPos;
         Vector2[] cursors = new Vector2[3];
 
         //Index of the palette that was active before
-        int theBeforePalette;
+        int previousPaletteIndex;
         Palette tempPalette;
 
         //The palettes we work on
@@ -68,7 +68,7 @@ namespace RescueChopper.Screens
             CreatedPalettes = ScreenManager.CreatedPalettes;
             // The index is captured before the new palette is appended, so it still points at the
             // palette that was active when the screen opened.
-            theBeforePalette = CreatedPalettes.CurrentIndex;
+            previousPaletteIndex = CreatedPalettes.CurrentIndex;
             // Numbering goes one past the highest existing custom palette so the new name does not
             // collide with a stored one.
             customNo = CreatedPalettes.FindHighestCustomPalette() + 1;
@@ -114,8 +114,8 @@ namespace RescueChopper.Screens
             colorPickerTex.GetData<Color>(pixels);
 
             instructPos = new Vector2(180, 100);
-            swtachesPos = new Vector2(180, instructPos.Y + instructTex.Height + 20);
-            colorpickerPos = new Vector2(180, swtachesPos.Y + 40 + 20);
+            swatchesPos = new Vector2(180, instructPos.Y + instructTex.Height + 20);
+            colorpickerPos = new Vector2(180, swatchesPos.Y + 40 + 20);
             savePos = new Vector2(180, colorpickerPos.Y + colorPickerTex.Height + 10);
 
             colorPicRect = new Rectangle(0, 0, colorPickerTex.Width, colorPickerTex.Height);
@@ -173,7 +173,7 @@ namespace RescueChopper.Screens
                 // append, and the temporary palette sits at the end of the list, so the earlier
                 // index is unchanged once it is removed.
                 CreatedPalettes.Palettes.Remove(tempPalette);
-                CreatedPalettes.SetPalette(CreatedPalettes.Palettes[theBeforePalette].Name, true);
+                CreatedPalettes.SetPalette(CreatedPalettes.Palettes[previousPaletteIndex].Name, true);
             }
 
             if (ScreenManager.InputThing.PadPress(Buttons.Y))
@@ -270,15 +270,15 @@ namespace RescueChopper.Screens
         /// </summary>
         public override void Draw(GameTime gameTime)
         {
-            float xTransitionOn = 0.5f;
-            float xTransitionOff = 5.0f;
+            float interval = 0.5f;
+            float numberOfItemsVisible = 5.0f;
 
             //Transition of camera
-            float transition5 = Step(xTransitionOn, xTransitionOff, 5.0f);
-            float transition4 = Step(xTransitionOn, xTransitionOff, 4.0f);
-            float transition3 = Step(xTransitionOn, xTransitionOff, 3.0f);
-            float transition2 = Step(xTransitionOn, xTransitionOff, 2.0f);
-            float transition1 = Step(xTransitionOn, xTransitionOff, 1.0f);
+            float transition5 = Step(interval, numberOfItemsVisible, 5.0f);
+            float transition4 = Step(interval, numberOfItemsVisible, 4.0f);
+            float transition3 = Step(interval, numberOfItemsVisible, 3.0f);
+            float transition2 = Step(interval, numberOfItemsVisible, 2.0f);
+            float transition1 = Step(interval, numberOfItemsVisible, 1.0f);
 
             // Squaring the step value eases the slide, so pieces start slowly and speed up.
             transition5 = (float)Math.Pow(transition5, 2);
@@ -287,30 +287,30 @@ namespace RescueChopper.Screens
             transition2 = (float)Math.Pow(transition2, 2);
             transition1 = (float)Math.Pow(transition1, 2);
 
-            Vector2 headingPositionOffsetT5 = Vector2.Zero;
-            Vector2 headingPositionOffsetT4 = Vector2.Zero;
-            Vector2 headingPositionOffsetT3 = Vector2.Zero;
-            Vector2 headingPositionOffsetT2 = Vector2.Zero;
-            Vector2 headingPositionOffsetT1 = Vector2.Zero;
+            Vector2 offsetT5 = Vector2.Zero;
+            Vector2 offsetT4 = Vector2.Zero;
+            Vector2 offsetT3 = Vector2.Zero;
+            Vector2 offsetT2 = Vector2.Zero;
+            Vector2 offsetT1 = Vector2.Zero;
 
             // On the way in, the heading drops from above while the other pieces rise from below.
             // On the way out, everything slides left, with the transition values applied in
             // reverse order so the pieces leave staggered.
             if (ScreenState == ScreenState.TransitionOn)
             {
-                headingPositionOffsetT5.Y -= transition5 * 300;
-                headingPositionOffsetT4.Y += transition4 * 300;
-                headingPositionOffsetT3.Y += transition3 * 300;
-                headingPositionOffsetT2.Y += transition2 * 300;
-                headingPositionOffsetT1.Y += transition1 * 300;
+                offsetT5.Y -= transition5 * 300;
+                offsetT4.Y += transition4 * 300;
+                offsetT3.Y += transition3 * 300;
+                offsetT2.Y += transition2 * 300;
+                offsetT1.Y += transition1 * 300;
             }
             else
             {
-                headingPositionOffsetT5.X -= transition1 * 300;
-                headingPositionOffsetT4.X -= transition2 * 300;
-                headingPositionOffsetT3.X -= transition3 * 300;
-                headingPositionOffsetT2.X -= transition4 * 300;
-                headingPositionOffsetT1.X -= transition5 * 300;
+                offsetT5.X -= transition1 * 300;
+                offsetT4.X -= transition2 * 300;
+                offsetT3.X -= transition3 * 300;
+                offsetT2.X -= transition4 * 300;
+                offsetT1.X -= transition5 * 300;
             }
 
             spriteBatch.Begin();
@@ -319,17 +319,17 @@ namespace RescueChopper.Screens
             // is fully shown.
             if (ScreenState == ScreenState.TransitionOn || ScreenState == ScreenState.Active)
             {
-                DrawScreenHeading(spriteBatch, instructTex, instructPos, headingPositionOffsetT5, transition5);
-                DrawThreeColors(spriteBatch, swtachesPos, headingPositionOffsetT4, transition4);
-                DrawColorPicker(spriteBatch, colorpickerPos, headingPositionOffsetT3, transition3);
-                DrawMenuEntry(spriteBatch, savePos, headingPositionOffsetT2, transition2);
+                DrawScreenHeading(spriteBatch, instructTex, instructPos, offsetT5, transition5);
+                DrawThreeColors(spriteBatch, swatchesPos, offsetT4, transition4);
+                DrawColorPicker(spriteBatch, colorpickerPos, offsetT3, transition3);
+                DrawMenuEntry(spriteBatch, savePos, offsetT2, transition2);
             }
             else
             {
-                DrawScreenHeading(spriteBatch, instructTex, instructPos, headingPositionOffsetT5, transition1);
-                DrawThreeColors(spriteBatch, swtachesPos, headingPositionOffsetT4, transition2);
-                DrawColorPicker(spriteBatch, colorpickerPos, headingPositionOffsetT3, transition3);
-                DrawMenuEntry(spriteBatch, savePos, headingPositionOffsetT2, transition4);
+                DrawScreenHeading(spriteBatch, instructTex, instructPos, offsetT5, transition1);
+                DrawThreeColors(spriteBatch, swatchesPos, offsetT4, transition2);
+                DrawColorPicker(spriteBatch, colorpickerPos, offsetT3, transition3);
+                DrawMenuEntry(spriteBatch, savePos, offsetT2, transition4);
             }
 
             spriteBatch.End();

@@ -193,74 +193,74 @@ namespace RescueChopper.Screens
             float numberOfItemsVisible = 4.0f;
 
             // Four staggered progress values, heading first; squaring each gives an eased motion.
-            float scr = Step(interval, numberOfItemsVisible, 4.0f);
-            float arc = Step(interval, numberOfItemsVisible, 3.0f);
-            float _3m = Step(interval, numberOfItemsVisible, 2.0f);
-            float _10m = Step(interval, numberOfItemsVisible, 1.0f);
+            float headingStep = Step(interval, numberOfItemsVisible, 4.0f);
+            float arcadeStep = Step(interval, numberOfItemsVisible, 3.0f);
+            float min3Step = Step(interval, numberOfItemsVisible, 2.0f);
+            float min10Step = Step(interval, numberOfItemsVisible, 1.0f);
 
-            scr = (float)Math.Pow(scr, 2.0);
-            arc = (float)Math.Pow(arc, 2.0);
-            _3m = (float)Math.Pow(_3m, 2.0);
-            _10m = (float)Math.Pow(_10m, 2.0);
+            headingStep = (float)Math.Pow(headingStep, 2.0);
+            arcadeStep = (float)Math.Pow(arcadeStep, 2.0);
+            min3Step = (float)Math.Pow(min3Step, 2.0);
+            min10Step = (float)Math.Pow(min10Step, 2.0);
 
-            Vector2 scrPos = new Vector2();
-            Vector2 arcPos = new Vector2();
-            Vector2 _3mPos = new Vector2();
-            Vector2 _10mPos = new Vector2();
+            Vector2 headingOffset = new Vector2();
+            Vector2 arcadeOffset = new Vector2();
+            Vector2 min3Offset = new Vector2();
+            Vector2 min10Offset = new Vector2();
 
             if (ScreenState == ScreenState.TransitionOn)
             {
-                scrPos.Y -= scr * 300.0f;
-                arcPos.Y += arc * 300.0f;
-                _3mPos.Y += _3m * 300.0f;
-                _10mPos.Y += _10m * 300.0f;
+                headingOffset.Y -= headingStep * 300.0f;
+                arcadeOffset.Y += arcadeStep * 300.0f;
+                min3Offset.Y += min3Step * 300.0f;
+                min10Offset.Y += min10Step * 300.0f;
             }
             else
             {
                 // While going off, the values are assigned in reverse, so the bottom entry leaves
                 // first and the heading last.
-                scrPos.X -= _10m * 300.0f;
-                arcPos.X -= _3m * 300.0f;
-                _3mPos.X -= arc * 300.0f;
-                _10mPos.X -= scr * 300.0f;
+                headingOffset.X -= min10Step * 300.0f;
+                arcadeOffset.X -= min3Step * 300.0f;
+                min3Offset.X -= arcadeStep * 300.0f;
+                min10Offset.X -= headingStep * 300.0f;
             }
 
             spriteBatch.Begin();
 
                 if(ScreenState == ScreenState.TransitionOn || ScreenState == ScreenState.Active)
                 {
-                    DrawScreenHeading(spriteBatch, headingGameTex, gamePos, scrPos, scr);
+                    DrawScreenHeading(spriteBatch, headingGameTex, gamePos, headingOffset, headingStep);
                 
                     if (Guide.IsTrialMode)
                     {
-                        DrawMenuEntry(0, spriteBatch, entryArcadeSadTex, arcadePos, arcPos, arc);
-                        DrawMenuEntry(1, spriteBatch, entry3MinTex, min3Pos, _3mPos, _3m);
-                        DrawMenuEntry(2, spriteBatch, entry10MinSadTex, min10Pos, _10mPos, _10m);
+                        DrawMenuEntry(0, spriteBatch, entryArcadeSadTex, arcadePos, arcadeOffset, arcadeStep);
+                        DrawMenuEntry(1, spriteBatch, entry3MinTex, min3Pos, min3Offset, min3Step);
+                        DrawMenuEntry(2, spriteBatch, entry10MinSadTex, min10Pos, min10Offset, min10Step);
                     }
                     else
                     {
-                        DrawMenuEntry(0, spriteBatch, entryArcadeTex, arcadePos, arcPos, arc);
-                        DrawMenuEntry(1, spriteBatch, entry3MinTex, min3Pos, _3mPos, _3m);
-                        DrawMenuEntry(2, spriteBatch, entry10MinTex, min10Pos, _10mPos, _10m);
+                        DrawMenuEntry(0, spriteBatch, entryArcadeTex, arcadePos, arcadeOffset, arcadeStep);
+                        DrawMenuEntry(1, spriteBatch, entry3MinTex, min3Pos, min3Offset, min3Step);
+                        DrawMenuEntry(2, spriteBatch, entry10MinTex, min10Pos, min10Offset, min10Step);
                     }
                 }
                 else
                 {
                     // The fade values are swapped in reverse order too, so each part fades in step
                     // with its own slide out.
-                    DrawScreenHeading(spriteBatch, headingGameTex, gamePos, scrPos, _10m);
+                    DrawScreenHeading(spriteBatch, headingGameTex, gamePos, headingOffset, min10Step);
                    
                     if (Guide.IsTrialMode)
                     {
-                        DrawMenuEntry(0, spriteBatch, entryArcadeSadTex, arcadePos, arcPos, _3m);
-                        DrawMenuEntry(1, spriteBatch, entry3MinTex, min3Pos, _3mPos, arc);
-                        DrawMenuEntry(2, spriteBatch, entry10MinSadTex, min10Pos, _10mPos, scr);
+                        DrawMenuEntry(0, spriteBatch, entryArcadeSadTex, arcadePos, arcadeOffset, min3Step);
+                        DrawMenuEntry(1, spriteBatch, entry3MinTex, min3Pos, min3Offset, arcadeStep);
+                        DrawMenuEntry(2, spriteBatch, entry10MinSadTex, min10Pos, min10Offset, headingStep);
                     }
                     else
                     {
-                        DrawMenuEntry(0, spriteBatch, entryArcadeTex, arcadePos, arcPos, _3m);
-                        DrawMenuEntry(1, spriteBatch, entry3MinTex, min3Pos, _3mPos, arc);
-                        DrawMenuEntry(2, spriteBatch, entry10MinTex, min10Pos, _10mPos, scr);
+                        DrawMenuEntry(0, spriteBatch, entryArcadeTex, arcadePos, arcadeOffset, min3Step);
+                        DrawMenuEntry(1, spriteBatch, entry3MinTex, min3Pos, min3Offset, arcadeStep);
+                        DrawMenuEntry(2, spriteBatch, entry10MinTex, min10Pos, min10Offset, headingStep);
                     }
                 }
 

@@ -62,12 +62,11 @@ namespace RescueChopper.Screens
 
         public override void HandleInput(GameTime gameTime)
         {
-            GamePadState g = ScreenManager.InputThing.CurrentPadState;
-            GamePadThumbSticks gts = g.ThumbSticks;
+            GamePadThumbSticks thumbSticks = ScreenManager.InputThing.CurrentPadState.ThumbSticks;
 
             // Acts only when last frame's stick was near centre, so one push turns one page
             // instead of one page per frame.
-            if (gts.Left.X > 0.2f)
+            if (thumbSticks.Left.X > 0.2f)
             {
                 if (NickMathHelper.AlmostEquals(ScreenManager.InputThing.OldPadState.ThumbSticks.Left.X, 0, 0.18f ))
                 {
@@ -80,7 +79,7 @@ namespace RescueChopper.Screens
                 }
             }
 
-            if (gts.Left.X < -0.2f)
+            if (thumbSticks.Left.X < -0.2f)
             {
                 if (NickMathHelper.AlmostEquals(ScreenManager.InputThing.OldPadState.ThumbSticks.Left.X, 0, 0.18f))
                 {

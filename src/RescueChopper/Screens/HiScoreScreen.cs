@@ -28,9 +28,9 @@ namespace RescueChopper.Screens
         /// picked up until a new instance is made.
         /// </summary>
         private GameStatistics gs = GameStatisticsManager.GameStatistics;
-        private Color colour = RenderParameterStore.MenuText;
-        private Color colB = RenderParameterStore.MenuBackground;
-        private Color colA = RenderParameterStore.MenuForeground;
+        private Color textColour = RenderParameterStore.MenuText;
+        private Color backColour = RenderParameterStore.MenuBackground;
+        private Color foreColour = RenderParameterStore.MenuForeground;
 
         Vector2 rightMenuPos = new Vector2(828.0f, 100.0f);
         Vector2 middleMenuPos = new Vector2(504.0f, 100.0f);
@@ -40,10 +40,10 @@ namespace RescueChopper.Screens
         Vector2 arrowRightPos = new Vector2(660.0f, 540.0f);
 
         /// <summary>
-        /// Only Y is ever set, so adding ls to a position moves down exactly one line of the
+        /// Only Y is ever set, so adding lineStep to a position moves down exactly one line of the
         /// 16-point font and never sideways.
         /// </summary>
-        Vector2 ls;
+        Vector2 lineStep;
 
         public HiScoreScreen(ScreenManager screenManager) : base(screenManager)
         {
@@ -71,9 +71,9 @@ namespace RescueChopper.Screens
             // Negative spacing tightens the italic font by one pixel per character.
             nasa28it.Spacing = -1.0f;
 
-            // Must run after the font loads; before that ls is zero and every stats line would be
+            // Must run after the font loads; before that lineStep is zero and every stats line would be
             // drawn on top of the previous one.
-            ls.Y = nasa16.LineSpacing;
+            lineStep.Y = nasa16.LineSpacing;
 
             arrow0BarsTex = content.Load<Texture2D>("Textures/ui/arrowSide0bars");
             arrow1BarsTex = content.Load<Texture2D>("Textures/ui/arrowSide1bars");
@@ -134,20 +134,20 @@ namespace RescueChopper.Screens
             // These fields are overwritten with faded copies every frame, so the alpha compounds:
             // after a frame at TransitionPosition 0.5 the next frame fades from the already halved
             // value, not from the stored menu colour.
-            colour = new Color(colour, 1.0f - TransitionPosition);
-            colB = new Color(colB, 1.0f - TransitionPosition);
-            colA = new Color(colA, 1.0f - TransitionPosition);
+            textColour = new Color(textColour, 1.0f - TransitionPosition);
+            backColour = new Color(backColour, 1.0f - TransitionPosition);
+            foreColour = new Color(foreColour, 1.0f - TransitionPosition);
 
             float numberOfItemsVisible = 6.0f;
             float interval = 0.5f;
-            float[] returns = new float[6];
+            float[] transitions = new float[6];
             // Each of the six parts (head and body of three columns) gets its own staggered
             // progress value; squaring eases the motion so it moves fast at first and slows into
             // place.
             for(int i = 0; i < 6; i++)
             {
-                returns[i] = Step(interval, numberOfItemsVisible, numberOfItemsVisible - i);
-                returns[i] = (float)Math.Pow(returns[i], 2.0);
+                transitions[i] = Step(interval, numberOfItemsVisible, numberOfItemsVisible - i);
+                transitions[i] = (float)Math.Pow(transitions[i], 2.0);
             }
 
             Vector2[] offsetPositions = new Vector2[6];
@@ -158,19 +158,19 @@ namespace RescueChopper.Screens
                     // While coming on, heads (even slots) drop in from up to 150 above and bodies
                     // (odd slots) rise from up to 300 below.
                     if(i % 2 == 0)
-                        offsetPositions[i].Y -= returns[i] * 150.0f;
+                        offsetPositions[i].Y -= transitions[i] * 150.0f;
                     else
-                        offsetPositions[i].Y += returns[i] * 300.0f;
+                        offsetPositions[i].Y += transitions[i] * 300.0f;
                 }
             }
             else
             {
                 for (int i = 0; i < 6; i++)
                 {
-                    // While going off, the order is reversed with returns[5 - i], so the right
+                    // While going off, the order is reversed with transitions[5 - i], so the right
                     // column's body starts leaving first and everything slides up to 500 to the
                     // left.
-                    offsetPositions[i].X -= returns[5 - i] * 500.0f;
+                    offsetPositions[i].X -= transitions[5 - i] * 500.0f;
                 }
             }
             
@@ -188,8 +188,8 @@ namespace RescueChopper.Screens
         {
             // Origin of 88 with a horizontal flip mirrors the texture about its right edge so the
             // left arrow points left and ends at arrowLeftPos.
-            spriteBatch.Draw(arrow2BarsTex, arrowLeftPos + offset, null, colA, 0.0f, new Vector2(88.0f, 0.0f), 1.0f, SpriteEffects.FlipHorizontally, 0.0f);
-            spriteBatch.Draw(arrow2BarsTex, arrowRightPos + offset, colA);
+            spriteBatch.Draw(arrow2BarsTex, arrowLeftPos + offset, null, foreColour, 0.0f, new Vector2(88.0f, 0.0f), 1.0f, SpriteEffects.FlipHorizontally, 0.0f);
+            spriteBatch.Draw(arrow2BarsTex, arrowRightPos + offset, foreColour);
         }
 
         // ------------------------------------------------------------------------------------------------------------------
@@ -199,24 +199,24 @@ namespace RescueChopper.Screens
             Vector2 headPosition = position + headTrans;
             Vector2 bodyPosition = position + bodyTrans;
 
-            DrawSingleTitle(spriteBatch, headPosition, "_game_", colB);
+            DrawSingleTitle(spriteBatch, headPosition, "_game_", backColour);
 
             // 58 clears the two stacked 24-pixel title strips drawn by DrawSingleTitle plus a
             // 10-pixel gap.
             bodyPosition += new Vector2(0.0f, 58.0f);
 
-            DrawSingleLine(spriteBatch, bodyPosition, "Games Played", gs.TotalGamesPlayed.ToString(), colA);
-            bodyPosition += ls;
-            DrawSingleLine(spriteBatch, bodyPosition, "arcade", gs.TotalArcadeGamesPlayed.ToString(), colB);
-            bodyPosition += ls;
-            DrawSingleLine(spriteBatch, bodyPosition, "three min", gs.TotalFiveMinGamesPlayed.ToString(), colA);
-            bodyPosition += ls;
-            DrawSingleLine(spriteBatch, bodyPosition, "ten min", gs.TotalTenMinGamesPlayed.ToString(), colB);
-            bodyPosition += ls;
-            bodyPosition += ls;
+            DrawSingleLine(spriteBatch, bodyPosition, "Games Played", gs.TotalGamesPlayed.ToString(), foreColour);
+            bodyPosition += lineStep;
+            DrawSingleLine(spriteBatch, bodyPosition, "arcade", gs.TotalArcadeGamesPlayed.ToString(), backColour);
+            bodyPosition += lineStep;
+            DrawSingleLine(spriteBatch, bodyPosition, "three min", gs.TotalFiveMinGamesPlayed.ToString(), foreColour);
+            bodyPosition += lineStep;
+            DrawSingleLine(spriteBatch, bodyPosition, "ten min", gs.TotalTenMinGamesPlayed.ToString(), backColour);
+            bodyPosition += lineStep;
+            bodyPosition += lineStep;
             // Whole hours, then minutes and seconds: 25 hours shows as 25:00:00.
-            DrawSingleLine(spriteBatch, bodyPosition, "Time Played", ((int)gs.TimeSpentPlayed.TotalHours).ToString("00") + ":" + gs.TimeSpentPlayed.Minutes.ToString("00") + ":" + gs.TimeSpentPlayed.Seconds.ToString("00"), colA);
-            bodyPosition += ls;
+            DrawSingleLine(spriteBatch, bodyPosition, "Time Played", ((int)gs.TimeSpentPlayed.TotalHours).ToString("00") + ":" + gs.TimeSpentPlayed.Minutes.ToString("00") + ":" + gs.TimeSpentPlayed.Seconds.ToString("00"), foreColour);
+            bodyPosition += lineStep;
         }
 
         private void DrawCombosListing(SpriteBatch spriteBatch, Vector2 position, Vector2 headTrans, Vector2 bodyTrans)
@@ -224,23 +224,23 @@ namespace RescueChopper.Screens
             Vector2 headPosition = position + headTrans;
             Vector2 bodyPosition = position + bodyTrans;
 
-            DrawSingleTitle(spriteBatch, headPosition, "Combos", colA);
+            DrawSingleTitle(spriteBatch, headPosition, "Combos", foreColour);
 
             bodyPosition += new Vector2(0.0f, 58.0f);
 
-            DrawSingleLine(spriteBatch, bodyPosition, "air brakes Used", gs.TotalAirBrakesUsed.ToString(), colB);
-            bodyPosition += ls;
-            DrawSingleLine(spriteBatch, bodyPosition, "boosts Used", gs.TotalBoostsUsed.ToString(), colA);
-            bodyPosition += ls;
-            DrawSingleLine(spriteBatch, bodyPosition, "dives Used", gs.TotalDivesUsed.ToString(), colB);
-            bodyPosition += ls;
-            bodyPosition += ls;
-            DrawSingleLine(spriteBatch, bodyPosition, "average brakes", gs.AverageAirBrakesUsed.ToString(), colA);
-            bodyPosition += ls;
-            DrawSingleLine(spriteBatch, bodyPosition, "average boosts", gs.AverageBoostsUsed.ToString(), colB);
-            bodyPosition += ls;
-            DrawSingleLine(spriteBatch, bodyPosition, "average dives", gs.AverageDivesUsed.ToString(), colA);
-            bodyPosition += ls;
+            DrawSingleLine(spriteBatch, bodyPosition, "air brakes Used", gs.TotalAirBrakesUsed.ToString(), backColour);
+            bodyPosition += lineStep;
+            DrawSingleLine(spriteBatch, bodyPosition, "boosts Used", gs.TotalBoostsUsed.ToString(), foreColour);
+            bodyPosition += lineStep;
+            DrawSingleLine(spriteBatch, bodyPosition, "dives Used", gs.TotalDivesUsed.ToString(), backColour);
+            bodyPosition += lineStep;
+            bodyPosition += lineStep;
+            DrawSingleLine(spriteBatch, bodyPosition, "average brakes", gs.AverageAirBrakesUsed.ToString(), foreColour);
+            bodyPosition += lineStep;
+            DrawSingleLine(spriteBatch, bodyPosition, "average boosts", gs.AverageBoostsUsed.ToString(), backColour);
+            bodyPosition += lineStep;
+            DrawSingleLine(spriteBatch, bodyPosition, "average dives", gs.AverageDivesUsed.ToString(), foreColour);
+            bodyPosition += lineStep;
         }
 
         private void DrawMiscListing(SpriteBatch spriteBatch, Vector2 position, Vector2 headTrans, Vector2 bodyTrans)
@@ -248,53 +248,53 @@ namespace RescueChopper.Screens
             Vector2 headPosition = position + headTrans;
             Vector2 bodyPosition = position + bodyTrans;
 
-            DrawSingleTitle(spriteBatch, headPosition, "Misc", colB);
+            DrawSingleTitle(spriteBatch, headPosition, "Misc", backColour);
 
             bodyPosition += new Vector2(0.0f, 58.0f);
 
-            DrawSingleLine(spriteBatch, bodyPosition, "total collisions", gs.TotalCollisions.ToString(), colA);
-            bodyPosition += ls;
-            DrawSingleLine(spriteBatch, bodyPosition, "avg collisions", gs.AverageCollisions.ToString(), colB);
-            bodyPosition += ls;
-            bodyPosition += ls;
-            DrawSingleLine(spriteBatch, bodyPosition, "       Missions Failed    ", "", colA);
-            bodyPosition += ls;
-            DrawSingleLine(spriteBatch, bodyPosition, "accuracy", gs.AccuracyMissionsFailed.ToString(), colB);
-            bodyPosition += ls;
-            DrawSingleLine(spriteBatch, bodyPosition, "checkpoint", gs.CheckPointMissionsFailed.ToString(), colA);
-            bodyPosition += ls;
-            DrawSingleLine(spriteBatch, bodyPosition, "orbs", gs.OrbMissionFailed.ToString(), colB);
-            bodyPosition += ls;
-            bodyPosition += ls;
-            DrawSingleLine(spriteBatch, bodyPosition, "      average Scores", "", colA);
-            bodyPosition += ls;
-            DrawSingleLine(spriteBatch, bodyPosition, "arcade", gs.AverageArcadeScore.ToString(), colB);
-            bodyPosition += ls;
-            DrawSingleLine(spriteBatch, bodyPosition, "3 Min", gs.AverageFiveMinScore.ToString(), colA);
-            bodyPosition += ls;
-            DrawSingleLine(spriteBatch, bodyPosition, "10 Min", gs.AverageTenMinScore.ToString(), colB);
-            bodyPosition += ls;
+            DrawSingleLine(spriteBatch, bodyPosition, "total collisions", gs.TotalCollisions.ToString(), foreColour);
+            bodyPosition += lineStep;
+            DrawSingleLine(spriteBatch, bodyPosition, "avg collisions", gs.AverageCollisions.ToString(), backColour);
+            bodyPosition += lineStep;
+            bodyPosition += lineStep;
+            DrawSingleLine(spriteBatch, bodyPosition, "       Missions Failed    ", "", foreColour);
+            bodyPosition += lineStep;
+            DrawSingleLine(spriteBatch, bodyPosition, "accuracy", gs.AccuracyMissionsFailed.ToString(), backColour);
+            bodyPosition += lineStep;
+            DrawSingleLine(spriteBatch, bodyPosition, "checkpoint", gs.CheckPointMissionsFailed.ToString(), foreColour);
+            bodyPosition += lineStep;
+            DrawSingleLine(spriteBatch, bodyPosition, "orbs", gs.OrbMissionFailed.ToString(), backColour);
+            bodyPosition += lineStep;
+            bodyPosition += lineStep;
+            DrawSingleLine(spriteBatch, bodyPosition, "      average Scores", "", foreColour);
+            bodyPosition += lineStep;
+            DrawSingleLine(spriteBatch, bodyPosition, "arcade", gs.AverageArcadeScore.ToString(), backColour);
+            bodyPosition += lineStep;
+            DrawSingleLine(spriteBatch, bodyPosition, "3 Min", gs.AverageFiveMinScore.ToString(), foreColour);
+            bodyPosition += lineStep;
+            DrawSingleLine(spriteBatch, bodyPosition, "10 Min", gs.AverageTenMinScore.ToString(), backColour);
+            bodyPosition += lineStep;
         }
 
         private void DrawSingleLine(SpriteBatch spriteBatch, Vector2 position, string left, string right, Color col)
         {
             spriteBatch.Draw(line24Tex, position, col);
 
-            float l = nasa16.MeasureString(left).X;
-            float r = nasa16.MeasureString(right).X;
-            spriteBatch.DrawString(nasa16, left, position + new Vector2(8.0f, 0.0f), colour);
+            float leftWidth = nasa16.MeasureString(left).X;
+            float rightWidth = nasa16.MeasureString(right).X;
+            spriteBatch.DrawString(nasa16, left, position + new Vector2(8.0f, 0.0f), textColour);
             // Right-aligns the value so it ends 300 pixels from the strip start; an empty string
             // puts nothing there, which is how the centred subheadings are drawn.
-            spriteBatch.DrawString(nasa16, right, position + new Vector2(300.0f - r, 0.0f), colour);
+            spriteBatch.DrawString(nasa16, right, position + new Vector2(300.0f - rightWidth, 0.0f), textColour);
         }
 
         private void DrawSingleTitle(SpriteBatch spriteBatch, Vector2 position, string title, Color col)
         {
             spriteBatch.Draw(line24Tex, position, col);
             spriteBatch.Draw(line24Tex, position + new Vector2(0.0f, 24.0f), col);
-            float x = nasa28.MeasureString(title).X / 2.0f;
+            float halfTitleWidth = nasa28.MeasureString(title).X / 2.0f;
             // Centres the title on x = 154 within the strip; a 100-wide title starts at 104.
-            spriteBatch.DrawString(nasa28, title, position + new Vector2(154.0f - x, 0.0f), colour);
+            spriteBatch.DrawString(nasa28, title, position + new Vector2(154.0f - halfTitleWidth, 0.0f), textColour);
         }
     }
 }

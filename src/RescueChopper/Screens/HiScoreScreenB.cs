@@ -18,7 +18,7 @@ namespace RescueChopper.Screens
         private SpriteFont nasa16;
         private SpriteFont nasa28;
         private SpriteFont nasa28it;
-        private Vector2 ls;
+        private Vector2 lineStep;
         private Texture2D line24Tex;
         private Texture2D arrow2BarsTex;
         private Texture2D arrow1BarsTex;
@@ -28,9 +28,9 @@ namespace RescueChopper.Screens
         /// These three colours are faded in place every Draw call, so each frame's alpha is built
         /// from the previous frame's colour rather than from the stored menu colour.
         /// </summary>
-        private Color colour = RenderParameterStore.MenuText;
-        private Color colB = RenderParameterStore.MenuBackground;
-        private Color colA = RenderParameterStore.MenuForeground;
+        private Color textColour = RenderParameterStore.MenuText;
+        private Color backColour = RenderParameterStore.MenuBackground;
+        private Color foreColour = RenderParameterStore.MenuForeground;
 
         private EventManager eventManager;
 
@@ -59,9 +59,9 @@ namespace RescueChopper.Screens
             nasa28it = content.Load<SpriteFont>("Fonts/nasa28italictex");
             // Pulls the italic glyphs one pixel closer together.
             nasa28it.Spacing = -1;
-            // Row step for every listing: only Y is set, so adding ls moves a line straight down
+            // Row step for every listing: only Y is set, so adding lineStep moves a line straight down
             // by one nasa16 line height.
-            ls.Y = nasa16.LineSpacing;
+            lineStep.Y = nasa16.LineSpacing;
 
             arrow0BarsTex = content.Load<Texture2D>("Textures/ui/arrowSide0bars");
             arrow1BarsTex = content.Load<Texture2D>("Textures/ui/arrowSide1bars");
@@ -89,15 +89,13 @@ namespace RescueChopper.Screens
                 ExitScreen();
             }
 
-            GamePadState cp = ScreenManager.InputThing.CurrentPadState;
-            GamePadThumbSticks s = cp.ThumbSticks;
+            GamePadThumbSticks sticks = ScreenManager.InputThing.CurrentPadState.ThumbSticks;
             // A page change needs the stick past 0.2 now and within 0.18 of centre last frame, so
             // holding the stick over fires once rather than every frame.
-            if (s.Left.X > 0.2f)
+            if (sticks.Left.X > 0.2f)
             {
-                GamePadState op = ScreenManager.InputThing.OldPadState;
-                GamePadThumbSticks op1 = op.ThumbSticks;
-                if (CyreDex.Helper.NickMathHelper.AlmostEquals(op1.Left.X, 0f, 0.18f))
+                GamePadThumbSticks oldSticks = ScreenManager.InputThing.OldPadState.ThumbSticks;
+                if (CyreDex.Helper.NickMathHelper.AlmostEquals(oldSticks.Left.X, 0f, 0.18f))
                 {
                     //change to C
                     eventManager.SendImmediate(new MenuSelectChangeEvent());
@@ -108,13 +106,11 @@ namespace RescueChopper.Screens
 
             // Re-reading the pad state is harmless here because nothing between the two checks
             // changes it.
-            cp = ScreenManager.InputThing.CurrentPadState;
-            s = cp.ThumbSticks;
-            if (s.Left.X < -0.2f)
+            sticks = ScreenManager.InputThing.CurrentPadState.ThumbSticks;
+            if (sticks.Left.X < -0.2f)
             {
-                GamePadState op = ScreenManager.InputThing.OldPadState;
-                GamePadThumbSticks op1 = op.ThumbSticks;
-                if (CyreDex.Helper.NickMathHelper.AlmostEquals(op1.Left.X, 0f, 0.18f))
+                GamePadThumbSticks oldSticks = ScreenManager.InputThing.OldPadState.ThumbSticks;
+                if (CyreDex.Helper.NickMathHelper.AlmostEquals(oldSticks.Left.X, 0f, 0.18f))
                 {
                     //change to A
                     eventManager.SendImmediate(new MenuSelectChangeEvent());
@@ -136,23 +132,23 @@ namespace RescueChopper.Screens
         public override void Draw(GameTime gameTime)
         {
             //do colour transitions
-            colour = new Color(colour, 1 - TransitionPosition);
-            colB = new Color(colB, 1 - TransitionPosition);
-            colA = new Color(colA, 1 - TransitionPosition);
+            textColour = new Color(textColour, 1 - TransitionPosition);
+            backColour = new Color(backColour, 1 - TransitionPosition);
+            foreColour = new Color(foreColour, 1 - TransitionPosition);
 
             //do position transitions
-            float tP = 0.5f;
+            float interval = 0.5f;
             // Six staggered progress values, one per title and body of the three columns; Step
             // gets a different slot (6 down to 1) for each, so they move at different moments.
-            float[] pos = new float[6];
+            float[] transitions = new float[6];
             for (int i = 0; i < 6; i++)
             {
-                pos[i] = Step(tP, 6, 6 - i);
+                transitions[i] = Step(interval, 6, 6 - i);
                 // Squaring keeps values in 0..1 for inputs in 0..1 but bends the curve, e.g. 0.5
                 // becomes 0.25.
-                pos[i] = (float)Math.Pow(pos[i], 2);  //make ease in and come off a bit faster.
+                transitions[i] = (float)Math.Pow(transitions[i], 2);  //make ease in and come off a bit faster.
             }
-            Vector2[] off = new Vector2[6];
+            Vector2[] offsets = new Vector2[6];
             //calculate offetcs for titles and bodys
             if (ScreenState == ScreenState.TransitionOn)
             {
@@ -160,8 +156,8 @@ namespace RescueChopper.Screens
                 {
                     // While transitioning on, titles (even indices) slide in from above and bodies
                     // from below, up to 300 pixels away.
-                    if (i % 2 == 0) off[i].Y -= pos[i] * 300;
-                    else off[i].Y += pos[i] * 300;
+                    if (i % 2 == 0) offsets[i].Y -= transitions[i] * 300;
+                    else offsets[i].Y += transitions[i] * 300;
                 }
             }
             else
@@ -170,16 +166,16 @@ namespace RescueChopper.Screens
                 {
                     // While transitioning off, everything slides left by up to 500 pixels, with
                     // the order reversed so the right-hand column leads.
-                    off[i].X -= pos[5 - i] * 500;
+                    offsets[i].X -= transitions[5 - i] * 500;
                 }
             }
 
             spriteBatch.Begin();
-            DrawArcadeListing(spriteBatch, leftMenuPos, off[0], off[1]);
-            DrawThreeMinListing(spriteBatch, middleMenuPos, off[2], off[3]);
-            DrawTenMinListing(spriteBatch, rightMenuPos, off[4], off[5]);
+            DrawArcadeListing(spriteBatch, leftMenuPos, offsets[0], offsets[1]);
+            DrawThreeMinListing(spriteBatch, middleMenuPos, offsets[2], offsets[3]);
+            DrawTenMinListing(spriteBatch, rightMenuPos, offsets[4], offsets[5]);
             // The arrows move with the last column's body during transitions.
-            DrawArrows(spriteBatch, off[5]);
+            DrawArrows(spriteBatch, offsets[5]);
             spriteBatch.End();
         }
 
@@ -187,25 +183,25 @@ namespace RescueChopper.Screens
         {
             // The left arrow is the same texture mirrored; the origin of 88 on X keeps the flipped
             // sprite aligned to its anchor point.
-            spriteBatch.Draw(arrow2BarsTex, arrowLeftPos + offset, null, colA, 0f, new Vector2(88, 0), 1, SpriteEffects.FlipHorizontally, 0);
-            spriteBatch.Draw(arrow2BarsTex, arrowRightPos + offset, colA);
+            spriteBatch.Draw(arrow2BarsTex, arrowLeftPos + offset, null, foreColour, 0f, new Vector2(88, 0), 1, SpriteEffects.FlipHorizontally, 0);
+            spriteBatch.Draw(arrow2BarsTex, arrowRightPos + offset, foreColour);
         }
 
         private void DrawArcadeListing(SpriteBatch spriteBatch, Vector2 position, Vector2 headTrans, Vector2 bodyTrans)
         {
             Vector2 posHead = position + headTrans;
             Vector2 posBody = position + bodyTrans;
-            DrawSingleTitle(spriteBatch, posHead, "arcade", colA);
+            DrawSingleTitle(spriteBatch, posHead, "arcade", foreColour);
             posBody += new Vector2(0, 58);
             for (int i = 0; i < 10; i++)
             {
                 // Missing ranks are padded with "000", so all ten rows always draw even with fewer
                 // saved scores.
                 if (gs.ArcadeScores.Length <= i)
-                    DrawSingleLine(spriteBatch, posBody, (i + 1).ToString(), "000", i % 2 == 0 ? colA : colB);
+                    DrawSingleLine(spriteBatch, posBody, (i + 1).ToString(), "000", i % 2 == 0 ? foreColour : backColour);
                 else
-                    DrawSingleLine(spriteBatch, posBody, (i + 1).ToString() + " - " + gs.ArcadeScores[i].Time.Minutes.ToString("00") + ":" + gs.ArcadeScores[i].Time.Seconds.ToString("00"), gs.ArcadeScores[i].Score.ToString(), i % 2 == 0 ? colA : colB);
-                posBody += ls;
+                    DrawSingleLine(spriteBatch, posBody, (i + 1).ToString() + " - " + gs.ArcadeScores[i].Time.Minutes.ToString("00") + ":" + gs.ArcadeScores[i].Time.Seconds.ToString("00"), gs.ArcadeScores[i].Score.ToString(), i % 2 == 0 ? foreColour : backColour);
+                posBody += lineStep;
             }
 
 
@@ -214,13 +210,13 @@ namespace RescueChopper.Screens
             int min = gs.AverageArcadePlayLengthInSeconds / 60;
 
             // The extra step leaves one blank row between the top ten and the stats.
-            posBody += ls;
-            DrawSingleLine(spriteBatch, posBody, "average score", gs.AverageArcadeScore.ToString(), colA);
-            posBody += ls;
-            DrawSingleLine(spriteBatch, posBody, "average time", min.ToString() + "m " + sec.ToString() + "s", colB);
-            posBody += ls;
-            DrawSingleLine(spriteBatch, posBody, "played", gs.TotalArcadeGamesPlayed.ToString(), colA);
-            posBody += ls;
+            posBody += lineStep;
+            DrawSingleLine(spriteBatch, posBody, "average score", gs.AverageArcadeScore.ToString(), foreColour);
+            posBody += lineStep;
+            DrawSingleLine(spriteBatch, posBody, "average time", min.ToString() + "m " + sec.ToString() + "s", backColour);
+            posBody += lineStep;
+            DrawSingleLine(spriteBatch, posBody, "played", gs.TotalArcadeGamesPlayed.ToString(), foreColour);
+            posBody += lineStep;
         }
 
         private void DrawThreeMinListing(SpriteBatch spriteBatch, Vector2 position, Vector2 headTrans, Vector2 bodyTrans)
@@ -228,23 +224,23 @@ namespace RescueChopper.Screens
             Vector2 posHead = position + headTrans;
             Vector2 posBody = position + bodyTrans;
 
-            DrawSingleTitle(spriteBatch, posHead, "3 Mins", colB);
+            DrawSingleTitle(spriteBatch, posHead, "3 Mins", backColour);
             posBody += new Vector2(0, 58);
             for (int i = 0; i < 10; i++)
             {
                 // The "3 Mins" column reads the five-minute score and stat fields.
                 if (gs.BestTenOverallFiveMinScores.Length <= i)
-                    DrawSingleLine(spriteBatch, posBody, (i + 1).ToString(), "000", i % 2 == 1 ? colA : colB);
+                    DrawSingleLine(spriteBatch, posBody, (i + 1).ToString(), "000", i % 2 == 1 ? foreColour : backColour);
                 else
-                    DrawSingleLine(spriteBatch, posBody, (i + 1).ToString(), gs.BestTenOverallFiveMinScores[i].ToString(), i % 2 == 1 ? colA : colB);
-                posBody += ls;
+                    DrawSingleLine(spriteBatch, posBody, (i + 1).ToString(), gs.BestTenOverallFiveMinScores[i].ToString(), i % 2 == 1 ? foreColour : backColour);
+                posBody += lineStep;
             }
             //stats fivemins
-            posBody += ls;
-            DrawSingleLine(spriteBatch, posBody, "average", gs.AverageFiveMinScore.ToString(), colB);
-            posBody += ls;
-            DrawSingleLine(spriteBatch, posBody, "played", gs.TotalFiveMinGamesPlayed.ToString(), colA);
-            posBody += ls;
+            posBody += lineStep;
+            DrawSingleLine(spriteBatch, posBody, "average", gs.AverageFiveMinScore.ToString(), backColour);
+            posBody += lineStep;
+            DrawSingleLine(spriteBatch, posBody, "played", gs.TotalFiveMinGamesPlayed.ToString(), foreColour);
+            posBody += lineStep;
         }
 
         private void DrawTenMinListing(SpriteBatch spriteBatch, Vector2 position, Vector2 headTrans, Vector2 bodyTrans)
@@ -252,34 +248,34 @@ namespace RescueChopper.Screens
             Vector2 posHead = position + headTrans;
             Vector2 posBody = position + bodyTrans;
 
-            DrawSingleTitle(spriteBatch, posHead, "10 Mins", colA);
+            DrawSingleTitle(spriteBatch, posHead, "10 Mins", foreColour);
             posBody += new Vector2(0, 58);
             for (int i = 0; i < 10; i++)
             {
                 if (gs.BestTenOverallTenMinScores.Length <= i)
-                    DrawSingleLine(spriteBatch, posBody, (i + 1).ToString(), "000", i % 2 == 1 ? colB : colA);
+                    DrawSingleLine(spriteBatch, posBody, (i + 1).ToString(), "000", i % 2 == 1 ? backColour : foreColour);
                 else
-                    DrawSingleLine(spriteBatch, posBody, (i + 1).ToString(), gs.BestTenOverallTenMinScores[i].ToString(), i % 2 == 1 ? colB : colA);
-                posBody += ls;
+                    DrawSingleLine(spriteBatch, posBody, (i + 1).ToString(), gs.BestTenOverallTenMinScores[i].ToString(), i % 2 == 1 ? backColour : foreColour);
+                posBody += lineStep;
             }
             //stats tenmins
-            posBody += ls;
-            DrawSingleLine(spriteBatch, posBody, "average", gs.AverageTenMinScore.ToString(), colA);
-            posBody += ls;
-            DrawSingleLine(spriteBatch, posBody, "played", gs.TotalTenMinGamesPlayed.ToString(), colB);
-            posBody += ls;
+            posBody += lineStep;
+            DrawSingleLine(spriteBatch, posBody, "average", gs.AverageTenMinScore.ToString(), foreColour);
+            posBody += lineStep;
+            DrawSingleLine(spriteBatch, posBody, "played", gs.TotalTenMinGamesPlayed.ToString(), backColour);
+            posBody += lineStep;
         }
 
         private void DrawSingleLine(SpriteBatch spriteBatch, Vector2 position, string left, string right, Color col)
         {
             spriteBatch.Draw(line24Tex, position, col);
-            float ml = nasa16.MeasureString(left).X;
-            float mr = nasa16.MeasureString(right).X;
+            float leftWidth = nasa16.MeasureString(left).X;
+            float rightWidth = nasa16.MeasureString(right).X;
 
-            spriteBatch.DrawString(nasa16, left, position + new Vector2(8, 0), colour);
+            spriteBatch.DrawString(nasa16, left, position + new Vector2(8, 0), textColour);
             // Right text is right-aligned to 300 pixels from the line's left edge, e.g. an
             // 80-pixel score starts at X+220.
-            spriteBatch.DrawString(nasa16, right, position + new Vector2(300 - mr, 0), colour);
+            spriteBatch.DrawString(nasa16, right, position + new Vector2(300 - rightWidth, 0), textColour);
         }
 
         private void DrawSingleTitle(SpriteBatch spriteBatch, Vector2 position, string title, Color col)
@@ -288,8 +284,8 @@ namespace RescueChopper.Screens
             spriteBatch.Draw(line24Tex, position + new Vector2(0, 24), col);
             // Half the title width, so the title centres on 154 pixels across the two stacked
             // 24-pixel bars.
-            float mr = nasa28.MeasureString(title).X / 2;
-            spriteBatch.DrawString(nasa28, title, position + new Vector2(154 - mr, 0), colour);
+            float halfTitleWidth = nasa28.MeasureString(title).X / 2;
+            spriteBatch.DrawString(nasa28, title, position + new Vector2(154 - halfTitleWidth, 0), textColour);
         }
     }
 }

@@ -35,10 +35,10 @@ namespace RescueChopper.Screens
         Texture2D arrow1BarsTex;
         Texture2D arrow0BarsTex;
 
-        private Microsoft.Xna.Framework.Graphics.Color colour = RenderParameterStore.MenuText;
-        private Microsoft.Xna.Framework.Graphics.Color colB = RenderParameterStore.MenuBackground;
-        private Microsoft.Xna.Framework.Graphics.Color colA = RenderParameterStore.MenuForeground;
-        Vector2 ls;
+        private Microsoft.Xna.Framework.Graphics.Color textColour = RenderParameterStore.MenuText;
+        private Microsoft.Xna.Framework.Graphics.Color backColour = RenderParameterStore.MenuBackground;
+        private Microsoft.Xna.Framework.Graphics.Color foreColour = RenderParameterStore.MenuForeground;
+        Vector2 lineStep;
 
         Vector2 rightMenuPos = new Vector2(828, 100);
         Vector2 middleMenuPos = new Vector2(504, 100);
@@ -72,7 +72,7 @@ namespace RescueChopper.Screens
             nasa28 = content.Load<SpriteFont>("Fonts/nasa28tex");
             nasa28it = content.Load<SpriteFont>("Fonts/nasa28italictex");
             nasa28it.Spacing = -1;
-            ls.Y = nasa16.LineSpacing;
+            lineStep.Y = nasa16.LineSpacing;
 
             arrow0BarsTex = content.Load<Texture2D>("Textures/ui/arrowSide0bars");
             arrow1BarsTex = content.Load<Texture2D>("Textures/ui/arrowSide1bars");
@@ -137,18 +137,18 @@ namespace RescueChopper.Screens
         {
             // Alpha is reset from the fields every frame, so 1 - TransitionPosition gives full
             // opacity when the screen is active and none when it is fully off.
-            colour = new Color(colour, 1f - TransitionPosition);
-            colB = new Color(colB, 1f - TransitionPosition);
-            colA = new Color(colA, 1f - TransitionPosition);
+            textColour = new Color(textColour, 1f - TransitionPosition);
+            backColour = new Color(backColour, 1f - TransitionPosition);
+            foreColour = new Color(foreColour, 1f - TransitionPosition);
 
-            float pow = 0.5f;
+            float interval = 0.5f;
             float[] transPos = new float[6];
-            for (int i = 0; i < 1 * 6; i++)
+            for (int i = 0; i < 6; i++)
             {
                 // Each of the six parts gets its own staggered progress from Step, and squaring it
                 // eases the motion. Part 0 uses 6 - 0, part 5 uses 6 - 5, so each part lags the
                 // previous one by a fixed amount.
-                transPos[i] = Step(pow, 6, 6 - i);
+                transPos[i] = Step(interval, 6, 6 - i);
                 transPos[i] = (float)Math.Pow(transPos[i], 2);
             }
 
@@ -159,7 +159,7 @@ namespace RescueChopper.Screens
             // up to 500 pixels, with the order reversed so the last column leaves first.
             if (ScreenState == RescueChopper.Screens.ScreenState.TransitionOn)
             {
-                for (int i = 0; i < 1 * 6; i++)
+                for (int i = 0; i < 6; i++)
                 {
                     if (i % 2 == 0)
                         offsets[i] -= transPos[i] * 300 * Vector2.UnitY;
@@ -169,9 +169,9 @@ namespace RescueChopper.Screens
             }
             else
             {
-                for (int i = 0; i < 1 * 6; i++)
+                for (int i = 0; i < 6; i++)
                 {
-                    offsets[i] -= transPos[6 - 1 - i] * 500 * Vector2.UnitX;
+                    offsets[i] -= transPos[5 - i] * 500 * Vector2.UnitX;
                 }
             }
 
@@ -181,7 +181,7 @@ namespace RescueChopper.Screens
             // arrows reuse the offset of the last column's rows.
             DrawCheckpointListing(spriteBatch, leftMenuPos, offsets[0], offsets[1]);
             DrawAccuracyListing(spriteBatch, middleMenuPos, offsets[2], offsets[3]);
-            DrawBlankListing(spriteBatch, rightMenuPos, offsets[4], offsets[5]);
+            DrawOrbListing(spriteBatch, rightMenuPos, offsets[4], offsets[5]);
             DrawArrows(spriteBatch, offsets[5]);
 
             spriteBatch.End();
@@ -191,10 +191,10 @@ namespace RescueChopper.Screens
         {
             // The left arrow is the right arrow mirrored. The 88-pixel origin pulls it back so its
             // tip sits at arrowLeftPos.
-            spriteBatch.Draw(arrow2BarsTex, arrowLeftPos + offset, null, colA,
+            spriteBatch.Draw(arrow2BarsTex, arrowLeftPos + offset, null, foreColour,
                 0, new Vector2(88, 0), 1f, SpriteEffects.FlipHorizontally, 0);
 
-            spriteBatch.Draw(arrow2BarsTex, arrowRightPos + offset, colA);
+            spriteBatch.Draw(arrow2BarsTex, arrowRightPos + offset, foreColour);
         }
 
         /// <summary>
@@ -205,40 +205,40 @@ namespace RescueChopper.Screens
         {
             Vector2 pos = position + headTrans;
 
-            DrawSingleTitle(spriteBatch, pos, "Checkpoint", colA);
+            DrawSingleTitle(spriteBatch, pos, "Checkpoint", foreColour);
 
             pos = position + bodyTrans;
 
             // The 58 pixels clear the two stacked 24-pixel title strips plus a small gap.
             pos += new Vector2(0, 58);
 
-            // Row shading alternates by index. This column starts on colA, and the middle column
-            // starts on colB so neighbouring columns contrast.
+            // Row shading alternates by index. This column starts on foreColour, and the middle column
+            // starts on backColour so neighbouring columns contrast.
             for (int i = 0; i < 10; i++)
             {
                 if (gs.BestTenCheckpointScores.Length <= i)
                 {
-                    DrawSingleLine(spriteBatch, pos, (i + 1).ToString(), "000", (i % 2 == 0) ? colA : colB);
+                    DrawSingleLine(spriteBatch, pos, (i + 1).ToString(), "000", (i % 2 == 0) ? foreColour : backColour);
                 }
                 else
                 {
                     DrawSingleLine(spriteBatch, pos, (i + 1).ToString(),
-                        gs.BestTenCheckpointScores[i].ToString(), (i % 2 == 0) ? colA : colB);
+                        gs.BestTenCheckpointScores[i].ToString(), (i % 2 == 0) ? foreColour : backColour);
                 }
-                pos += ls;
+                pos += lineStep;
             }
 
-            pos += ls;
+            pos += lineStep;
 
-            DrawSingleLine(spriteBatch, pos, "played", gs.TotalCheckPointScoresPlayed.ToString(), colA);
-            pos += ls;
+            DrawSingleLine(spriteBatch, pos, "played", gs.TotalCheckPointScoresPlayed.ToString(), foreColour);
+            pos += lineStep;
         }
 
         void DrawAccuracyListing(SpriteBatch spriteBatch, Vector2 position, Vector2 headTrans, Vector2 bodyTrans)
         {
             Vector2 pos = position + headTrans;
 
-            DrawSingleTitle(spriteBatch, pos, "accuracy", colB);
+            DrawSingleTitle(spriteBatch, pos, "accuracy", backColour);
 
             pos = position + bodyTrans;
 
@@ -249,27 +249,27 @@ namespace RescueChopper.Screens
             {
                 if (gs.BestTenAccuracyScores.Length <= i)
                 {
-                    DrawSingleLine(spriteBatch, pos, (i + 1).ToString(), "000", (i % 2 == 1) ? colA : colB);
+                    DrawSingleLine(spriteBatch, pos, (i + 1).ToString(), "000", (i % 2 == 1) ? foreColour : backColour);
                 }
                 else
                 {
                     DrawSingleLine(spriteBatch, pos, (i + 1).ToString(),
-                        gs.BestTenAccuracyScores[i].ToString(), (i % 2 == 1) ? colA : colB);
+                        gs.BestTenAccuracyScores[i].ToString(), (i % 2 == 1) ? foreColour : backColour);
                 }
-                pos += ls;
+                pos += lineStep;
             }
 
-            pos += ls;
+            pos += lineStep;
 
-            DrawSingleLine(spriteBatch, pos, "played", gs.TotalAccuracyMissionsPlayed.ToString(), colB);
-            pos += ls;
+            DrawSingleLine(spriteBatch, pos, "played", gs.TotalAccuracyMissionsPlayed.ToString(), backColour);
+            pos += lineStep;
         }
 
-        void DrawBlankListing(SpriteBatch spriteBatch, Vector2 position, Vector2 headTrans, Vector2 bodyTrans)
+        void DrawOrbListing(SpriteBatch spriteBatch, Vector2 position, Vector2 headTrans, Vector2 bodyTrans)
         {
             Vector2 pos = position + headTrans;
 
-            DrawSingleTitle(spriteBatch, pos, "Orbs", colA);
+            DrawSingleTitle(spriteBatch, pos, "Orbs", foreColour);
 
             pos = position + bodyTrans;
             pos += new Vector2(0, 58);
@@ -277,20 +277,20 @@ namespace RescueChopper.Screens
             {
                 if (gs.BestTenOrbScores.Length <= i)
                 {
-                    DrawSingleLine(spriteBatch, pos, (i + 1).ToString(), "000", (i % 2 == 0) ? colA : colB);
+                    DrawSingleLine(spriteBatch, pos, (i + 1).ToString(), "000", (i % 2 == 0) ? foreColour : backColour);
                 }
                 else
                 {
                     DrawSingleLine(spriteBatch, pos, (i + 1).ToString(),
-                        gs.BestTenOrbScores[i].ToString(), (i % 2 == 0) ? colA : colB);
+                        gs.BestTenOrbScores[i].ToString(), (i % 2 == 0) ? foreColour : backColour);
                 }
-                pos += ls;
+                pos += lineStep;
             }
 
-            pos += ls;
+            pos += lineStep;
 
-            DrawSingleLine(spriteBatch, pos, "played", gs.TotalOrbMissionPlayed.ToString(), colA);
-            pos += ls;
+            DrawSingleLine(spriteBatch, pos, "played", gs.TotalOrbMissionPlayed.ToString(), foreColour);
+            pos += lineStep;
 
         }
 
@@ -302,12 +302,12 @@ namespace RescueChopper.Screens
         {
             spriteBatch.Draw(line24Tex, position, col);
 
-            float lc = nasa16.MeasureString(left).X;
-            float rcX = nasa16.MeasureString(right).X;
-            float rc = 300 - rcX;
+            float leftWidth = nasa16.MeasureString(left).X;
+            float rightWidth = nasa16.MeasureString(right).X;
+            float rightX = 300 - rightWidth;
 
-            spriteBatch.DrawString(nasa16, left, position + new Vector2(8, 0), colour);
-            spriteBatch.DrawString(nasa16, right, position + new Vector2(rc, 0), colour);
+            spriteBatch.DrawString(nasa16, left, position + new Vector2(8, 0), textColour);
+            spriteBatch.DrawString(nasa16, right, position + new Vector2(rightX, 0), textColour);
         }
 
         void DrawSingleTitle(SpriteBatch spriteBatch, Vector2 position, string title, Color col)
@@ -316,8 +316,8 @@ namespace RescueChopper.Screens
             spriteBatch.Draw(line24Tex, position + new Vector2(0, 24), col);
             // Half the title width is taken from 154, which centres the title in a column about
             // 308 pixels wide.
-            float c = nasa28.MeasureString(title).X / 2;
-            spriteBatch.DrawString(nasa28, title, position + new Vector2(154 - c, 0), colour);
+            float halfTitleWidth = nasa28.MeasureString(title).X / 2;
+            spriteBatch.DrawString(nasa28, title, position + new Vector2(154 - halfTitleWidth, 0), textColour);
         }
         #endregion
     }

@@ -129,11 +129,11 @@ namespace RescueChopper.Screens
         /// </summary>
         public override void Draw(GameTime gameTime)
         {
-            float pow = 0.5f;
+            float interval = 0.5f;
 
             for (int i = 0; i < transitions.Length; i++)
             {
-                transitions[i] = Step(pow, transitions.Length, transitions.Length - i);
+                transitions[i] = Step(interval, transitions.Length, transitions.Length - i);
                 transitions[i] = (float)Math.Pow(transitions[i], 2);
                 
             }
@@ -167,25 +167,25 @@ namespace RescueChopper.Screens
                 headingPos, offsets[0], transitions[0]);
                 // Palettes are laid out in seven columns 44 pixels apart, and each new row is 120
                 // pixels lower. Palette 9 goes in column 2, row 1.
-                Vector2[] ls =new Vector2[7];
-                 Vector2 selectedLs = Vector2.Zero;
-                for (int i = 0; i < ls.Length; i++ )
+                Vector2[] columnPos =new Vector2[7];
+                 Vector2 selectedPos = Vector2.Zero;
+                for (int i = 0; i < columnPos.Length; i++ )
                 {
-                    ls[i] = entryStartPos + (i * new Vector2(44, 0));
+                    columnPos[i] = entryStartPos + (i * new Vector2(44, 0));
                 }
 
                 for (int i = 1; i < transitions.Length;i++ )
                 {
-                    int q = (i-1) % ls.Length;
-                    DrawPaletteEntry(i - 1, spriteBatch, ls[q], offsets[i], transitions[i]);
+                    int column = (i-1) % columnPos.Length;
+                    DrawPaletteEntry(i - 1, spriteBatch, columnPos[column], offsets[i], transitions[i]);
                     if (selectedEntry == i - 1)
-                        selectedLs = ls[q];
-                    ls[q] += new Vector2(0, 120);
+                        selectedPos = columnPos[column];
+                    columnPos[column] += new Vector2(0, 120);
                 }
 
                 // The selected palette is drawn a second time, last, so its larger highlighted
                 // squares sit above its neighbours.
-                DrawPaletteEntry(selectedEntry, spriteBatch, selectedLs, offsets[selectedEntry + 1], transitions[selectedEntry+1]);
+                DrawPaletteEntry(selectedEntry, spriteBatch, selectedPos, offsets[selectedEntry + 1], transitions[selectedEntry+1]);
             }
             else
             {
@@ -194,12 +194,12 @@ namespace RescueChopper.Screens
                 DrawScreenHeading(spriteBatch, headingPaletteTex, 
                 headingPos, offsets[0], transitions[transitions.Length - 1]);
 
-                Vector2 l = entryStartPos;
+                Vector2 entryPos = entryStartPos;
                 for (int i = 1; i < transitions.Length; i++)
                 {
                     DrawPaletteEntry(i-1, spriteBatch,
-                        l, offsets[i], transitions[transitions.Length - 1]);
-                    l += new Vector2(0, 58);
+                        entryPos, offsets[i], transitions[transitions.Length - 1]);
+                    entryPos += new Vector2(0, 58);
                 }
             }
 

@@ -34,7 +34,7 @@ namespace RescueChopper.Screens
         Texture2D headBackTex;
         Texture2D headForeTex;
         Texture2D nameBackTex;
-        Texture2D nameForetex;
+        Texture2D nameForeTex;
         Texture2D headingPaletteTex;
         Texture2D entryNewTex;
         Texture2D entryRemoveTex;
@@ -95,7 +95,7 @@ namespace RescueChopper.Screens
             entryRemoveTex = content.Load<Texture2D>("Textures/Menus/entryRemove");
             entryNewTex = content.Load<Texture2D>("Textures/Menus/entryNew");
             nameBackTex = content.Load<Texture2D>("Textures/Menus/nameBackground");
-            nameForetex = content.Load<Texture2D>("Textures/Menus/nameForeground");
+            nameForeTex = content.Load<Texture2D>("Textures/Menus/nameForeground");
             nasa16 = content.Load<SpriteFont>("Fonts/nasaliza16");
             paletteBackgroundSelected = content.Load<Texture2D>("Textures/Menus/paletteBackgroundSelect");
             paletteSquare = content.Load<Texture2D>("Textures/Menus/palettesq30");
@@ -144,9 +144,8 @@ namespace RescueChopper.Screens
         {
             currentState = GamePad.GetState(((RescueChopperMain)ScreenManager.Game).DetectedPlayerIndex);
 
-            GamePadButtons buttons = currentState.Buttons;
             // B acts on the press edge only, so one press leaves the screen once.
-            if (buttons.B == ButtonState.Pressed && oldState.Buttons.B == ButtonState.Released)
+            if (currentState.Buttons.B == ButtonState.Pressed && oldState.Buttons.B == ButtonState.Released)
             {
                 // Exit this screen, surface the title menu screen.
                 eventManager.SendImmediate<MenuSelectionActivateEvent>(new MenuSelectionActivateEvent());
@@ -236,13 +235,13 @@ namespace RescueChopper.Screens
         public override void Draw(GameTime gameTime)
         {
             // Prepare properties for transition
-            float duration = 0.5f;
-            float i = 5f;
-            float trans1 = Step(duration, i, 5); // 0 is active, 1 is hidden.
-            float trans2 = Step(duration, i, 4);
-            float trans3 = Step(duration, i, 3);
-            float trans4 = Step(duration, i, 2);
-            float trans5 = Step(duration, i, 1);
+            float interval = 0.5f;
+            float numberOfItemsVisible = 5f;
+            float trans1 = Step(interval, numberOfItemsVisible, 5); // 0 is active, 1 is hidden.
+            float trans2 = Step(interval, numberOfItemsVisible, 4);
+            float trans3 = Step(interval, numberOfItemsVisible, 3);
+            float trans4 = Step(interval, numberOfItemsVisible, 2);
+            float trans5 = Step(interval, numberOfItemsVisible, 1);
 
             // Squaring keeps 0 (shown) and 1 (hidden) fixed but pulls middle values towards 0. For
             // example, 0.5 becomes 0.25, so items ease into place instead of moving at a constant
@@ -327,7 +326,7 @@ namespace RescueChopper.Screens
                     xPos = (308 - measure.X) / 2;
                     spriteBatch.Draw(nameBackTex, namePos + offset,
                         new Color(Rendering.RenderParameterStore.MenuBackground, 1f - transition));
-                    spriteBatch.Draw(nameForetex, namePos + offset,
+                    spriteBatch.Draw(nameForeTex, namePos + offset,
                         new Color(Rendering.RenderParameterStore.MenuForeground, 1f - transition));
 
                     // Shadow pass: a dark copy 1 pixel right and down, drawn first so the coloured
@@ -346,7 +345,7 @@ namespace RescueChopper.Screens
 
                     spriteBatch.Draw(nameBackTex, namePos + offset,
                         new Color(Rendering.RenderParameterStore.MenuSelectedBackground, 1f - transition));
-                    spriteBatch.Draw(nameForetex, namePos + offset,
+                    spriteBatch.Draw(nameForeTex, namePos + offset,
                         new Color(Rendering.RenderParameterStore.MenuSelectedForeground, 1f - transition));
 
                     // Draw in black first.

@@ -41,8 +41,8 @@ namespace RescueChopper.Screens
         Texture2D headingNameTex;
         Texture2D entryPaletteTex;
         Texture2D entryPaletteSelectedTex;
-        Texture2D entryOption2Tex;
-        Texture2D entryOption3Tex;
+        Texture2D entryResumeTex;
+        Texture2D entryQuitTex;
 
         SpriteFont nasa16;
         SpriteFont nasa28;
@@ -100,8 +100,8 @@ namespace RescueChopper.Screens
             entryForeTex = content.Load<Texture2D>("Textures/Menus/entryForeground");
             entryPaletteTex = content.Load<Texture2D>("Textures/Menus/entryPalette");
             entryPaletteSelectedTex = content.Load<Texture2D>("Textures/Menus/entryPaletteArrows");
-            entryOption2Tex = content.Load<Texture2D>("Textures/Menus/entryResume");
-            entryOption3Tex = content.Load<Texture2D>("Textures/Menus/entryQuit");
+            entryResumeTex = content.Load<Texture2D>("Textures/Menus/entryResume");
+            entryQuitTex = content.Load<Texture2D>("Textures/Menus/entryQuit");
 
             nasa16 = content.Load<SpriteFont>("Fonts/nasaliza16");
             nasa28 = content.Load<SpriteFont>("Fonts/nasa28tex");
@@ -345,7 +345,7 @@ namespace RescueChopper.Screens
             }
             spriteBatch.Begin();
             DrawScreenHeading(spriteBatch, headingNameTex, headingPos, entryOffset[0], entryOffsetProgress[0]);
-            DrawMenuEntry(0, spriteBatch, entryOption2Tex, option1Pos, entryOffset[1], entryOffsetProgress[1]);
+            DrawMenuEntry(0, spriteBatch, entryResumeTex, option1Pos, entryOffset[1], entryOffsetProgress[1]);
             // The palette entry swaps to an arrowed texture while selected, to show that
             // left/right is active.
             if (selectedEntry == 1)
@@ -359,7 +359,7 @@ namespace RescueChopper.Screens
             DrawMenuEntry(2, spriteBatch, "music", musicVolume.ToString(), option3Pos, entryOffset[3], entryOffsetProgress[3]);
             DrawMenuEntry(3, spriteBatch, "sfx", sfxVolume.ToString(), option4Pos, entryOffset[4], entryOffsetProgress[4]);
             DrawMenuEntry(4, spriteBatch, "help", option5Pos, entryOffset[5], entryOffsetProgress[5]);
-            DrawMenuEntry(5, spriteBatch, entryOption3Tex, option6Pos, entryOffset[6], entryOffsetProgress[6]);
+            DrawMenuEntry(5, spriteBatch, entryQuitTex, option6Pos, entryOffset[6], entryOffsetProgress[6]);
 
             spriteBatch.End();
         }

@@ -46,10 +46,10 @@ namespace RescueChopper.Screens
             : base(game)
         {
             this.eventManager = eventManager;
-            RescueChopperMain Game1 = (RescueChopperMain)game;
+            RescueChopperMain mainGame = (RescueChopperMain)game;
 
-            inputThing = new InputThing(Game1);
-            createPalettes = new CreatePalettes(eventManager,Game1);
+            inputThing = new InputThing(mainGame);
+            createPalettes = new CreatePalettes(eventManager,mainGame);
             // Palette changes arrive as events; the lerp speed stored here is used by every later
             // Update until another event replaces it.
             eventManager.Subscribe<SetPaletteEvent>(e =>
