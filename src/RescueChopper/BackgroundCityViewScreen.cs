@@ -99,24 +99,24 @@ namespace RescueChopper
             checkeredGates = this.ScreenManager.Game.Content.Load<Texture2D>("Textures\\ui\\loading");
 
             // Texture centre is the rotation origin, so the loading icon spins in place.
-            origin.X = (float)(checkeredGates.Width / 2);
-            origin.Y = (float)(checkeredGates.Height / 2);
-            screenpos.X = (float)(ScreenManager.GraphicsDevice.Viewport.Width / 2);
-            screenpos.Y = (float)(ScreenManager.GraphicsDevice.Viewport.Height / 2);
+            origin.X = checkeredGates.Width / 2;
+            origin.Y = checkeredGates.Height / 2;
+            screenpos.X = ScreenManager.GraphicsDevice.Viewport.Width / 2;
+            screenpos.Y = ScreenManager.GraphicsDevice.Viewport.Height / 2;
 
             base.LoadContent();
         }
 
         public void BeginGameTransition(GameState.GameMode mode)
         {
-            RescueChopperMain g = (RescueChopperMain)ScreenManager.Game;
+            RescueChopperMain game = (RescueChopperMain)ScreenManager.Game;
 
-            newGameScreen = new MainGameScreen(g.DetectedPlayerIndex, this.m_renderer, g.PhysicsManager, this.ScreenManager, g.AudioController, g.EventManager, cameraWorld, mode);
+            newGameScreen = new MainGameScreen(game.DetectedPlayerIndex, this.m_renderer, game.PhysicsManager, this.ScreenManager, game.AudioController, game.EventManager, cameraWorld, mode);
 
             // Loading runs off the main thread so the backdrop keeps drawing and the icon keeps
             // spinning.
-            Thread t = new Thread(new ThreadStart(LoadMainGameStuff));
-            t.Start();
+            Thread loaderThread = new Thread(new ThreadStart(LoadMainGameStuff));
+            loaderThread.Start();
 
             isLoading = true;
 

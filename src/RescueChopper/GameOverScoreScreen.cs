@@ -36,13 +36,13 @@ namespace RescueChopper
         /// Read once when the screen is built, so the best-ten tables must already include this
         /// run's score for the banner checks to match.
         /// </summary>
-        GameStatistics gs = GameStatisticsManager.GameStatistics;
-        GameInstanceData gid = GameStatisticsManager.CurrentGameData;
+        GameStatistics stats = GameStatisticsManager.GameStatistics;
+        GameInstanceData gameData = GameStatisticsManager.CurrentGameData;
 
 
-        Color colour = RenderParameterStore.MenuText;
-        Color colB = RenderParameterStore.MenuBackground;
-        Color colA = RenderParameterStore.MenuForeground;
+        Color textColour = RenderParameterStore.MenuText;
+        Color backgroundColour = RenderParameterStore.MenuBackground;
+        Color foregroundColour = RenderParameterStore.MenuForeground;
 
         Color shadowCol = new Color(20, 20, 20);
 
@@ -61,7 +61,7 @@ namespace RescueChopper
         /// Only Y is set, from the nasa16 line spacing, so adding it moves a ranking row straight
         /// down.
         /// </summary>
-        Vector2 ls;
+        Vector2 lineStep;
 
         public GameOverScoreScreen(ChopperGameRenderer chopperRender,
                                    ScreenManager screenManager,
@@ -99,7 +99,7 @@ namespace RescueChopper
             nasa48 = content.Load<SpriteFont>("Fonts/nasaliza48");
             nasa64num = content.Load<SpriteFont>("Fonts/nasa64num");
             
-            ls.Y = nasa16.LineSpacing;
+            lineStep.Y = nasa16.LineSpacing;
 
             line24Tex = content.Load<Texture2D>("Textures/Menus/lineEntry24space");
         }
@@ -159,15 +159,15 @@ namespace RescueChopper
             // Advances 5 per draw up to 250.
             if (alpha < 250) alpha += 5;
 
-            GameRenderState drs = new GameRenderState();
-            drs.RotorRotationSpeed = rotorSpeed;
+            GameRenderState renderState = new GameRenderState();
+            renderState.RotorRotationSpeed = rotorSpeed;
             
             // Rotor speed falls by 3% per drawn frame, so it decays toward zero while the screen
             // is open.
             rotorSpeed *= .97f;	//decelerate rotor
             
             renderer.Draw(gameTime,
-                drs,
+                renderState,
                 camera.World,
                 camera.View,
                 camera.Projection,
@@ -233,26 +233,26 @@ namespace RescueChopper
         {
             // Characters missing from the 48pt font become '*', so MeasureString and DrawString
             // get no unknown glyphs.
-            char[] charc = new char[gamerTag.Length];
+            char[] tagChars = new char[gamerTag.Length];
 
             for (int c = 0; c < gamerTag.Length; c++)
             {
-                if (nasa48.Characters.Contains(gamerTag[c])) charc[c] = gamerTag[c];
-                else charc[c] = '*';
+                if (nasa48.Characters.Contains(gamerTag[c])) tagChars[c] = gamerTag[c];
+                else tagChars[c] = '*';
 
             }
-            string qq = new string(charc);
+            string shownTag = new string(tagChars);
             Vector2 position;
 
-            Vector2 measurement = nasa48.MeasureString(qq);
+            Vector2 measurement = nasa48.MeasureString(shownTag);
             float midPoint = measurement.X / 2;
 
             // Centred on a 1280-wide screen; the shadow copy is drawn one pixel up and left.
-            position = new Vector2(1280 / 2 - midPoint, 100);
+            position = new Vector2(RescueChopperMain.ScreenWidth / 2 - midPoint, 100);
             position.Y -= trans * 500;
 
-            spriteBatch.DrawString(nasa48, qq, position-Vector2.One, shadowCol);
-            spriteBatch.DrawString(nasa48, qq, position, RenderParameterStore.MenuText);
+            spriteBatch.DrawString(nasa48, shownTag, position-Vector2.One, shadowCol);
+            spriteBatch.DrawString(nasa48, shownTag, position, RenderParameterStore.MenuText);
 
 
         }
@@ -266,7 +266,7 @@ namespace RescueChopper
             Vector2 measurement = nasa28.MeasureString(message);
             float midPoint = measurement.X / 2;
 
-            position = new Vector2(1280 / 2 - midPoint, 200);
+            position = new Vector2(RescueChopperMain.ScreenWidth / 2 - midPoint, 200);
             position.Y += trans * 1000;
 
             spriteBatch.DrawString(nasa28, message, position, RenderParameterStore.MenuText);
@@ -280,12 +280,12 @@ namespace RescueChopper
 
             // Counts the score up from 0 as the transition finishes, since TransitionPosition runs
             // from 1 down to 0 during the two-second transition on.
-            int cs = (int)MathHelper.Lerp(score, 0, TransitionPosition);
-            string scoreStr = cs.ToString();
+            int shownScore = (int)MathHelper.Lerp(score, 0, TransitionPosition);
+            string scoreStr = shownScore.ToString();
             Vector2 measurement = nasa64num.MeasureString(scoreStr);
             float midPoint = measurement.X / 2;
 
-            position = new Vector2(1280 / 2 - midPoint, 280);
+            position = new Vector2(RescueChopperMain.ScreenWidth / 2 - midPoint, 280);
             position.Y += trans * 1000;
 
 
@@ -301,17 +301,17 @@ namespace RescueChopper
             bool shake = false;
 
             //work out if needs message
-            switch (gid.GameMode)
+            switch (gameData.GameMode)
             {
                 case GameState.GameMode.Arcade:
                     // The top-score check comes before Contains, so a score equal to the best
                     // shows the top score banner and not the top ten one.
-                    if (score == gs.BestTenOverallArcadeScores[0])
+                    if (score == stats.BestTenOverallArcadeScores[0])
                     {
                         achMessage = "_ woohoo top score _";
                         shake = true;
                     }
-                    else if (gs.BestTenOverallArcadeScores.Contains(score))
+                    else if (stats.BestTenOverallArcadeScores.Contains(score))
                     {
                         achMessage = "@ new top ten @";
                         shake = true;
@@ -319,12 +319,12 @@ namespace RescueChopper
                     break;
 
                 case GameState.GameMode.ThreeMin:
-                    if (score == gs.BestTenOverallFiveMinScores[0])
+                    if (score == stats.BestTenOverallFiveMinScores[0])
                     {
                         achMessage = "_ woohoo top score _";
                         shake = true;
                     }
-                    else if (gs.BestTenOverallFiveMinScores.Contains(score))
+                    else if (stats.BestTenOverallFiveMinScores.Contains(score))
                     {
                         achMessage = "@ new top ten @";
                         shake = true;
@@ -334,12 +334,12 @@ namespace RescueChopper
                     break;
 
                 case GameState.GameMode.TenMin:
-                    if (score == gs.BestTenOverallTenMinScores[0])
+                    if (score == stats.BestTenOverallTenMinScores[0])
                     {
                         achMessage = "_ woohoo top score _";
                         shake = true;
                     }
-                    else if (gs.BestTenOverallTenMinScores.Contains(score))
+                    else if (stats.BestTenOverallTenMinScores.Contains(score))
                     {
                         achMessage = "@ new top ten @";
                         shake = true;
@@ -355,7 +355,7 @@ namespace RescueChopper
 
             Vector2 position;
 
-            position = new Vector2(1280 / 2, 430);
+            position = new Vector2(RescueChopperMain.ScreenWidth / 2, 430);
             Vector2 measurement = nasa28.MeasureString(achMessage);
             float midPoint = measurement.X / 2;
 
@@ -370,34 +370,34 @@ namespace RescueChopper
             spriteBatch.DrawString(nasa28, achMessage, position, RenderParameterStore.MenuText, 0, new Vector2(measurement.X / 2, measurement.Y / 2), localScale, SpriteEffects.None, 0);
 
             // Shifting left by 154 centres the ranking rows on the screen.
-            Vector2 scorePos = new Vector2(1280 / 2, 480) - new Vector2(154, 0);
+            Vector2 scorePos = new Vector2(RescueChopperMain.ScreenWidth / 2, 480) - new Vector2(154, 0);
             scorePos.Y += trans*500;
 
             if (shake)
             {
-                switch (gid.GameMode)
+                switch (gameData.GameMode)
                 {
                     case GameState.GameMode.Arcade:
                         // First place shows ranks 1 to 3 with the player's row on top.
-                        if (score == gs.BestTenOverallArcadeScores[0])
+                        if (score == stats.BestTenOverallArcadeScores[0])
                         {
-                            DrawSingleLine(spriteBatch, scorePos, "1", "_ " + gs.BestTenOverallArcadeScores[0].ToString(), colB, 1 + (smallShake * .025f));
-                            scorePos += ls;
+                            DrawSingleLine(spriteBatch, scorePos, "1", "_ " + stats.BestTenOverallArcadeScores[0].ToString(), backgroundColour, 1 + (smallShake * .025f));
+                            scorePos += lineStep;
 
-                            DrawSingleLine(spriteBatch, scorePos, "2", gs.BestTenOverallArcadeScores[1].ToString(), colA, 1);
-                            scorePos += ls;
+                            DrawSingleLine(spriteBatch, scorePos, "2", stats.BestTenOverallArcadeScores[1].ToString(), foregroundColour, 1);
+                            scorePos += lineStep;
 
-                            DrawSingleLine(spriteBatch, scorePos, "3", gs.BestTenOverallArcadeScores[2].ToString(), colB, 1);
-                            scorePos += ls;
+                            DrawSingleLine(spriteBatch, scorePos, "3", stats.BestTenOverallArcadeScores[2].ToString(), backgroundColour, 1);
+                            scorePos += lineStep;
                         }
-                        else if (score == gs.BestTenOverallArcadeScores[9])
+                        else if (score == stats.BestTenOverallArcadeScores[9])
                         {
-                            DrawSingleLine(spriteBatch, scorePos, "8", gs.BestTenOverallArcadeScores[7].ToString(), colA, 1);
-                            scorePos += ls;
-                            DrawSingleLine(spriteBatch, scorePos, "9", gs.BestTenOverallArcadeScores[8].ToString(), colB, 1);
-                            scorePos += ls;
-                            DrawSingleLine(spriteBatch, scorePos, "10", "@ " + gs.BestTenOverallArcadeScores[9].ToString(), colA, 1 + (smallShake * .025f));
-                            scorePos += ls;
+                            DrawSingleLine(spriteBatch, scorePos, "8", stats.BestTenOverallArcadeScores[7].ToString(), foregroundColour, 1);
+                            scorePos += lineStep;
+                            DrawSingleLine(spriteBatch, scorePos, "9", stats.BestTenOverallArcadeScores[8].ToString(), backgroundColour, 1);
+                            scorePos += lineStep;
+                            DrawSingleLine(spriteBatch, scorePos, "10", "@ " + stats.BestTenOverallArcadeScores[9].ToString(), foregroundColour, 1 + (smallShake * .025f));
+                            scorePos += lineStep;
                         }
                         else
                         {
@@ -405,14 +405,14 @@ namespace RescueChopper
                             // which stay within 0 to 9 for c from 1 to 8.
                             for (int c = 1; c <= 8; c++)
                             {
-                                if (score == gs.BestTenOverallArcadeScores[c])
+                                if (score == stats.BestTenOverallArcadeScores[c])
                                 {
-                                    DrawSingleLine(spriteBatch, scorePos, c.ToString(), gs.BestTenOverallArcadeScores[c - 1].ToString(), colA, 1);
-                                    scorePos += ls;
-                                    DrawSingleLine(spriteBatch, scorePos, (c + 1).ToString(), "@ " + gs.BestTenOverallArcadeScores[c].ToString(), colB, 1 + (smallShake * .025f));
-                                    scorePos += ls;
-                                    DrawSingleLine(spriteBatch, scorePos, (c + 2).ToString(), gs.BestTenOverallArcadeScores[c + 1].ToString(), colA, 1);
-                                    scorePos += ls;
+                                    DrawSingleLine(spriteBatch, scorePos, c.ToString(), stats.BestTenOverallArcadeScores[c - 1].ToString(), foregroundColour, 1);
+                                    scorePos += lineStep;
+                                    DrawSingleLine(spriteBatch, scorePos, (c + 1).ToString(), "@ " + stats.BestTenOverallArcadeScores[c].ToString(), backgroundColour, 1 + (smallShake * .025f));
+                                    scorePos += lineStep;
+                                    DrawSingleLine(spriteBatch, scorePos, (c + 2).ToString(), stats.BestTenOverallArcadeScores[c + 1].ToString(), foregroundColour, 1);
+                                    scorePos += lineStep;
                                     break;
                                 }
                             }
@@ -421,38 +421,38 @@ namespace RescueChopper
 
                     case GameState.GameMode.ThreeMin:
 
-                        if (score == gs.BestTenOverallFiveMinScores[0])
+                        if (score == stats.BestTenOverallFiveMinScores[0])
                         {
-                            DrawSingleLine(spriteBatch, scorePos, "1", "_ " + gs.BestTenOverallFiveMinScores[0].ToString(), colB, 1 + (smallShake * .025f));
-                            scorePos += ls;
+                            DrawSingleLine(spriteBatch, scorePos, "1", "_ " + stats.BestTenOverallFiveMinScores[0].ToString(), backgroundColour, 1 + (smallShake * .025f));
+                            scorePos += lineStep;
 
-                            DrawSingleLine(spriteBatch, scorePos, "2", gs.BestTenOverallFiveMinScores[1].ToString(), colA, 1);
-                            scorePos += ls;
+                            DrawSingleLine(spriteBatch, scorePos, "2", stats.BestTenOverallFiveMinScores[1].ToString(), foregroundColour, 1);
+                            scorePos += lineStep;
 
-                            DrawSingleLine(spriteBatch, scorePos, "3", gs.BestTenOverallFiveMinScores[2].ToString(), colB, 1);
-                            scorePos += ls;
+                            DrawSingleLine(spriteBatch, scorePos, "3", stats.BestTenOverallFiveMinScores[2].ToString(), backgroundColour, 1);
+                            scorePos += lineStep;
                         }
-                        else if (score == gs.BestTenOverallFiveMinScores[9])
+                        else if (score == stats.BestTenOverallFiveMinScores[9])
                         {
-                            DrawSingleLine(spriteBatch, scorePos, "8", gs.BestTenOverallFiveMinScores[7].ToString(), colA, 1);
-                            scorePos += ls;
-                            DrawSingleLine(spriteBatch, scorePos, "9", gs.BestTenOverallFiveMinScores[8].ToString(), colB, 1);
-                            scorePos += ls;
-                            DrawSingleLine(spriteBatch, scorePos, "10", "@ " + gs.BestTenOverallFiveMinScores[9].ToString(), colA, 1 + (smallShake * .025f));
-                            scorePos += ls;
+                            DrawSingleLine(spriteBatch, scorePos, "8", stats.BestTenOverallFiveMinScores[7].ToString(), foregroundColour, 1);
+                            scorePos += lineStep;
+                            DrawSingleLine(spriteBatch, scorePos, "9", stats.BestTenOverallFiveMinScores[8].ToString(), backgroundColour, 1);
+                            scorePos += lineStep;
+                            DrawSingleLine(spriteBatch, scorePos, "10", "@ " + stats.BestTenOverallFiveMinScores[9].ToString(), foregroundColour, 1 + (smallShake * .025f));
+                            scorePos += lineStep;
                         }
                         else
                         {
                             for (int c = 1; c <= 8; c++)
                             {
-                                if (score == gs.BestTenOverallFiveMinScores[c])
+                                if (score == stats.BestTenOverallFiveMinScores[c])
                                 {
-                                    DrawSingleLine(spriteBatch, scorePos, c.ToString(), gs.BestTenOverallFiveMinScores[c - 1].ToString(), colA, 1);
-                                    scorePos += ls;
-                                    DrawSingleLine(spriteBatch, scorePos, (c + 1).ToString(), "@ " + gs.BestTenOverallFiveMinScores[c].ToString(), colB, 1 + (smallShake * .025f));
-                                    scorePos += ls;
-                                    DrawSingleLine(spriteBatch, scorePos, (c + 2).ToString(), gs.BestTenOverallFiveMinScores[c + 1].ToString(), colA, 1);
-                                    scorePos += ls;
+                                    DrawSingleLine(spriteBatch, scorePos, c.ToString(), stats.BestTenOverallFiveMinScores[c - 1].ToString(), foregroundColour, 1);
+                                    scorePos += lineStep;
+                                    DrawSingleLine(spriteBatch, scorePos, (c + 1).ToString(), "@ " + stats.BestTenOverallFiveMinScores[c].ToString(), backgroundColour, 1 + (smallShake * .025f));
+                                    scorePos += lineStep;
+                                    DrawSingleLine(spriteBatch, scorePos, (c + 2).ToString(), stats.BestTenOverallFiveMinScores[c + 1].ToString(), foregroundColour, 1);
+                                    scorePos += lineStep;
                                     break;
                                 }
                             }
@@ -461,38 +461,38 @@ namespace RescueChopper
 
                     case GameState.GameMode.TenMin:
 
-                        if (score == gs.BestTenOverallTenMinScores[0])
+                        if (score == stats.BestTenOverallTenMinScores[0])
                         {
-                            DrawSingleLine(spriteBatch, scorePos, "1", "_ " + gs.BestTenOverallTenMinScores[0].ToString(), colB, 1 + (smallShake * .025f));
-                            scorePos += ls;
+                            DrawSingleLine(spriteBatch, scorePos, "1", "_ " + stats.BestTenOverallTenMinScores[0].ToString(), backgroundColour, 1 + (smallShake * .025f));
+                            scorePos += lineStep;
 
-                            DrawSingleLine(spriteBatch, scorePos, "2", gs.BestTenOverallTenMinScores[1].ToString(), colA, 1);
-                            scorePos += ls;
+                            DrawSingleLine(spriteBatch, scorePos, "2", stats.BestTenOverallTenMinScores[1].ToString(), foregroundColour, 1);
+                            scorePos += lineStep;
 
-                            DrawSingleLine(spriteBatch, scorePos, "3", gs.BestTenOverallTenMinScores[2].ToString(), colB, 1);
-                            scorePos += ls;
+                            DrawSingleLine(spriteBatch, scorePos, "3", stats.BestTenOverallTenMinScores[2].ToString(), backgroundColour, 1);
+                            scorePos += lineStep;
                         }
-                        else if (score == gs.BestTenOverallTenMinScores[9])
+                        else if (score == stats.BestTenOverallTenMinScores[9])
                         {
-                            DrawSingleLine(spriteBatch, scorePos, "8", gs.BestTenOverallTenMinScores[7].ToString(), colA, 1);
-                            scorePos += ls;
-                            DrawSingleLine(spriteBatch, scorePos, "9", gs.BestTenOverallTenMinScores[8].ToString(), colB, 1);
-                            scorePos += ls;
-                            DrawSingleLine(spriteBatch, scorePos, "10", "@ " + gs.BestTenOverallTenMinScores[9].ToString(), colA, 1 + (smallShake * .025f));
-                            scorePos += ls;
+                            DrawSingleLine(spriteBatch, scorePos, "8", stats.BestTenOverallTenMinScores[7].ToString(), foregroundColour, 1);
+                            scorePos += lineStep;
+                            DrawSingleLine(spriteBatch, scorePos, "9", stats.BestTenOverallTenMinScores[8].ToString(), backgroundColour, 1);
+                            scorePos += lineStep;
+                            DrawSingleLine(spriteBatch, scorePos, "10", "@ " + stats.BestTenOverallTenMinScores[9].ToString(), foregroundColour, 1 + (smallShake * .025f));
+                            scorePos += lineStep;
                         }
                         else
                         {
                             for (int c = 1; c <= 8; c++)
                             {
-                                if (score == gs.BestTenOverallTenMinScores[c])
+                                if (score == stats.BestTenOverallTenMinScores[c])
                                 {
-                                    DrawSingleLine(spriteBatch, scorePos, c.ToString(), gs.BestTenOverallTenMinScores[c - 1].ToString(), colB, 1);
-                                    scorePos += ls;
-                                    DrawSingleLine(spriteBatch, scorePos, (c + 1).ToString(), "@ " + gs.BestTenOverallTenMinScores[c].ToString(), colA, 1 + (smallShake * .025f));
-                                    scorePos += ls;
-                                    DrawSingleLine(spriteBatch, scorePos, (c + 2).ToString(), gs.BestTenOverallTenMinScores[c + 1].ToString(), colB, 1);
-                                    scorePos += ls;
+                                    DrawSingleLine(spriteBatch, scorePos, c.ToString(), stats.BestTenOverallTenMinScores[c - 1].ToString(), backgroundColour, 1);
+                                    scorePos += lineStep;
+                                    DrawSingleLine(spriteBatch, scorePos, (c + 1).ToString(), "@ " + stats.BestTenOverallTenMinScores[c].ToString(), foregroundColour, 1 + (smallShake * .025f));
+                                    scorePos += lineStep;
+                                    DrawSingleLine(spriteBatch, scorePos, (c + 2).ToString(), stats.BestTenOverallTenMinScores[c + 1].ToString(), backgroundColour, 1);
+                                    scorePos += lineStep;
                                     break;
                                 }
                             }
@@ -519,18 +519,18 @@ namespace RescueChopper
         {
             spriteBatch.Draw(line24Tex, position, col);
 
-            Vector2 m = nasa16.MeasureString(left);
-            float middlePoint = m.X;
+            Vector2 leftSize = nasa16.MeasureString(left);
+            float leftWidth = leftSize.X;
 
-            Vector2 m2 = nasa16.MeasureString(right);
-            float right1 = m2.X;
+            Vector2 rightSize = nasa16.MeasureString(right);
+            float rightWidth = rightSize.X;
 
-            spriteBatch.DrawString(nasa16, left, position + new Vector2(8, 0), colour,
+            spriteBatch.DrawString(nasa16, left, position + new Vector2(8, 0), textColour,
                         0f, Vector2.Zero, scale, SpriteEffects.None, 0f);
 
             // Right-aligned by subtracting the measured width, which is taken at scale 1 and
             // ignores the scale argument.
-            spriteBatch.DrawString(nasa16, right, position + new Vector2(300 - right1, 0), colour,
+            spriteBatch.DrawString(nasa16, right, position + new Vector2(300 - rightWidth, 0), textColour,
                         0f, Vector2.Zero, scale, SpriteEffects.None, 0f);
         }
 

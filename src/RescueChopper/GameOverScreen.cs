@@ -166,36 +166,36 @@ namespace RescueChopper
             Vector2 textOffset = Vector2.Zero;
             // Squaring TransitionPosition makes the slide ease: at position 0.5 the offset is only
             // a quarter of the full distance.
-            float comp = (float)Math.Pow(TransitionPosition, 2.0);
+            float easedTransition = (float)Math.Pow(TransitionPosition, 2.0);
             // Transitioning on slides the text up from above by up to 720 px. Every other state
             // pushes it down by up to 1440 px, which is zero while active because
             // TransitionPosition is then 0.
             if (ScreenState == Screens.ScreenState.TransitionOn)
             {
                 // textOffset is computed but not applied to any letter position below.
-                textOffset.Y -= comp * 720.0f;
+                textOffset.Y -= easedTransition * 720.0f;
             }
             else
             {
-                textOffset.Y += comp * 1440.0f;
+                textOffset.Y += easedTransition * 1440.0f;
             }
 
             // Each letter's wave lags the previous one by 0.5 radians, so the eight letters ripple
             // in sequence rather than moving together.
-            float off = 0.5f;
+            float phaseStep = 0.5f;
             float sine1 = (float)Math.Sin(counter);
-            float sine2 = (float)Math.Sin(counter + off);
-            float sine3 = (float)Math.Sin(counter + 2.0f * off);
-            float sine4 = (float)Math.Sin(counter + 3.0f * off);
-            float sine5 = (float)Math.Sin(counter + 4.0f * off);
-            float sine6 = (float)Math.Sin(counter + 5.0f * off);
-            float sine7 = (float)Math.Sin(counter + 6.0f * off);
-            float sine8 = (float)Math.Sin(counter + 7.0f * off);
-            float ttp = MathHelper.SmoothStep(0, 1, TransitionPosition);
+            float sine2 = (float)Math.Sin(counter + phaseStep);
+            float sine3 = (float)Math.Sin(counter + 2.0f * phaseStep);
+            float sine4 = (float)Math.Sin(counter + 3.0f * phaseStep);
+            float sine5 = (float)Math.Sin(counter + 4.0f * phaseStep);
+            float sine6 = (float)Math.Sin(counter + 5.0f * phaseStep);
+            float sine7 = (float)Math.Sin(counter + 6.0f * phaseStep);
+            float sine8 = (float)Math.Sin(counter + 7.0f * phaseStep);
+            float smoothTransition = MathHelper.SmoothStep(0, 1, TransitionPosition);
             // The wave amplitude scales with the smoothed transition, so the letters collapse onto
             // their rest positions as the screen becomes active, and they scatter by up to 300 px
             // when it is fully off.
-            float amp = 300.0f * ttp;
+            float amp = 300.0f * smoothTransition;
             Vector2 off1 = new Vector2(0, sine1 * amp);
             Vector2 off2 = new Vector2(0, sine2 * amp);
             Vector2 off3 = new Vector2(0, sine3 * amp);
@@ -205,33 +205,33 @@ namespace RescueChopper
             Vector2 off7 = new Vector2(0, sine7 * amp);
             Vector2 off8 = new Vector2(0, sine8 * amp);
 
-            Color col = RenderParameterStore.MenuText;
-            Color col2 = RenderParameterStore.MenuBackground;
+            Color textColour = RenderParameterStore.MenuText;
+            Color backgroundColour = RenderParameterStore.MenuBackground;
 
 
             this.spriteBatch.Begin();
             // Each letter is drawn twice, mirrored about its rest position: a background-coloured
             // copy offset one way and a text-coloured copy offset the other. The two copies meet
             // when the amplitude reaches zero.
-            this.spriteBatch.Draw(gTex, gPos - off1, col2);
-            this.spriteBatch.Draw(aTex, aPos - off2, col2);
-            this.spriteBatch.Draw(mTex, mPos - off3, col2);
-            this.spriteBatch.Draw(eTex, e1Pos - off4, col2);
+            this.spriteBatch.Draw(gTex, gPos - off1, backgroundColour);
+            this.spriteBatch.Draw(aTex, aPos - off2, backgroundColour);
+            this.spriteBatch.Draw(mTex, mPos - off3, backgroundColour);
+            this.spriteBatch.Draw(eTex, e1Pos - off4, backgroundColour);
 
-            this.spriteBatch.Draw(gTex, gPos + off1, col);
-            this.spriteBatch.Draw(aTex, aPos + off2, col);
-            this.spriteBatch.Draw(mTex, mPos + off3, col);
-            this.spriteBatch.Draw(eTex, e1Pos + off4, col);
+            this.spriteBatch.Draw(gTex, gPos + off1, textColour);
+            this.spriteBatch.Draw(aTex, aPos + off2, textColour);
+            this.spriteBatch.Draw(mTex, mPos + off3, textColour);
+            this.spriteBatch.Draw(eTex, e1Pos + off4, textColour);
 
-            this.spriteBatch.Draw(oTex, oPos - off5, col2);
-            this.spriteBatch.Draw(vTex, vPos - off6, col2);
-            this.spriteBatch.Draw(eTex, e2Pos - off7, col2);
-            this.spriteBatch.Draw(rTex, rPos - off8, col2);
+            this.spriteBatch.Draw(oTex, oPos - off5, backgroundColour);
+            this.spriteBatch.Draw(vTex, vPos - off6, backgroundColour);
+            this.spriteBatch.Draw(eTex, e2Pos - off7, backgroundColour);
+            this.spriteBatch.Draw(rTex, rPos - off8, backgroundColour);
 
-            this.spriteBatch.Draw(oTex, oPos + off5, col);
-            this.spriteBatch.Draw(vTex, vPos + off6, col);
-            this.spriteBatch.Draw(eTex, e2Pos + off7, col);
-            this.spriteBatch.Draw(rTex, rPos + off8, col);
+            this.spriteBatch.Draw(oTex, oPos + off5, textColour);
+            this.spriteBatch.Draw(vTex, vPos + off6, textColour);
+            this.spriteBatch.Draw(eTex, e2Pos + off7, textColour);
+            this.spriteBatch.Draw(rTex, rPos + off8, textColour);
             this.spriteBatch.End();
         }
 
@@ -240,13 +240,13 @@ namespace RescueChopper
             Vector2 newRecordPosition = new Vector2(640, 360);
             // Half of the measured size is used as the origin, so the message is centred on the
             // position and scales about its own centre.
-            Vector2 origin = nasa28.MeasureString(message);
+            Vector2 textSize = nasa28.MeasureString(message);
 
             // Pulse the text around the center.
-            float demo = (float)Math.Sin(counter)+1.0f;
-            // demo spans 0 to 2, so the scale pulses between 1.0 and 1.05.
-            float scale = 1.0f + demo * 0.025f;
-            spriteBatch.DrawString(nasa28, message, newRecordPosition, RescueChopper.Rendering.RenderParameterStore.MenuText, 0, new Vector2(origin.X / 2, origin.Y / 2), scale, SpriteEffects.None, 0);
+            float pulse = (float)Math.Sin(counter)+1.0f;
+            // pulse spans 0 to 2, so the scale pulses between 1.0 and 1.05.
+            float scale = 1.0f + pulse * 0.025f;
+            spriteBatch.DrawString(nasa28, message, newRecordPosition, RescueChopper.Rendering.RenderParameterStore.MenuText, 0, new Vector2(textSize.X / 2, textSize.Y / 2), scale, SpriteEffects.None, 0);
         }
     }
 }

@@ -29,7 +29,7 @@ namespace RescueChopper
 
         Vector2 creditsPos;
         Vector2 titlePos;
-        Vector2 pressStarPos;
+        Vector2 pressStartPos;
 
         
         
@@ -77,10 +77,10 @@ namespace RescueChopper
             // Credits sit directly above the title with a 10 px gap.
             creditsPos.Y -= (creditsTex.Height + 10.0f);
 
-            pressStarPos = new Vector2(640.0f, 360.0f);
-            pressStarPos.X -= pressStartTex.Width / 2;
+            pressStartPos = new Vector2(640.0f, 360.0f);
+            pressStartPos.X -= pressStartTex.Width / 2;
             // The prompt goes 40 px below the title's bottom edge, centred horizontally.
-            pressStarPos.Y += (titleTex.Height/2+ 40.0f);
+            pressStartPos.Y += (titleTex.Height/2+ 40.0f);
 
             
         }
@@ -158,7 +158,7 @@ namespace RescueChopper
             transitionPosition1 = MathHelper.SmoothStep(0, 1, transitionPosition1);
             transitionPosition2 = MathHelper.SmoothStep(0, 1, transitionPosition2);
 
-            Color forceFieldColour = new Color(RenderParameterStore.ColourOne, 1 - transitionPosition2);
+            Color creditsColour = new Color(RenderParameterStore.ColourOne, 1 - transitionPosition2);
             Color titleColor = new Color(RenderParameterStore.ColourOne, 1 - transitionPosition2);
             Color pressColor = new Color(RenderParameterStore.ColourOne, 1 - transitionPosition1);
 
@@ -177,9 +177,9 @@ namespace RescueChopper
                 spriteBatch.Draw(blankScreenTex, Vector2.Zero, new Color(colorDraw));
             }
             
-            spriteBatch.Draw(creditsTex, creditsPos, forceFieldColour);
+            spriteBatch.Draw(creditsTex, creditsPos, creditsColour);
             spriteBatch.Draw(titleTex, titlePos, titleColor);
-            spriteBatch.Draw(pressStartTex, pressStarPos, pressColor);
+            spriteBatch.Draw(pressStartTex, pressStartPos, pressColor);
 
             spriteBatch.End();
         }

@@ -17,7 +17,7 @@ namespace RescueChopper
         /// <summary>
         /// Lighting values are declared here but not read by any code in this file.
         /// </summary>
-        float ambientIntesity = 0.35f;
+        float ambientIntensity = 0.35f;
         float keyLightIntensity = 0.4f;
         float fillLightIntensity = 0.3f;
         float backLightIntensity = 0.3f;

@@ -66,7 +66,7 @@ namespace RescueChopper
         public GameInstanceData LastGameData { get; set; }
         public HighScoreEntry LastHighScoreEntry { get; set; }
 
-        int i;
+        int updateCount;
 
 
         public RescueChopperMain()
@@ -127,7 +127,7 @@ namespace RescueChopper
 
         public void SubscribeToEvents()
         {
-            this.EventManager.Subscribe<NewScore>((c) =>
+            this.EventManager.Subscribe<NewScore>((newScore) =>
                 {
                     try
                     {
@@ -136,16 +136,16 @@ namespace RescueChopper
                         // but in that case nothing is persisted.
                         if (Gamer.SignedInGamers[DetectedPlayerIndex] != null)
                         {
-                            PersistScoreData(Gamer.SignedInGamers[DetectedPlayerIndex].Gamertag, c.HighScore, c.GMode);
+                            PersistScoreData(Gamer.SignedInGamers[DetectedPlayerIndex].Gamertag, newScore.HighScore, newScore.GMode);
                         }
                         else
                         {
-                            PersistScoreData("Guest", c.HighScore, c.GMode);
+                            PersistScoreData("Guest", newScore.HighScore, newScore.GMode);
                         }
                     }
                     catch (Exception)
                     {
-                        LastHighScoreEntry = new HighScoreEntry("Guest", c.HighScore, c.GMode);
+                        LastHighScoreEntry = new HighScoreEntry("Guest", newScore.HighScore, newScore.GMode);
                         
                     }
                 });
@@ -224,7 +224,7 @@ namespace RescueChopper
             }
 
             base.Update(gameTime);
-            i++;
+            updateCount++;
         }
 
         protected override void Draw(GameTime gameTime)
@@ -265,12 +265,12 @@ namespace RescueChopper
         /// Finishes the storage selector. Update runs it once the selector has completed, so the
         /// palettes, scores and options are loaded on the game thread.
         /// </summary>
-        void StorageContainerCallback(IAsyncResult c)
+        void StorageContainerCallback(IAsyncResult result)
         {
             try
             {
 
-                SelectedStorageDevice = Guide.EndShowStorageDeviceSelector(c);
+                SelectedStorageDevice = Guide.EndShowStorageDeviceSelector(result);
 
                 if (SelectedStorageDevice != null)
                 {

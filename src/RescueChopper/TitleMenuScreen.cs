@@ -312,20 +312,20 @@ namespace RescueChopper
         /// </summary>
         public override void Draw(GameTime gameTime)
         {
-            // transPos is how much the entries' slides overlap; Step reads the screen's transition
+            // overlap sets how much the entries' slides overlap; Step reads the screen's transition
             // progress, so at rest every offset is zero.
-            float transPos = 0.5f;
-            float[] transPosn = new float[7];
+            float overlap = 0.5f;
+            float[] slotTransitions = new float[7];
             for (int i = 0; i < 7; i++)
             {
                 //one slot for the heading plus one for each possible entry
-                transPosn[i] = Step(transPos, 7, 7 - i);
+                slotTransitions[i] = Step(overlap, 7, 7 - i);
                 // Squaring eases the slide, e.g. 0.5 becomes 0.25, so items settle slowly near
                 // rest.
-                transPosn[i] = (float)Math.Pow(transPosn[i], 2);
+                slotTransitions[i] = (float)Math.Pow(slotTransitions[i], 2);
             }
 
-            Vector2[] dirMod = new Vector2[7];
+            Vector2[] slotOffsets = new Vector2[7];
             // On exit the heading slides up and entries slide down by up to 300 pixels.
             if (base.ScreenState == ScreenState.TransitionOff)
             {
@@ -333,11 +333,11 @@ namespace RescueChopper
                 {
                     if (i == 0)
                     {
-                        dirMod[i].Y -= transPosn[i] * 300;
+                        slotOffsets[i].Y -= slotTransitions[i] * 300;
                     }
                     else
                     {
-                        dirMod[i].Y += transPosn[i] * 300;
+                        slotOffsets[i].Y += slotTransitions[i] * 300;
                     }
                 }
             }
@@ -347,7 +347,7 @@ namespace RescueChopper
                 {
                     // On entry slots use the reversed order, so lower entries start farther left
                     // and arrive later.
-                    dirMod[i].X -= transPosn[7 - i - 1] * 500;
+                    slotOffsets[i].X -= slotTransitions[7 - i - 1] * 500;
                 }
             }
 
@@ -355,31 +355,31 @@ namespace RescueChopper
 
             if (ScreenState == ScreenState.TransitionOff || ScreenState == ScreenState.Active)
             {
-                DrawScreenHeading(spriteBatch, headingRotorTex, rotorPos, dirMod[0], transPosn[0]);
+                DrawScreenHeading(spriteBatch, headingRotorTex, rotorPos, slotOffsets[0], slotTransitions[0]);
 
-                DrawMenuEntry(0, spriteBatch, entryStartTex, startPos, dirMod[1], transPosn[1]);
+                DrawMenuEntry(0, spriteBatch, entryStartTex, startPos, slotOffsets[1], slotTransitions[1]);
 
-                DrawMenuEntry(1, spriteBatch, entryHiScoreTex, hiscorePos, dirMod[2], transPosn[2]);
+                DrawMenuEntry(1, spriteBatch, entryHiScoreTex, hiscorePos, slotOffsets[2], slotTransitions[2]);
 
                 // The selected Palette entry uses the arrow texture to show left and right change
                 // the palette.
                 if (menuActivator.CurrentSelectionIndex == 2)
                 {
-                    DrawMenuEntry(2, spriteBatch, entryPaletteSelectedTex, palettePos, dirMod[3], transPosn[3]);
+                    DrawMenuEntry(2, spriteBatch, entryPaletteSelectedTex, palettePos, slotOffsets[3], slotTransitions[3]);
                 }
                 else
                 {
 
-                    DrawMenuEntry(2, spriteBatch, entryPaletteTex, palettePos, dirMod[3], transPosn[3]);
+                    DrawMenuEntry(2, spriteBatch, entryPaletteTex, palettePos, slotOffsets[3], slotTransitions[3]);
                 }
 
-                DrawMenuEntry(3, spriteBatch, entryOptionsTex, optionsPos, dirMod[4], transPosn[4]);
+                DrawMenuEntry(3, spriteBatch, entryOptionsTex, optionsPos, slotOffsets[4], slotTransitions[4]);
 
-                DrawMenuEntry(4, spriteBatch, entryExitTex, exitPos, dirMod[5], transPosn[5]);
+                DrawMenuEntry(4, spriteBatch, entryExitTex, exitPos, slotOffsets[5], slotTransitions[5]);
 
                 if (Guide.IsTrialMode) 
                 {
-                    DrawMenuEntry(5, spriteBatch, entryBuyTex, buyPos, dirMod[6], transPosn[6]);
+                    DrawMenuEntry(5, spriteBatch, entryBuyTex, buyPos, slotOffsets[6], slotTransitions[6]);
                 }
             }
             else
@@ -388,18 +388,18 @@ namespace RescueChopper
                 // entry is fixed at 0, so this branch draws with the same slots as the branch
                 // above, but Palette never shows its arrows here.
                 int entry = 0;
-                DrawScreenHeading(spriteBatch, headingRotorTex, rotorPos, dirMod[entry + 0], transPosn[entry + 0]);
-                DrawMenuEntry(0, spriteBatch, entryStartTex, startPos, dirMod[entry + 1], transPosn[entry + 1]);
+                DrawScreenHeading(spriteBatch, headingRotorTex, rotorPos, slotOffsets[entry + 0], slotTransitions[entry + 0]);
+                DrawMenuEntry(0, spriteBatch, entryStartTex, startPos, slotOffsets[entry + 1], slotTransitions[entry + 1]);
 
-                DrawMenuEntry(1, spriteBatch, entryHiScoreTex, hiscorePos, dirMod[entry + 2], transPosn[entry + 2]);
+                DrawMenuEntry(1, spriteBatch, entryHiScoreTex, hiscorePos, slotOffsets[entry + 2], slotTransitions[entry + 2]);
 
-                DrawMenuEntry(2, spriteBatch, entryPaletteTex, palettePos, dirMod[entry + 3], transPosn[entry + 3]);
-                DrawMenuEntry(3, spriteBatch, entryOptionsTex, optionsPos, dirMod[entry + 4], transPosn[entry + 4]);
-                DrawMenuEntry(4, spriteBatch, entryExitTex, exitPos, dirMod[entry + 5], transPosn[entry + 5]);
+                DrawMenuEntry(2, spriteBatch, entryPaletteTex, palettePos, slotOffsets[entry + 3], slotTransitions[entry + 3]);
+                DrawMenuEntry(3, spriteBatch, entryOptionsTex, optionsPos, slotOffsets[entry + 4], slotTransitions[entry + 4]);
+                DrawMenuEntry(4, spriteBatch, entryExitTex, exitPos, slotOffsets[entry + 5], slotTransitions[entry + 5]);
 
                 if (Guide.IsTrialMode) 
                 {
-                    DrawMenuEntry(5, spriteBatch, entryBuyTex, buyPos, dirMod[entry + 6], transPosn[entry + 6]);
+                    DrawMenuEntry(5, spriteBatch, entryBuyTex, buyPos, slotOffsets[entry + 6], slotTransitions[entry + 6]);
                 }
             }
 

@@ -59,7 +59,7 @@ namespace RescueChopper.GameStateAndEvents
     [Serializable]
     public struct ArcadeScoreData
     {
-        private TimeSpan m_TimeSinceLastEvent;
+        private TimeSpan m_time;
         public int Score { get; set; }
 
         [XmlIgnore]
@@ -67,11 +67,11 @@ namespace RescueChopper.GameStateAndEvents
         {
             get
             {
-                return m_TimeSinceLastEvent;
+                return m_time;
             }
             set
             {
-                m_TimeSinceLastEvent = value;
+                m_time = value;
             }
         }
 
@@ -79,15 +79,15 @@ namespace RescueChopper.GameStateAndEvents
         /// 1.5 seconds is stored as 15000000 ticks and read back to the same TimeSpan.
         /// </summary>
         [XmlElement("Time")]
-        public long TimeSinceLastEventTicks
+        public long TimeTicks
         {
             get
             {
-                return m_TimeSinceLastEvent.Ticks;
+                return m_time.Ticks;
             }
             set
             {
-                m_TimeSinceLastEvent = new TimeSpan(value);
+                m_time = new TimeSpan(value);
             }
         }
     }
@@ -390,7 +390,7 @@ namespace RescueChopper.GameStateAndEvents
                 arcadeDatasCurrent.Add(thisGameDataAsStruct);
 
                 //sort list in ascending order
-                arcadeDatasCurrent = arcadeDatasCurrent.OrderBy(ArcadeScoreData => ArcadeScoreData.Score).ToList();
+                arcadeDatasCurrent = arcadeDatasCurrent.OrderBy(entry => entry.Score).ToList();
 
                 // OrderBy is stable and the new game was added last, so after reversing, the new
                 // game ranks ahead of older entries with the same score.
@@ -419,7 +419,7 @@ namespace RescueChopper.GameStateAndEvents
                 GameStatistics.TotalFiveMinGamesPlayed++;
                 GameStatistics.AverageFiveMinScore = TotalFiveMinScoreSumPlusLastGamesScore / GameStatistics.TotalFiveMinGamesPlayed;
 
-                #region UpdateBestArcadeScores
+                #region UpdateBestFiveMinScores
                 List<int> currentBestFiveMinScores = new List<int>();
 
                 for (int i = 0; i < GameStatistics.BestTenOverallFiveMinScores.Length; i++)
@@ -449,7 +449,7 @@ namespace RescueChopper.GameStateAndEvents
                 GameStatistics.TotalTenMinGamesPlayed++;
                 GameStatistics.AverageTenMinScore = TotalTenMinScoreSumPlusLastGamesScore / GameStatistics.TotalTenMinGamesPlayed;
 
-                #region UpdateBestArcadeScores
+                #region UpdateBestTenMinScores
                 List<int> currentBestTenMinScores = new List<int>();
 
                 for (int i = 0; i < GameStatistics.BestTenOverallTenMinScores.Length; i++)

@@ -135,16 +135,16 @@ namespace RescueChopper.GameStateAndEvents
                 foreach (string line in lines)
                 {
                     // A gamer tag containing ':' would shift the fields and break the parse.
-                    string[] info = line.Split(new char[] { ':' });
+                    string[] fields = line.Split(new char[] { ':' });
                     
-                    if(info[2] == "arcade")
-                        ArcadeScoreList.Add(new HighScoreEntry(info[0], int.Parse(info[1]), GameState.GameMode.Arcade));
+                    if(fields[2] == "arcade")
+                        ArcadeScoreList.Add(new HighScoreEntry(fields[0], int.Parse(fields[1]), GameState.GameMode.Arcade));
 
-                    if(info[2] == "5min")
-                        FiveMinScoreList.Add(new HighScoreEntry(info[0], int.Parse(info[1]), GameState.GameMode.ThreeMin));
+                    if(fields[2] == "5min")
+                        FiveMinScoreList.Add(new HighScoreEntry(fields[0], int.Parse(fields[1]), GameState.GameMode.ThreeMin));
                     
-                    if(info[2] == "10min")
-                        TenMinScoreList.Add(new HighScoreEntry(info[0], int.Parse(info[1]), GameState.GameMode.TenMin));
+                    if(fields[2] == "10min")
+                        TenMinScoreList.Add(new HighScoreEntry(fields[0], int.Parse(fields[1]), GameState.GameMode.TenMin));
                 }
             }
             catch (Exception e)
@@ -171,14 +171,14 @@ namespace RescueChopper.GameStateAndEvents
 
                 using (StreamWriter writer = new StreamWriter(container.Path + "\\" + fileName, false))
                 {
-                    foreach (HighScoreEntry score in ArcadeScoreList)
-                        writer.WriteLine(score.GamerTag + ":" + score.Score.ToString() + ":arcade");
+                    foreach (HighScoreEntry entry in ArcadeScoreList)
+                        writer.WriteLine(entry.GamerTag + ":" + entry.Score.ToString() + ":arcade");
                 
-                    foreach (HighScoreEntry score in FiveMinScoreList)
-                        writer.WriteLine(score.GamerTag + ":" + score.Score.ToString() + ":5min");
+                    foreach (HighScoreEntry entry in FiveMinScoreList)
+                        writer.WriteLine(entry.GamerTag + ":" + entry.Score.ToString() + ":5min");
 
-                    foreach (HighScoreEntry score in TenMinScoreList)
-                        writer.WriteLine(score.GamerTag + ":" + score.Score.ToString() + ":10min");
+                    foreach (HighScoreEntry entry in TenMinScoreList)
+                        writer.WriteLine(entry.GamerTag + ":" + entry.Score.ToString() + ":10min");
                 }
             }
             catch (Exception)
