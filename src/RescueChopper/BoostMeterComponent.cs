@@ -103,66 +103,66 @@ namespace RescueChopper
 
             spriteBatch.Draw(boost1BackdropTex, boost1Pos, RenderParameterStore.MenuText.ColorWithCustomAlpha(masterAlpha));
             
-            float rand = 0;
-            float drawi = 0;
-            while (rand < boost1Amount)
+            float notchLevel = 0;
+            float notchIndex = 0;
+            while (notchLevel < boost1Amount)
             {
                 // For the topmost partial notch, draws an extra notch lowered by the unfilled part
                 // in hundredths: an amount of 0.43 gives a 2-pixel drop.
-                if (rand + 0.05f - boost1Amount < 0.05f && rand + 0.05f - boost1Amount > 0)
+                if (notchLevel + 0.05f - boost1Amount < 0.05f && notchLevel + 0.05f - boost1Amount > 0)
                 {
-                    float fill = rand + 0.05f - boost1Amount;
+                    float fill = notchLevel + 0.05f - boost1Amount;
                     fill *= 100;
                     fill = (float)Math.Round(fill, 0);
                     fill = 5 - fill;
-                    spriteBatch.Draw(boost1NotchTex, boost1NotchPos - (drawi * new Vector2(0, 5)) - (fill * new Vector2(0, 1)), RenderParameterStore.MenuForeground.ColorWithCustomAlpha(masterAlpha));
+                    spriteBatch.Draw(boost1NotchTex, boost1NotchPos - (notchIndex * new Vector2(0, 5)) - (fill * new Vector2(0, 1)), RenderParameterStore.MenuForeground.ColorWithCustomAlpha(masterAlpha));
                 }
-                spriteBatch.Draw(boost1NotchTex, boost1NotchPos - (drawi * new Vector2(0, 5)), RenderParameterStore.MenuForeground.ColorWithCustomAlpha(masterAlpha));
-                rand += 0.05F;
-                drawi += 1;
+                spriteBatch.Draw(boost1NotchTex, boost1NotchPos - (notchIndex * new Vector2(0, 5)), RenderParameterStore.MenuForeground.ColorWithCustomAlpha(masterAlpha));
+                notchLevel += 0.05F;
+                notchIndex += 1;
             }
 
             spriteBatch.Draw(boost1OutlineTex, boost1Pos, RenderParameterStore.MenuText.ColorWithCustomAlpha(masterAlpha));
 
             spriteBatch.Draw(boost2BackdropTex, boost2Pos, RenderParameterStore.MenuText.ColorWithCustomAlpha(masterAlpha));
 
-            rand = 0;
-            drawi = 0;
-            while (rand < boost2Amount)
+            notchLevel = 0;
+            notchIndex = 0;
+            while (notchLevel < boost2Amount)
             {
                 // Unlike stage one, this tests with 0.06 on the left side; the drawing offset
                 // still uses 0.05.
-                if (rand + 0.06f - boost2Amount < 0.05f && rand + 0.05f - boost2Amount > 0)
+                if (notchLevel + 0.06f - boost2Amount < 0.05f && notchLevel + 0.05f - boost2Amount > 0)
                 {
-                    float fill = rand + 0.05f - boost2Amount;
+                    float fill = notchLevel + 0.05f - boost2Amount;
                     fill *= 100;
                     fill = (float)Math.Round(fill, 0);
                     fill = 5 - fill;
-                    spriteBatch.Draw(boost2NotchTex, boost2NotchPos - (drawi * new Vector2(0, 5)) - (fill * new Vector2(0, 1)), RenderParameterStore.MenuForeground.ColorWithCustomAlpha(masterAlpha));
+                    spriteBatch.Draw(boost2NotchTex, boost2NotchPos - (notchIndex * new Vector2(0, 5)) - (fill * new Vector2(0, 1)), RenderParameterStore.MenuForeground.ColorWithCustomAlpha(masterAlpha));
                 }
-                spriteBatch.Draw(boost2NotchTex, boost2NotchPos - (drawi * new Vector2(0, 5)), RenderParameterStore.MenuForeground.ColorWithCustomAlpha(masterAlpha));
-                rand += 0.05F;
-                drawi += 1;
+                spriteBatch.Draw(boost2NotchTex, boost2NotchPos - (notchIndex * new Vector2(0, 5)), RenderParameterStore.MenuForeground.ColorWithCustomAlpha(masterAlpha));
+                notchLevel += 0.05F;
+                notchIndex += 1;
             }
             spriteBatch.Draw(boost2OutlineTex, boost2Pos, RenderParameterStore.MenuText.ColorWithCustomAlpha(masterAlpha));
 
             spriteBatch.Draw(boost3BackdropTex, boost3Pos, RenderParameterStore.MenuText.ColorWithCustomAlpha(masterAlpha));
 
-            rand = 0;
-            drawi = 0;
-            while (rand < boost3Amount)
+            notchLevel = 0;
+            notchIndex = 0;
+            while (notchLevel < boost3Amount)
             {
-                if (rand + 0.06f - boost3Amount < 0.05f && rand + 0.05f - boost3Amount > 0)
+                if (notchLevel + 0.06f - boost3Amount < 0.05f && notchLevel + 0.05f - boost3Amount > 0)
                 {
-                    float fill = rand + 0.05f - boost3Amount;
+                    float fill = notchLevel + 0.05f - boost3Amount;
                     fill *= 100;
                     fill = (float)Math.Round(fill, 0);
                     fill = 5 - fill;
-                    spriteBatch.Draw(boost3NotchTex, boost3NotchPos - (drawi * new Vector2(0, 5)) - (fill * new Vector2(0, 1)), RenderParameterStore.MenuForeground.ColorWithCustomAlpha(masterAlpha));
+                    spriteBatch.Draw(boost3NotchTex, boost3NotchPos - (notchIndex * new Vector2(0, 5)) - (fill * new Vector2(0, 1)), RenderParameterStore.MenuForeground.ColorWithCustomAlpha(masterAlpha));
                 }
-                spriteBatch.Draw(boost3NotchTex, boost3NotchPos - (drawi * new Vector2(0, 5)), RenderParameterStore.MenuForeground.ColorWithCustomAlpha(masterAlpha));
-                rand += 0.05F;
-                drawi += 1;
+                spriteBatch.Draw(boost3NotchTex, boost3NotchPos - (notchIndex * new Vector2(0, 5)), RenderParameterStore.MenuForeground.ColorWithCustomAlpha(masterAlpha));
+                notchLevel += 0.05F;
+                notchIndex += 1;
             }
             spriteBatch.Draw(boost3OutlineTex, boost3Pos, RenderParameterStore.MenuText.ColorWithCustomAlpha(masterAlpha));
 

@@ -184,61 +184,61 @@ namespace RescueChopper
 
             float up = 5.0f;
             float length = 15.0f;
-            float f;
-            Vector3 pos, unit, test1, test2;
+            float hitFraction;
+            Vector3 hitPosition, hitNormal, sparkLineStart, sparkLineEnd;
 
             Segment segment = new Segment(m_body.Position + (m_body.Orientation.Up * up), m_body.Orientation.Forward * length);
-            if (m_physicsManager.EnvironmentSkin.SegmentIntersect(out f, out pos, out unit, segment))
+            if (m_physicsManager.EnvironmentSkin.SegmentIntersect(out hitFraction, out hitPosition, out hitNormal, segment))
             {
-                test1 = NickMathHelper.RotateAroundPoint(pos, m_body.Position, m_body.Orientation.Up, MathHelper.ToRadians(45));
-                test2 = NickMathHelper.RotateAroundPoint(pos, m_body.Position, m_body.Orientation.Up,MathHelper.ToRadians(-45));
+                sparkLineStart = NickMathHelper.RotateAroundPoint(hitPosition, m_body.Position, m_body.Orientation.Up, MathHelper.ToRadians(45));
+                sparkLineEnd = NickMathHelper.RotateAroundPoint(hitPosition, m_body.Position, m_body.Orientation.Up,MathHelper.ToRadians(-45));
                 m_eventManager.Send<BladeSparks>(new BladeSparks()
                 {   
-                    ImpactLineStart = test1,
-                    ImpactLineEnd = test2,
-                    ImpactNormal = unit
+                    ImpactLineStart = sparkLineStart,
+                    ImpactLineEnd = sparkLineEnd,
+                    ImpactNormal = hitNormal
                 });
                 return true;
             }
 
             segment = new Segment(m_body.Position + (m_body.Orientation.Up * up), m_body.Orientation.Backward * length);
-            if (m_physicsManager.EnvironmentSkin.SegmentIntersect(out f, out pos, out unit, segment))
+            if (m_physicsManager.EnvironmentSkin.SegmentIntersect(out hitFraction, out hitPosition, out hitNormal, segment))
             {
-                test1 = NickMathHelper.RotateAroundPoint(pos, m_body.Position, m_body.Orientation.Up, MathHelper.ToRadians(45));
-                test2 = NickMathHelper.RotateAroundPoint(pos, m_body.Position, m_body.Orientation.Up, MathHelper.ToRadians(-45));
+                sparkLineStart = NickMathHelper.RotateAroundPoint(hitPosition, m_body.Position, m_body.Orientation.Up, MathHelper.ToRadians(45));
+                sparkLineEnd = NickMathHelper.RotateAroundPoint(hitPosition, m_body.Position, m_body.Orientation.Up, MathHelper.ToRadians(-45));
                 m_eventManager.Send<BladeSparks>(new BladeSparks()
                 {
-                    ImpactLineStart = test1,
-                    ImpactLineEnd = test2,
-                    ImpactNormal = unit
+                    ImpactLineStart = sparkLineStart,
+                    ImpactLineEnd = sparkLineEnd,
+                    ImpactNormal = hitNormal
                 });
                 return true;
             }
 
             segment = new Segment(m_body.Position + (m_body.Orientation.Up * up), m_body.Orientation.Left * length);
-            if (m_physicsManager.EnvironmentSkin.SegmentIntersect(out f, out pos, out unit, segment))
+            if (m_physicsManager.EnvironmentSkin.SegmentIntersect(out hitFraction, out hitPosition, out hitNormal, segment))
             {
-                test1 = NickMathHelper.RotateAroundPoint(pos, m_body.Position, m_body.Orientation.Up, MathHelper.ToRadians(45));
-                test2 = NickMathHelper.RotateAroundPoint(pos, m_body.Position, m_body.Orientation.Up, MathHelper.ToRadians(-45));
+                sparkLineStart = NickMathHelper.RotateAroundPoint(hitPosition, m_body.Position, m_body.Orientation.Up, MathHelper.ToRadians(45));
+                sparkLineEnd = NickMathHelper.RotateAroundPoint(hitPosition, m_body.Position, m_body.Orientation.Up, MathHelper.ToRadians(-45));
                 m_eventManager.Send<BladeSparks>(new BladeSparks()
                 {
-                    ImpactLineStart = test1,
-                    ImpactLineEnd = test2,
-                    ImpactNormal = unit
+                    ImpactLineStart = sparkLineStart,
+                    ImpactLineEnd = sparkLineEnd,
+                    ImpactNormal = hitNormal
                 });
                 return true;
             }
 
             segment = new Segment(m_body.Position + (m_body.Orientation.Up * up), m_body.Orientation.Right * length);
-            if (m_physicsManager.EnvironmentSkin.SegmentIntersect(out f, out pos, out unit, segment))
+            if (m_physicsManager.EnvironmentSkin.SegmentIntersect(out hitFraction, out hitPosition, out hitNormal, segment))
             {
-                test1 = NickMathHelper.RotateAroundPoint(pos, m_body.Position, m_body.Orientation.Up, MathHelper.ToRadians(45));
-                test2 = NickMathHelper.RotateAroundPoint(pos, m_body.Position, m_body.Orientation.Up, MathHelper.ToRadians(-45));
+                sparkLineStart = NickMathHelper.RotateAroundPoint(hitPosition, m_body.Position, m_body.Orientation.Up, MathHelper.ToRadians(45));
+                sparkLineEnd = NickMathHelper.RotateAroundPoint(hitPosition, m_body.Position, m_body.Orientation.Up, MathHelper.ToRadians(-45));
                 m_eventManager.Send<BladeSparks>(new BladeSparks()
                 {
-                    ImpactLineStart = test1,
-                    ImpactLineEnd = test2,
-                    ImpactNormal = unit
+                    ImpactLineStart = sparkLineStart,
+                    ImpactLineEnd = sparkLineEnd,
+                    ImpactNormal = hitNormal
                 });
                 return true;
             }
@@ -353,22 +353,22 @@ namespace RescueChopper
         /// </summary>
         private void AddTiltAndStabilise(float multiplier)
         {
-            Vector3 untilt = Vector3.Zero;
-            Vector3 untilt2 = Vector3.Zero;
+            Vector3 pitchTorque = Vector3.Zero;
+            Vector3 rollTorque = Vector3.Zero;
             float tiltMult = 5f * multiplier;
 
             float stabilise = 20.0f * multiplier;
 
             if(isDiving) stabilise *= 0.9f;
 
-            untilt = new Vector3(-ForwardBackTilt * tiltMult, 0.0f, 0.0f);
-            untilt2 = new Vector3(0.0f, 0.0f, -LeftRightTilt * tiltMult);
+            pitchTorque = new Vector3(-ForwardBackTilt * tiltMult, 0.0f, 0.0f);
+            rollTorque = new Vector3(0.0f, 0.0f, -LeftRightTilt * tiltMult);
 
             m_body.AddBodyTorque(new Vector3(-m_body.Orientation.Forward.Y * stabilise, 0.0f, 0.0f));
             m_body.AddBodyTorque(new Vector3(0.0f, 0.0f, -m_body.Orientation.Right.Y * stabilise));
 
-            m_body.AddBodyTorque(untilt);
-            m_body.AddBodyTorque(untilt2);
+            m_body.AddBodyTorque(pitchTorque);
+            m_body.AddBodyTorque(rollTorque);
         }
 
         public void SetState(CopterState state)
@@ -422,11 +422,11 @@ namespace RescueChopper
                 // quarter of the deflected velocity becomes the impulse applied in
                 // HandleNormalFlight.
                 Segment segment = new Segment(m_body.Position + (m_body.Orientation.Backward * 100), m_body.Orientation.Forward * 200);
-                float f;
-                Vector3 pos, unit;
-                if (skin1.SegmentIntersect(out f, out pos, out unit, segment))
+                float hitFraction;
+                Vector3 hitPosition, hitNormal;
+                if (skin1.SegmentIntersect(out hitFraction, out hitPosition, out hitNormal, segment))
                 {
-                    m_impactVector = NickMathHelper.CalculateDeflectionEx(m_body.Velocity, 1.0f, unit) / 4.0f;
+                    m_impactVector = NickMathHelper.CalculateDeflectionEx(m_body.Velocity, 1.0f, hitNormal) / 4.0f;
                 }
                 else
                 {

@@ -237,7 +237,7 @@ namespace RescueChopper
             else if (scoreToAdd > 0)
             {
                 Score += scoreToAdd;
-                BoostIncrement += scoreToAdd;;
+                BoostIncrement += scoreToAdd;
                 scoreToAdd = 0;
             }
 
@@ -260,8 +260,7 @@ namespace RescueChopper
 
             if (mode == GameMode.TenMin)
             {
-                // MaxMultiplier is 10, so this mode runs for ten minutes.
-                TimeLeft = new TimeSpan(0, MaxMultiplier, 0);
+                TimeLeft = new TimeSpan(0, 10, 0);
             }   
         }
 

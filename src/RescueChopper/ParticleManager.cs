@@ -62,7 +62,7 @@ namespace RescueChopper
         /// <summary>
         /// Counter cycling 0 to 4 that is shared by all orbs, not kept per orb.
         /// </summary>
-        int halfP;
+        int orbTwoCycle;
         Random random = new Random();
 
         public ParticleManager(EventManager eventManager, ScreenManager screenManager)
@@ -108,23 +108,23 @@ namespace RescueChopper
         private void UpdateOrb(GameTime gameTime, Vector3 orbPos)
         {
             Vector3 randomOffset = RandomPointOnSphere(30f);
-            Vector3 offset = randomOffset;
-            offset.Normalize();
+            Vector3 direction = randomOffset;
+            direction.Normalize();
 
             // The spawn point sits on the sphere and the velocity points back toward orbPos at
             // speed 4.
-            m_particleSystems[ParticleType.OrbOne].AddParticle(randomOffset + orbPos, 4f * -offset);
-            // OrbTwo is emitted only when halfP is 0. Because the counter is shared, with several
-            // orbs the OrbTwo bursts rotate among them rather than each orb getting one every
-            // fifth frame.
-            if (halfP == 0)
+            m_particleSystems[ParticleType.OrbOne].AddParticle(randomOffset + orbPos, 4f * -direction);
+            // OrbTwo is emitted only when orbTwoCycle is 0. Because the counter is shared, with
+            // several orbs the OrbTwo bursts rotate among them rather than each orb getting one
+            // every fifth frame.
+            if (orbTwoCycle == 0)
             {
-                m_particleSystems[ParticleType.OrbTwo].AddParticle(orbPos, 20f * offset);
+                m_particleSystems[ParticleType.OrbTwo].AddParticle(orbPos, 20f * direction);
             }
-            halfP+=1;
-            if (halfP > 4)
+            orbTwoCycle+=1;
+            if (orbTwoCycle > 4)
             {
-                halfP = 0;
+                orbTwoCycle = 0;
             }
         }
 
@@ -140,11 +140,10 @@ namespace RescueChopper
             double y = radius * Math.Sin(u) * Math.Sin(v);
             double z = radius * Math.Cos(u);
 
-            Vector3 result = new Vector3(
+            return new Vector3(
                 (float)x,
                 (float)y,
                 (float)z);
-            return result;
         }
 
         /// <summary>
@@ -176,16 +175,15 @@ namespace RescueChopper
             m_eventManager.Subscribe<ChopperLandedEvent>(c => m_chopperBody = c.ChopperBody);
             m_eventManager.Subscribe<BladeSparks>(c =>
             {
-                // This is the vector from the start to the end of the impact line, not a unit
-                // normal. The particles are placed at 0/5 to 4/5 along it, so the end point itself
-                // gets none.
-                Vector3 normal = c.ImpactLineEnd - c.ImpactLineStart;
+                // This is the vector from the start to the end of the impact line. The particles
+                // are placed at 0/5 to 4/5 along it, so the end point itself gets none.
+                Vector3 impactLine = c.ImpactLineEnd - c.ImpactLineStart;
                 int steps = 5;
 
                 for (int i = 0; i < steps; i++)
                 {
-                    m_particleSystems[ParticleType.ProjectileTrail].AddParticle(c.ImpactLineStart + normal / (float)(steps) * (float)i, c.ImpactNormal);
-                    m_particleSystems[ParticleType.Spark].AddParticle(c.ImpactLineStart + normal / (float)(steps) * (float)i, c.ImpactNormal);
+                    m_particleSystems[ParticleType.ProjectileTrail].AddParticle(c.ImpactLineStart + impactLine / steps * i, c.ImpactNormal);
+                    m_particleSystems[ParticleType.Spark].AddParticle(c.ImpactLineStart + impactLine / steps * i, c.ImpactNormal);
                 }
             });
             m_eventManager.Subscribe<SpeedBoostStart>(c => m_chopperBoosting = true);
@@ -202,8 +200,8 @@ namespace RescueChopper
             {
                 // Fifty explosion particles and fifty smoke particles are added at the teleport
                 // point, all with no velocity of their own.
-                int speedMultiplier = 50;
-                for (int i = 0; i < speedMultiplier; i++)
+                int particleCount = 50;
+                for (int i = 0; i < particleCount; i++)
                 {
                     m_particleSystems[ParticleType.Explosion].AddParticle(c.position, Vector3.Zero);
                     m_particleSystems[ParticleType.ExplosionSmoke].AddParticle(c.position, Vector3.Zero);
@@ -226,7 +224,7 @@ namespace RescueChopper
             for (int i = 0; i < numSteps; i++)
             {
                 m_particleSystems[ParticleType.CheckpointDissolveBlue].AddMultipleParticles(particlePosition, Vector3.Zero, 5);
-                particlePosition = NickMathHelper.RotateAroundPoint(particlePosition, pos, cameraForward, MathHelper.TwoPi / (float)(numSteps));
+                particlePosition = NickMathHelper.RotateAroundPoint(particlePosition, pos, cameraForward, MathHelper.TwoPi / numSteps);
             }
 
             // fireworks
@@ -234,12 +232,12 @@ namespace RescueChopper
 
             // Ten plume spots, each 2π/10 (36°) apart, turned about the world up axis. The first
             // spot is 25 units off to the side and 25 below pos.
-            int numSteps2 = 10;
-            for (int i = 0; i < numSteps2; i++)
+            int numPlumeSteps = 10;
+            for (int i = 0; i < numPlumeSteps; i++)
             {
                 m_particleSystems[ParticleType.FireworkPlumeLarge].AddMultipleParticles(fireworkPosition, Vector3.Up, 5);
                 m_particleSystems[ParticleType.FireworkPlumeSmall].AddMultipleParticles(fireworkPosition, Vector3.Up, 5);
-                fireworkPosition = NickMathHelper.RotateAroundPoint(fireworkPosition, pos, Vector3.Up, MathHelper.TwoPi / (float)(numSteps2));
+                fireworkPosition = NickMathHelper.RotateAroundPoint(fireworkPosition, pos, Vector3.Up, MathHelper.TwoPi / numPlumeSteps);
             }
 
             // FireworkEvent is sent only after all the particles have been added.

@@ -33,7 +33,7 @@ namespace RescueChopper
         /// </summary>
         private XSISASContainer SASContainer;
 
-        private XSISASPointLight pl1;
+        private XSISASPointLight pointLight;
         private XSIAnimationData animData;
         private XSIAnimationContent animContentWalk;
         private XSIAnimationContent animContentSlump;
@@ -87,9 +87,9 @@ namespace RescueChopper
             }
 
             SASContainer = new XSISASContainer();
-            pl1 = new XSISASPointLight();
-            pl1.Position = new Vector4(100, 20, 20, 20);
-            SASContainer.PointLights.Add(pl1);
+            pointLight = new XSISASPointLight();
+            pointLight.Position = new Vector4(100, 20, 20, 20);
+            SASContainer.PointLights.Add(pointLight);
 
             base.LoadContent();
         }

@@ -264,7 +264,7 @@ namespace RescueChopper.Audio
             m_chopperEmitter = chopperStart.ChopperEmitter;
         }
 
-        private void StartInFlightSound(ChopperInFlightEvent chopperStart)
+        private void StartInFlightSound(ChopperInFlightEvent chopperInFlight)
         {
             // The in-flight loop is not restarted if a chopper cue is already playing, including
             // an idle cue started on landing.
@@ -272,8 +272,8 @@ namespace RescueChopper.Audio
             {
                 return;
             }
-            m_chopperCue = m_audioManager.Play3DCue("copter2", chopperStart.ChopperEmitter);
-            m_chopperEmitter = chopperStart.ChopperEmitter;
+            m_chopperCue = m_audioManager.Play3DCue("copter2", chopperInFlight.ChopperEmitter);
+            m_chopperEmitter = chopperInFlight.ChopperEmitter;
         }
 
         private void GameOverEventHandler(GameOverEvent gameOverEvent)
@@ -307,12 +307,12 @@ namespace RescueChopper.Audio
             }
         }
 
-        private void GameQuitEventHandler(GameQuitEvent gameOverEvent)
+        private void GameQuitEventHandler(GameQuitEvent gameQuitEvent)
         {
             GameOver();
         }
 
-        private void EndChopperSound(ResetSoundEvent gameOverEvent)
+        private void EndChopperSound(ResetSoundEvent resetSoundEvent)
         {
             if (m_chopperCue != null && m_chopperCue.IsPlaying)
             {

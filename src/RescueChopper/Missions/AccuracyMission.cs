@@ -51,7 +51,7 @@ namespace RescueChopper.Missions
         {
             base.UpdateMission(gameTime, chopperBody);
 
-            float ChopperSpeed = chopperBody.Velocity.Length();
+            float chopperSpeed = chopperBody.Velocity.Length();
 
             if (!StartDelayFinished)
             {
@@ -86,7 +86,7 @@ namespace RescueChopper.Missions
 
             // Bonus start and end may be sent on many frames running; receivers have to tolerate
             // repeats.
-            if(!inZoneLastTurn &&   InZone && ChopperSpeed > desiredChopperSpeed)
+            if(!inZoneLastTurn &&   InZone && chopperSpeed > desiredChopperSpeed)
             {
                 comboTimer.Interval = 3000;
                 m_eventManager.Send<AccumulatingBonusStart>(new AccumulatingBonusStart { BonusType = Bonus.BonusType.RaceMissionInZone });
@@ -101,13 +101,13 @@ namespace RescueChopper.Missions
 
             // Slowing below 70 inside the zone pauses the combo timer, so neither increment nor
             // decrement fires.
-            if (ChopperSpeed < desiredChopperSpeed && InZone)
+            if (chopperSpeed < desiredChopperSpeed && InZone)
             {
                 comboTimer.Enabled = false;
                 m_eventManager.Send<AccumulatingBonusEnd>(new AccumulatingBonusEnd { BonusType = Bonus.BonusType.RaceMissionInZone });
             }
 
-            if (ChopperSpeed >= desiredChopperSpeed && InZone)
+            if (chopperSpeed >= desiredChopperSpeed && InZone)
             {
                 comboTimer.Enabled = true;
                 m_eventManager.Send<AccumulatingBonusStart>(new AccumulatingBonusStart { BonusType = Bonus.BonusType.RaceMissionInZone });

@@ -93,9 +93,9 @@ namespace RescueChopper.Missions
         {
             // Cycles checkpoint, race, orb. Because the counter only moves on success, a failed
             // attempt retries the same type next time.
-            int num = missionNumberBase % 3;
+            int missionTypeIndex = missionNumberBase % 3;
 
-            switch (num)
+            switch (missionTypeIndex)
             {
                 case 0:
                     CreateCheckPointMission(gameState, levelData, missionManager, physicsManager, eventManager);
@@ -264,29 +264,27 @@ namespace RescueChopper.Missions
                 }
             }
 
-            float rmax = possibilities.Values.Sum();
+            float weightTotal = possibilities.Values.Sum();
 
             // get a random number that we will sum along
-            float rand = RandomHelper.GetRandomFloat(0, rmax);
+            float rand = RandomHelper.GetRandomFloat(0, weightTotal);
             // Flooring to a whole number is consistent with the whole-number weights. With weights
-            // 6,1,1 (sum 8), rand 0..6 picks the first. When there are no candidates rmax is 0 and
-            // the method returns null.
+            // 6,1,1 (sum 8), rand 0..6 picks the first. When there are no candidates weightTotal is
+            // 0 and the method returns null.
             rand = (float)Math.Floor(rand);
-            INavigationNode choice;
-            INavigationNode returnre = null;
+            INavigationNode chosenNode = null;
             float sum = 0;
             foreach (INavigationNode node in possibilities.Keys)
             {
                 sum += possibilities[node];
                 if (rand <= sum)
                 {
-                    choice = node;
-                    returnre =  choice;
+                    chosenNode = node;
                     break;
                 }
             }
 
-            return returnre;
+            return chosenNode;
         }
 
         // just picks a random child of the current node to go a long to
@@ -298,32 +296,32 @@ namespace RescueChopper.Missions
         #endregion
 
         // simple back and forth case. for now. dont hae to think too hard
-        internal static System.Collections.Generic.List<Microsoft.Xna.Framework.Vector3> ChangePathBranch(LevelData.LevelData m_levelData, MissionManager m_missionManager, System.Collections.Generic.List<Microsoft.Xna.Framework.Vector3> testMissionPoints)
+        internal static System.Collections.Generic.List<Microsoft.Xna.Framework.Vector3> ChangePathBranch(LevelData.LevelData levelData, MissionManager missionManager, System.Collections.Generic.List<Microsoft.Xna.Framework.Vector3> testMissionPoints)
         {
             Vector3 lastpos = testMissionPoints.Last();
             // Needs at least two points.
             Vector3 secondlast = testMissionPoints[testMissionPoints.Count - 2];
 
-            System.Collections.Generic.List<Vector3> branches = m_levelData.GetBranchingPoints(secondlast);
+            System.Collections.Generic.List<Vector3> branches = levelData.GetBranchingPoints(secondlast);
 
-            int rind = 300;
+            int branchIndex = 300;
             for (int i = 0; i < branches.Count; i++)
             {
                 if (branches[i].X == lastpos.X && branches[i].Z == lastpos.Z)
-                    rind = i;
+                    branchIndex = i;
             }
 
             // 300 is used as the "not found" marker; an exception is thrown when the last point is
             // not a branch of the one before it.
-            if (rind == 300)
+            if (branchIndex == 300)
                 throw new Exception("bugger");
 
-            if (rind == branches.Count - 1)
-                rind = 0;
+            if (branchIndex == branches.Count - 1)
+                branchIndex = 0;
             else
-                rind++;
+                branchIndex++;
 
-            testMissionPoints[testMissionPoints.Count - 1] = branches[rind];
+            testMissionPoints[testMissionPoints.Count - 1] = branches[branchIndex];
 
             return testMissionPoints;
         }

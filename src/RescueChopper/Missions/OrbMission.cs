@@ -64,11 +64,11 @@ namespace RescueChopper.Missions
                 }
             }
 
-            foreach (var vector3 in m_positionsCollected)
+            foreach (var collectedPosition in m_positionsCollected)
             {
                 // Remove drops only the first equal vector, so two orbs at the same position are
                 // removed one per entry.
-                m_collectionPoints.Remove(vector3);
+                m_collectionPoints.Remove(collectedPosition);
             }
 
             m_positionsCollected.Clear();
