@@ -78,9 +78,9 @@ public class ModelInstance
     {
         get
         {
-            Matrix rv = worldMatrix;
-            rv.Translation = Vector3.Zero;
-            return rv;
+            Matrix rotation = worldMatrix;
+            rotation.Translation = Vector3.Zero;
+            return rotation;
         }
         set
         {
@@ -128,12 +128,12 @@ public class ModelInstance
 
             effect.Parameters["g_matWorld"].SetValue(world);
 
-            Matrix temp;
+            Matrix worldTranspose;
             // The inverse transpose of the world matrix keeps normals right under non-uniform
             // scale.
-            Matrix.Transpose(ref world, out temp);
+            Matrix.Transpose(ref world, out worldTranspose);
             Matrix worldIT;
-            Matrix.Invert(ref temp, out worldIT);
+            Matrix.Invert(ref worldTranspose, out worldIT);
 
 
             effect.Parameters["g_matWorldIT"].SetValue(worldIT);

@@ -137,8 +137,8 @@ namespace RescueChopper.Editor
         public void LoadPathData()
         {
             //open a stream to the file and read from it
-            FileStream myfilestream = new FileStream(StorageContainer.TitleLocation + "\\" + filePath, FileMode.Open, FileAccess.Read);
-            StreamReader reader = new StreamReader(myfilestream);
+            FileStream fileStream = new FileStream(StorageContainer.TitleLocation + "\\" + filePath, FileMode.Open, FileAccess.Read);
+            StreamReader reader = new StreamReader(fileStream);
 
 
             while (!reader.EndOfStream)
@@ -154,7 +154,7 @@ namespace RescueChopper.Editor
 
             }
 
-            myfilestream.Dispose();
+            fileStream.Dispose();
             reader.Dispose();
 
             // extract the edges of the polygons
@@ -164,13 +164,13 @@ namespace RescueChopper.Editor
                 // = -1. Vertical segments and low geometry are dropped.
                 for (int i = 0; i < poly.Length - 1; i++)
                 {
-                    Edge e = new Edge() { Start = PathPoints[poly[i]], End = PathPoints[poly[i + 1]] };
+                    Edge edge = new Edge() { Start = PathPoints[poly[i]], End = PathPoints[poly[i + 1]] };
 
-                    if (e.Start.X != e.End.X || e.Start.Z != e.End.Z)
+                    if (edge.Start.X != edge.End.X || edge.Start.Z != edge.End.Z)
                     {
-                        if (!(e.Start.Y <= -1 || e.End.Y <= -1))
+                        if (!(edge.Start.Y <= -1 || edge.End.Y <= -1))
                         {
-                            EdgeList.Add(e);
+                            EdgeList.Add(edge);
                         }
                     }
                 }
@@ -179,20 +179,18 @@ namespace RescueChopper.Editor
                 // applied, in the opposite order.
                 if (!(PathPoints[poly[poly.Length - 1]].Y <= -1 || PathPoints[poly[0]].Y <= -1))
                 {
-                    Edge e2 = new Edge() { Start = PathPoints[poly[poly.Length - 1]], End = PathPoints[poly[0]] };
+                    Edge closingEdge = new Edge() { Start = PathPoints[poly[poly.Length - 1]], End = PathPoints[poly[0]] };
 
-                    if (e2.Start.X != e2.End.X || e2.Start.Z != e2.End.Z)
+                    if (closingEdge.Start.X != closingEdge.End.X || closingEdge.Start.Z != closingEdge.End.Z)
                     {
-                        EdgeList.Add(e2);
+                        EdgeList.Add(closingEdge);
                     }
 
                 }
             }
 
-            EdgeEqualityComparer comparer = new EdgeEqualityComparer();
-
             // Removes edges shared by neighbouring polygons, in either direction.
-            EdgeList = EdgeList.Distinct(comparer).ToList();
+            EdgeList = EdgeList.Distinct(new EdgeEqualityComparer()).ToList();
 
 
             
@@ -202,8 +200,8 @@ namespace RescueChopper.Editor
         public void LoadOrbData()
         {
             //open a stream to the file and read from it
-            FileStream myfilestream = new FileStream(StorageContainer.TitleLocation + "\\" + filePathOrb, FileMode.Open, FileAccess.Read);
-            StreamReader reader = new StreamReader(myfilestream);
+            FileStream fileStream = new FileStream(StorageContainer.TitleLocation + "\\" + filePathOrb, FileMode.Open, FileAccess.Read);
+            StreamReader reader = new StreamReader(fileStream);
 
 
             while (!reader.EndOfStream)
@@ -217,9 +215,9 @@ namespace RescueChopper.Editor
                     line = line.Replace(';', ' ');
                     // The line gives the point count followed by ';'. The ';' is turned into a
                     // space so int.Parse accepts it.
-                    int num = int.Parse(line);
+                    int pointCount = int.Parse(line);
 
-                    for (int i = 0; i < num; i++)
+                    for (int i = 0; i < pointCount; i++)
                     {
                         string unParsedLine = reader.ReadLine();
                         unParsedLine.Trim();
@@ -239,7 +237,7 @@ namespace RescueChopper.Editor
 
             }
 
-            myfilestream.Dispose();
+            fileStream.Dispose();
             reader.Dispose();
         }
 
@@ -253,9 +251,9 @@ namespace RescueChopper.Editor
             string line = reader.ReadLine();
 
             line = line.Replace(';', ' ');
-            int num = int.Parse(line);
+            int pointCount = int.Parse(line);
 
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < pointCount; i++)
             {
                 string unParsedLine = reader.ReadLine();
                 unParsedLine.Trim();
@@ -275,20 +273,18 @@ namespace RescueChopper.Editor
 
         private void ExtractPolygons(StreamReader reader)
         {
-            string numberLine = reader.ReadLine();
+            string countLine = reader.ReadLine();
 
-            numberLine = numberLine.Replace(';', ' ');
-            int number = int.Parse(numberLine);
+            countLine = countLine.Replace(';', ' ');
+            int polygonCount = int.Parse(countLine);
 
-            for (int i = 0; i < number; i++)
+            for (int i = 0; i < polygonCount; i++)
             {
                 string line = reader.ReadLine();
                 // Face lines look like "n;i0,i1,...;", so field 1 holds the vertex indices.
                 string[] splitLine = line.Split(';');
 
-                string indices = splitLine[1];
-
-                string[] splitIndices = indices.Split(',');
+                string[] splitIndices = splitLine[1].Split(',');
 
                 int[] polygonIndices = new int[splitIndices.Length];
 

@@ -34,11 +34,11 @@ namespace RescueChopper.LevelData
 
             OrbPoints = orbPoints;
 
-            foreach (Vector3 vector in nodes)
+            foreach (Vector3 point in nodes)
             {
                 // IDs run from 1 in input order; the counter is reset afterwards, so each instance
                 // numbers its nodes on its own.
-                NavigationNode node = new NavigationNode(vector);
+                NavigationNode node = new NavigationNode(point);
                 RoadGraph.AddNode(node);
                 node.ID = id;
 
@@ -60,15 +60,15 @@ namespace RescueChopper.LevelData
                 // Edges match nodes by exact position; an endpoint not in the node list gives
                 // null.
                 NavigationNode startNode = FindNode(edge.Start);
-                NavigationNode endnNode = FindNode(edge.End);
+                NavigationNode endNode = FindNode(edge.End);
 
-                RoadGraph.ConnectNodes(startNode, endnNode);
+                RoadGraph.ConnectNodes(startNode, endNode);
             }
 
             id = 1;
         }
 
-        private bool IsNearPeriphary(NavigationNode node)
+        private bool IsNearPeriphery(NavigationNode node)
         {
             BoundingBox bbox = new BoundingBox(new Vector3(-2500, -10, -2500), new Vector3(2500, 10, 2500));
 
@@ -78,11 +78,11 @@ namespace RescueChopper.LevelData
             return false;
         }
 
-        private NavigationNode FindNode(Vector3 vector)
+        private NavigationNode FindNode(Vector3 position)
         {
             foreach (NavigationNode node in RoadGraph.NodeList)
             {
-                if (node.Position == vector)
+                if (node.Position == position)
                     return node;
             }
 
@@ -92,22 +92,22 @@ namespace RescueChopper.LevelData
         public NavigationNode FindNearestNodeToPoint(Vector3 position)
         {
             // Fails on an empty graph; otherwise it returns the closest node by linear scan.
-            NavigationNode returnNode = RoadGraph.NodeList[0] as NavigationNode;
+            NavigationNode nearestNode = RoadGraph.NodeList[0] as NavigationNode;
 
             float distanceToBeat = Single.MaxValue;
 
             foreach (NavigationNode node in RoadGraph.NodeList)
             {
-                Vector3 vect = position - node.Position;
-                if (vect.Length() < distanceToBeat)
+                Vector3 offset = position - node.Position;
+                if (offset.Length() < distanceToBeat)
                 {
-                    returnNode = node;
+                    nearestNode = node;
 
-                    distanceToBeat = vect.Length();
+                    distanceToBeat = offset.Length();
                 }
             }
 
-            return returnNode;
+            return nearestNode;
         }
 
         //Will act as a requestor of information, to save on the road asset count.
@@ -120,29 +120,26 @@ namespace RescueChopper.LevelData
             if (node == null)
                 node = FindNode(branchPoint);
 
-            List<Vector3> returnList = new List<Vector3>();
+            List<Vector3> branchPoints = new List<Vector3>();
 
-            foreach (NavigationNode n in node.AdjacentNode)
+            foreach (NavigationNode adjacent in node.AdjacentNode)
             {
-                returnList.Add(n.Position);
+                branchPoints.Add(adjacent.Position);
             }
 
-            return returnList;
+            return branchPoints;
         }
 
         public INavigationNode GetRandomNode()
         {
             // RandomHelper's upper bound here is Count - 1; whether it is inclusive decides
             // whether the last node can be picked.
-            INavigationNode n = RoadGraph.NodeList[RandomHelper.GetRandomInt(0,RoadGraph.NodeList.Count - 1)];
-
-            return n;
+            return RoadGraph.NodeList[RandomHelper.GetRandomInt(0,RoadGraph.NodeList.Count - 1)];
         }
         //Get Random Node (for police cars)
         public INavigationNode GetRandomGroundNode()
         {
-            INavigationNode n = GroundNodes[RandomHelper.GetRandomInt(0, GroundNodes.Count - 1)];
-            return n;
+            return GroundNodes[RandomHelper.GetRandomInt(0, GroundNodes.Count - 1)];
         }
 
         internal INavigationNode GetNode(Vector3 branchPoint)
@@ -157,9 +154,7 @@ namespace RescueChopper.LevelData
 
         public Vector3 GetRandomOrbPoint()
         {
-            Vector3 point = OrbPoints[RandomHelper.GetRandomInt(0, OrbPoints.Count - 1)];
-
-            return point;
+            return OrbPoints[RandomHelper.GetRandomInt(0, OrbPoints.Count - 1)];
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using JigLibX.Collision;
 using JigLibX.Geometry;
@@ -108,17 +109,16 @@ namespace RescueChopper.Physics
             PrimitiveProperties primitiveProperties = new PrimitiveProperties(PrimitiveProperties.MassDistributionEnum.Solid,
                                                                               PrimitiveProperties.MassTypeEnum.Mass,
                                                                               1.0f);
-            float junk1;
+            float mass;
             Vector3 com;
             Matrix junk3, inertia;
             // With a density-free mass of 1, the first out value is the resulting mass and com is
             // the box's centre of mass.
-            CopterCollisionSkin.GetMassProperties(primitiveProperties, out junk1, out com, out junk3, out inertia);
+            CopterCollisionSkin.GetMassProperties(primitiveProperties, out mass, out com, out junk3, out inertia);
             CopterPhysicsBody.BodyInertia = inertia;
-            CopterPhysicsBody.Mass = junk1;
+            CopterPhysicsBody.Mass = mass;
 
-            Matrix orien = Matrix.Identity;
-            CopterPhysicsBody.MoveTo(new Vector3(0, 1422.0f, 880.0f), orien);
+            CopterPhysicsBody.MoveTo(new Vector3(0, 1422.0f, 880.0f), Matrix.Identity);
 
             // Shifts the skin by minus the centre of mass so the body's origin sits at that
             // centre; this must follow GetMassProperties, which supplies com.
@@ -170,7 +170,7 @@ namespace RescueChopper.Physics
         {
             // A tick is 100 nanoseconds, so 10,000,000 ticks make one second; a 16.6 ms frame
             // gives dt of about 0.0166.
-            float dt = (float)gameTime.ElapsedGameTime.Ticks / 10000000.0f;
+            float dt = (float)gameTime.ElapsedGameTime.Ticks / TimeSpan.TicksPerSecond;
             m_physicsSystem.Integrate(dt);
         }
 

@@ -41,9 +41,9 @@ namespace RescueChopper.Physics
             {
                 // Drag has fixed strength 0.01 whatever the speed, and is kept horizontal so it
                 // never cancels lift or fall.
-                Vector3 wind = -Vector3.Normalize(m_body.Velocity) * 0.01f;
-                wind.Y = 0;
-                m_body.AddWorldForce(wind);
+                Vector3 drag = -Vector3.Normalize(m_body.Velocity) * 0.01f;
+                drag.Y = 0;
+                m_body.AddWorldForce(drag);
             }
 
             m_body.AddWorldForce(Vector3.Down * 0.8f);
