@@ -235,12 +235,12 @@ namespace RescueChopper
     }
 
     /// <summary>
-    /// Does not derive from GameEvent; GMode records which game mode the high score belongs to.
+    /// Does not derive from GameEvent; GameMode records which game mode the high score belongs to.
     /// </summary>
     public class NewScore
     {
         public int HighScore { get; set; }
-        public GameState.GameMode GMode { get; set; }
+        public GameState.GameMode GameMode { get; set; }
     }
 
     public class PauseEvent

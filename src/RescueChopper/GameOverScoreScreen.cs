@@ -173,7 +173,7 @@ namespace RescueChopper
                 camera.Projection,
                 camera.NearPlaneDistance,
                 camera.FarPlaneDistance,
-                camera.GetFrustrum(),
+                camera.GetFrustum(),
                 (float)Math.PI);
 
             // Fixed at 0.5, so the line transitions and offsets below stay constant.

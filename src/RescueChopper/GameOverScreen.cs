@@ -159,7 +159,7 @@ namespace RescueChopper
                                   camera.Projection,
                                   camera.NearPlaneDistance,
                                   camera.FarPlaneDistance,
-                                  camera.GetFrustrum(), (float)Math.PI);
+                                  camera.GetFrustum(), (float)Math.PI);
                 }
             }
 

@@ -219,10 +219,10 @@ namespace RescueChopper
             // each frame until something stops updates; m_bonusHelper must be injected first.
             if (TimeLeft < TimeSpan.Zero)
             {
-                GameStateAndEvents.GameStatisticsManager.CurrentGameData.Score = (Score + scoreToAdd) + m_bonusHelper.CalculateOutStandingBonusesForGameEnd();
+                GameStateAndEvents.GameStatisticsManager.CurrentGameData.Score = (Score + scoreToAdd) + m_bonusHelper.CalculateOutstandingBonusesForGameEnd();
                 GameStateAndEvents.GameStatisticsManager.CurrentGameData.TimeSurvivedInArcadeMode = totalTimeInGame;
                 m_eventManager.Send(new GameOverEvent());
-                m_eventManager.Send(new NewScore() { HighScore = (Score + scoreToAdd) + m_bonusHelper.CalculateOutStandingBonusesForGameEnd(), GMode = Mode });
+                m_eventManager.Send(new NewScore() { HighScore = (Score + scoreToAdd) + m_bonusHelper.CalculateOutstandingBonusesForGameEnd(), GameMode = Mode });
 
             } 
 

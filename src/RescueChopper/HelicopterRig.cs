@@ -127,7 +127,7 @@ namespace RescueChopper
                     else
                         effect.Parameters["DiffuseMap"].SetValue(heloTex);
                     effect.Parameters["AmbientColor"].SetValue(RenderParameterStore.AmbientColor);
-                    effect.Parameters["AmbientIntensity"].SetValue(RenderParameterStore.AmbientIntesity);
+                    effect.Parameters["AmbientIntensity"].SetValue(RenderParameterStore.AmbientIntensity);
                     effect.Parameters["KeyLightIntensity"].SetValue(RenderParameterStore.KeyLightIntensity);
                     effect.Parameters["FillLightIntensity"].SetValue(RenderParameterStore.FillLightIntensity);
                     effect.Parameters["BackLightIntensity"].SetValue(RenderParameterStore.BackLightIntensity);

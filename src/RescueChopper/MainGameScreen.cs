@@ -263,7 +263,7 @@ namespace RescueChopper
             renderState.ActiveMission = m_missionManager.ActiveMission;
 
             m_renderer.Draw(gameTime, renderState, m_chaseCamera.World, m_chaseCamera.View, m_chaseCamera.Projection,
-                m_chaseCamera.NearPlaneDistance, m_chaseCamera.FarPlaneDistance, m_chaseCamera.GetFrustrum(), MathHelper.Pi);
+                m_chaseCamera.NearPlaneDistance, m_chaseCamera.FarPlaneDistance, m_chaseCamera.GetFrustum(), MathHelper.Pi);
 
             base.Draw(gameTime);
         }

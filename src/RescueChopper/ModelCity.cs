@@ -59,7 +59,7 @@ namespace RescueChopper
                     effect.Parameters["DiffuseMap"].SetValue(Texture);
 
                     effect.Parameters["AmbientColor"].SetValue(RenderParameterStore.AmbientColor);
-                    effect.Parameters["AmbientIntensity"].SetValue(RenderParameterStore.AmbientIntesity);
+                    effect.Parameters["AmbientIntensity"].SetValue(RenderParameterStore.AmbientIntensity);
                     effect.Parameters["KeyLightIntensity"].SetValue(RenderParameterStore.KeyLightIntensity);
                     effect.Parameters["FillLightIntensity"].SetValue(RenderParameterStore.FillLightIntensity);
                     effect.Parameters["BackLightIntensity"].SetValue(RenderParameterStore.BackLightIntensity);

@@ -136,16 +136,16 @@ namespace RescueChopper
                         // but in that case nothing is persisted.
                         if (Gamer.SignedInGamers[DetectedPlayerIndex] != null)
                         {
-                            PersistScoreData(Gamer.SignedInGamers[DetectedPlayerIndex].Gamertag, newScore.HighScore, newScore.GMode);
+                            PersistScoreData(Gamer.SignedInGamers[DetectedPlayerIndex].Gamertag, newScore.HighScore, newScore.GameMode);
                         }
                         else
                         {
-                            PersistScoreData("Guest", newScore.HighScore, newScore.GMode);
+                            PersistScoreData("Guest", newScore.HighScore, newScore.GameMode);
                         }
                     }
                     catch (Exception)
                     {
-                        LastHighScoreEntry = new HighScoreEntry("Guest", newScore.HighScore, newScore.GMode);
+                        LastHighScoreEntry = new HighScoreEntry("Guest", newScore.HighScore, newScore.GameMode);
                         
                     }
                 });

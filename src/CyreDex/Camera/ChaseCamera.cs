@@ -93,7 +93,7 @@ namespace CyreDex.Camera
             UpdateMatrices();
         }
 
-        public BoundingFrustum GetFrustrum()
+        public BoundingFrustum GetFrustum()
         {
             return new BoundingFrustum(View * Projection);
         }

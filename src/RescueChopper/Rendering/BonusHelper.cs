@@ -307,7 +307,7 @@ namespace RescueChopper.Rendering
         /// Sums what the pop-ups still in play would pay at the current combo, so points are not
         /// lost when the game ends. Queued bonuses are not counted.
         /// </summary>
-        public int CalculateOutStandingBonusesForGameEnd()
+        public int CalculateOutstandingBonusesForGameEnd()
         {
             int scoreTotal = 0;
 

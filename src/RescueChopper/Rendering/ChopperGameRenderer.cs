@@ -720,7 +720,7 @@ namespace RescueChopper.Rendering
                     effect.Parameters["useBones"].SetValue(false);
                     effect.Parameters["DiffuseMap"].SetValue(m_arrowTex);
                     effect.Parameters["AmbientColor"].SetValue(RenderParameterStore.AmbientColor);
-                    effect.Parameters["AmbientIntensity"].SetValue(RenderParameterStore.AmbientIntesity);
+                    effect.Parameters["AmbientIntensity"].SetValue(RenderParameterStore.AmbientIntensity);
                     effect.Parameters["KeyLightIntensity"].SetValue(RenderParameterStore.KeyLightIntensity);
                     effect.Parameters["FillLightIntensity"].SetValue(RenderParameterStore.FillLightIntensity);
                     effect.Parameters["BackLightIntensity"].SetValue(RenderParameterStore.BackLightIntensity);

@@ -40,7 +40,7 @@ namespace RescueChopper.Rendering
         /// surfaces can exceed full brightness.
         /// </summary>
         public static Vector4 AmbientColor = Color.White.ToVector4();
-        public static float AmbientIntesity = .35f;
+        public static float AmbientIntensity = .35f;
 
         //new shader variables
         public static Vector4 KeyLightColor = new Vector4(1.0f, 1.0f, 1.0f, 1.0f);// You can get creative here...

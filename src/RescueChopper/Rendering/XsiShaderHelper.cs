@@ -95,7 +95,7 @@ namespace RescueChopper.Rendering
                     effect.Parameters["AmbientColor"].SetValue(RenderParameterStore.AmbientColor);
 
                     //Intensities
-                    effect.Parameters["AmbientIntensity"].SetValue(RenderParameterStore.AmbientIntesity);
+                    effect.Parameters["AmbientIntensity"].SetValue(RenderParameterStore.AmbientIntensity);
                     effect.Parameters["KeyLightIntensity"].SetValue(RenderParameterStore.KeyLightIntensity);
                     effect.Parameters["FillLightIntensity"].SetValue(RenderParameterStore.FillLightIntensity);
                     effect.Parameters["BackLightIntensity"].SetValue(RenderParameterStore.BackLightIntensity);
@@ -161,7 +161,7 @@ namespace RescueChopper.Rendering
                     effect.Parameters["AmbientColor"].SetValue(RenderParameterStore.AmbientColor);
 
                     //Intensities
-                    effect.Parameters["AmbientIntensity"].SetValue(RenderParameterStore.AmbientIntesity);
+                    effect.Parameters["AmbientIntensity"].SetValue(RenderParameterStore.AmbientIntensity);
                     effect.Parameters["KeyLightIntensity"].SetValue(RenderParameterStore.KeyLightIntensity);
                     effect.Parameters["FillLightIntensity"].SetValue(RenderParameterStore.FillLightIntensity);
                     effect.Parameters["BackLightIntensity"].SetValue(RenderParameterStore.BackLightIntensity);
