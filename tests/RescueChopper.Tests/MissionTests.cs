@@ -63,6 +63,8 @@ namespace RescueChopper.Tests
                 Assert.Equal(Math.Min(gates.Count - 1, gs.MaxCombo), gs.CurrentCombo);
                 Assert.Null(mm.ActiveMission);
                 Assert.DoesNotContain(mission, mm.Missions);
+                // Away from every other start, so no mission starts while the bonuses pay out.
+                Place(Body(s), new Vector3(mm.Missions.Max(m => m.StartPoint.X) + 1000, 3000, 0));
                 h.TickUntil(() => gs.Score > 0, 300);
                 // The best checkpoint score is recorded when the time bonus pays out.
                 h.TickUntil(() => GameStatisticsManager.CurrentGameData.BestCheckPointScore > 0, 900);
